@@ -1,0 +1,10 @@
+namespace VellaLix.Service.RestAPI.Contact 
+{
+    public class ContactAssist
+    {
+        public ContactAssist()
+        {
+            
+        }
+    }
+}

@@ -1,0 +1,26 @@
+/*
+ * Handles "prscrn" by capturing the screen, saving it through the clipboard helper, and replying
+ * "prscrn|1|成功".
+ */
+using SuperSocket.SocketBase.Command;
+using SuperSocket.SocketBase.Protocol;
+using VideoApp.ProcessLayer.ProcComm;
+
+namespace VideoApp
+{
+    /// <summary>
+    ///  截屏
+    /// </summary>
+    public class PRSCRN : CommandBase<VideoSession, StringRequestInfo>
+    {
+        public override void ExecuteCommand(VideoSession session, StringRequestInfo requestInfo)
+        {
+            session.Logger.Info("exit application:" + session.ExtendInfo);
+            ProcPrScrn.PrintScreen();
+            ProcClipboard.SaveScreen();
+            // The success reply is sent whenever both calls return; an exception from either
+            // propagates instead and no reply is sent.
+            session.Send(string.Format("{0}|1|成功", Cmd.PrScrn));
+        }
+    }
+}
