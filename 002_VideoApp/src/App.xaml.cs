@@ -140,7 +140,7 @@ namespace VideoApp
             }
 
             // With no arguments at all the help check is skipped and the app starts with default
-            // values; cmd is not read again after this check.
+            // values; after this check cmd is read only by a copy that is not the first (/stop).
             if (e.Args.Length != 0)
             {
                 bool bShowHelpMsg = false;
@@ -160,6 +160,8 @@ namespace VideoApp
             if (mFirstInstance)
             {
                 mSem = new Semaphore(0, 1, mSemName);
+                mMonitorThread = new Thread(MonitorThreadProc) { IsBackground = true };
+                mMonitorThread.Start();
                 // The relative path is resolved against the current working directory, not the
                 // executable's folder.
                 System.IO.FileInfo finfo = new System.IO.FileInfo("./log4net.config");
@@ -171,6 +173,11 @@ namespace VideoApp
             }
             else
             {
+                // A copy started with /stop wakes the running copy's monitor thread.
+                if (cmd == AppCmd.Stop && mSem != null)
+                {
+                    try { mSem.Release(); } catch (SemaphoreFullException) { }
+                }
                 Shutdown();
             }
         }

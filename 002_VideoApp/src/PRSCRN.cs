@@ -2,6 +2,7 @@
  * Handles "prscrn" by capturing the screen, saving it through the clipboard helper, and replying
  * "prscrn|1|成功".
  */
+using System;
 using SuperSocket.SocketBase.Command;
 using SuperSocket.SocketBase.Protocol;
 using VideoApp.ProcessLayer.ProcComm;
@@ -16,8 +17,12 @@ namespace VideoApp
         public override void ExecuteCommand(VideoSession session, StringRequestInfo requestInfo)
         {
             session.Logger.Info("exit application:" + session.ExtendInfo);
-            ProcPrScrn.PrintScreen();
-            ProcClipboard.SaveScreen();
+            // The clipboard needs an STA thread: the capture runs on the UI thread, as JOIN does.
+            App.Current.Dispatcher.Invoke(new Action(delegate
+            {
+                ProcPrScrn.PrintScreen();
+                ProcClipboard.SaveScreen();
+            }));
             // The success reply is sent whenever both calls return; an exception from either
             // propagates instead and no reply is sent.
             session.Send(string.Format("{0}|1|成功", Cmd.PrScrn));
