@@ -13,4 +13,3 @@ namespace VellaLix.Service.RestAPI.Notification.SMSMessage { }
 namespace VellaLix.ClientEngine.UI.Models { }
 namespace SnlDataReportSDK { }
 namespace VellaLix.Module.Notify { }
-namespace VellaLix.Utils.Common { }

@@ -76,7 +76,7 @@ namespace VideoApp
         /// Refills only the list of the given type, which resets that list to its first device and
         /// overwrites the matching id field.
         /// </summary>
-        private void handleDevChanged(SDKMediaDevType type)
+        public void handleDevChanged(SDKMediaDevType type)
         {
             switch (type)
             {

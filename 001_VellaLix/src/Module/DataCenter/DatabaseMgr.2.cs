@@ -685,12 +685,12 @@ namespace VellaLix.Module.DataCenter
             }
             return false;
         }
-        private void clearGalvelioRoomConfig_priv(bool clearCallRecord)
+        private void clearNemoRoomConfig_priv(bool clearCallRecord)
         {
             OleDbConnection myConn = null;
             try
             {
-                string tableName = galvelioRoomConfigTableName;
+                string tableName = nemoRoomConfigTableName;
                 string mySql = "delete * from " + tableName;
                 myConn = new OleDbConnection(connectionString);
                 OleDbCommand myCmd = new OleDbCommand(mySql, myConn);
@@ -698,7 +698,7 @@ namespace VellaLix.Module.DataCenter
                 int i = myCmd.ExecuteNonQuery();
                 if (i < 0)
                 {
-                    log.Error("clear GalvelioRoomConfig failure");
+                    log.Error("clear NemoRoomConfig failure");
                 }
                 myConn.Close();
                 if (clearCallRecord)
@@ -708,7 +708,7 @@ namespace VellaLix.Module.DataCenter
             }
             catch (Exception e)
             {
-                log.Error("clear GalvelioRoomConfig exception: " + e);
+                log.Error("clear NemoRoomConfig exception: " + e);
             }
 
             if (myConn != null)
@@ -717,20 +717,20 @@ namespace VellaLix.Module.DataCenter
             }
         }
 
-        public void updateGalvelioRoomConfig(DBGalvelioRoomConfig config, bool waitDone = false)
+        public void updateNemoRoomConfig(DBNemoRoomConfig config, bool waitDone = false)
         {
             if (waitDone)
             {
                 mHandler.sendAction(() =>
                 {
-                    updateGalvelioRoomConfig_priv(config, true);
+                    updateNemoRoomConfig_priv(config, true);
                 });
             }
             else
             {
                 mHandler.postAction(() =>
                 {
-                    updateGalvelioRoomConfig_priv(config, true);
+                    updateNemoRoomConfig_priv(config, true);
                 });
             }
         }

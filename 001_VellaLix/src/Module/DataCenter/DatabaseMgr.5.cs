@@ -561,8 +561,7 @@ namespace VellaLix.Module.DataCenter
 		{
 			try {
 
-				Catalog catalog = (Catalog)Activator.CreateInstance (Type.GetTypeFromCLSID (
-					new Guid ("00000602-0000-0010-8000-00AA006D2EA4")));
+				Catalog catalog = new Catalog ();
 
 				// A failed file creation is only logged. The later `cnn.Open` then throws, and the
 				// outer catch logs it.
@@ -577,15 +576,12 @@ namespace VellaLix.Module.DataCenter
 				if (!IsTableExisting (customerConfigTableName)) {
 					// ADOX needs an open ADODB connection as `catalog.ActiveConnection` before
 					// `Tables.Append`. The connection is closed once the table is added.
-					ADODB.Connection cnn = (ADODB.Connection)Activator.CreateInstance (Type.GetTypeFromCLSID (
-						new Guid ("00000514-0000-0010-8000-00AA006D2EA4")));
+					ADODB.Connection cnn = new ADODB.Connection ();
 					cnn.Open (connectionString, null, null, -1);
 					catalog.ActiveConnection = cnn;
-					Table tCustomerConfig = (Table)Activator.CreateInstance (Type.GetTypeFromCLSID (
-						new Guid ("00000609-0000-0010-8000-00AA006D2EA4")));
+					Table tCustomerConfig = new Table ();
 					tCustomerConfig.Name = customerConfigTableName;
-					ADOX.Column customerConfigColumns = (ADOX.Column)Activator.CreateInstance (Type.GetTypeFromCLSID (
-						new Guid ("0000061B-0000-0010-8000-00AA006D2EA4")));
+					ADOX.Column customerConfigColumns = new ADOX.Column ();
 					customerConfigColumns.Name = "customerConfig";
 					customerConfigColumns.Type = ADOX.DataTypeEnum.adVarWChar;
 					tCustomerConfig.Columns.Append (customerConfigColumns, customerConfigColumns.Type, 0);
@@ -710,8 +706,7 @@ namespace VellaLix.Module.DataCenter
 		{
 			try {
 
-				Catalog catalog = (Catalog)Activator.CreateInstance (Type.GetTypeFromCLSID (
-					new Guid ("00000602-0000-0010-8000-00AA006D2EA4")));
+				Catalog catalog = new Catalog ();
 
 				if (!File.Exists (mDBFile)) {
 					try {
@@ -722,15 +717,12 @@ namespace VellaLix.Module.DataCenter
 				}
 				//创建表
 				if (!IsTableExisting (autoReCallTableName)) {
-					ADODB.Connection cnn = (ADODB.Connection)Activator.CreateInstance (Type.GetTypeFromCLSID (
-						new Guid ("00000514-0000-0010-8000-00AA006D2EA4")));
+					ADODB.Connection cnn = new ADODB.Connection ();
 					cnn.Open (connectionString, null, null, -1);
 					catalog.ActiveConnection = cnn;
-					Table tAutoRecall = (Table)Activator.CreateInstance (Type.GetTypeFromCLSID (
-						new Guid ("00000609-0000-0010-8000-00AA006D2EA4")));
+					Table tAutoRecall = new Table ();
 					tAutoRecall.Name = autoReCallTableName;
-					ADOX.Column autoRecallColumns = (ADOX.Column)Activator.CreateInstance (Type.GetTypeFromCLSID (
-						new Guid ("0000061B-0000-0010-8000-00AA006D2EA4")));
+					ADOX.Column autoRecallColumns = new ADOX.Column ();
 					autoRecallColumns.Name = "autoRecall";
 					autoRecallColumns.Type = ADOX.DataTypeEnum.adLongVarWChar;
 					tAutoRecall.Columns.Append (autoRecallColumns, autoRecallColumns.Type, 0);
@@ -770,14 +762,11 @@ namespace VellaLix.Module.DataCenter
 		/// </summary>
 		private bool IsTableExistingV2(string tablename)
 		{
-		   Catalog cat = (Catalog)Activator.CreateInstance (Type.GetTypeFromCLSID (
-				new Guid ("00000602-0000-0010-8000-00AA006D2EA4")));
-		   ADODB.Connection cnn = (ADODB.Connection)Activator.CreateInstance (Type.GetTypeFromCLSID (
-				new Guid ("00000514-0000-0010-8000-00AA006D2EA4")));
+		   Catalog cat = new Catalog ();
+		   ADODB.Connection cnn = new ADODB.Connection ();
 		    cnn.Open (connectionString, null, null, -1);
 		    cat.ActiveConnection = cnn;
-		    Table tbl = (Table)Activator.CreateInstance (Type.GetTypeFromCLSID (
-				new Guid ("00000609-0000-0010-8000-00AA006D2EA4")));
+		    Table tbl = new Table ();
 
 		   foreach (ADOX.Table ta in cat.Tables)
 		   {
@@ -920,8 +909,7 @@ namespace VellaLix.Module.DataCenter
 		{
 			try {
 
-				Catalog catalog = (Catalog)Activator.CreateInstance (Type.GetTypeFromCLSID (
-				new Guid ("00000602-0000-0010-8000-00AA006D2EA4")));
+				Catalog catalog = new Catalog ();
 
 				if (!File.Exists (mDBFile)) {
 					try {
@@ -932,15 +920,12 @@ namespace VellaLix.Module.DataCenter
 				}
 				//创建表
 				if (!IsTableExisting (serverRouteTableName)) {
-					ADODB.Connection cnn = (ADODB.Connection)Activator.CreateInstance (Type.GetTypeFromCLSID (
-						new Guid ("00000514-0000-0010-8000-00AA006D2EA4")));
+					ADODB.Connection cnn = new ADODB.Connection ();
 					cnn.Open (connectionString, null, null, -1);
 					catalog.ActiveConnection = cnn;
-					Table tServerRoute = (Table)Activator.CreateInstance (Type.GetTypeFromCLSID (
-						new Guid ("00000609-0000-0010-8000-00AA006D2EA4")));
+					Table tServerRoute = new Table ();
 					tServerRoute.Name = serverRouteTableName;
-					ADOX.Column serverRouteColumns = (ADOX.Column)Activator.CreateInstance (Type.GetTypeFromCLSID (
-						new Guid ("0000061B-0000-0010-8000-00AA006D2EA4")));
+					ADOX.Column serverRouteColumns = new ADOX.Column ();
 					serverRouteColumns.Name = "serverRoute";
 					serverRouteColumns.Type = ADOX.DataTypeEnum.adVarWChar;
 					tServerRoute.Columns.Append (serverRouteColumns, serverRouteColumns.Type, 0);

@@ -134,7 +134,7 @@ namespace VellaLix.Module.DataCenter
         {
             try
             {
-                ADOX.Catalog catlog = (ADOX.Catalog)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00000602-0000-0010-8000-00AA006D2EA4")));
+                ADOX.Catalog catlog = new ADOX.Catalog();
 
                 if (!System.IO.File.Exists(mDBFile))
                 {
@@ -151,20 +151,20 @@ namespace VellaLix.Module.DataCenter
                 if (!IsTableExisting(enterpriseDomainTableName))
                 {
                     //创建数据库对象和连接
-                    ADODB.Connection connection = (ADODB.Connection)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00000514-0000-0010-8000-00AA006D2EA4")));
+                    ADODB.Connection connection = new ADODB.Connection();
                     connection.Open(connectionString, null, null, -1);
                     catlog.ActiveConnection = connection;
                     //创建表格
-                    ADOX.Table table1 = (ADOX.Table)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00000609-0000-0010-8000-00AA006D2EA4")));
+                    ADOX.Table table1 = new ADOX.Table();
                     table1.Name = enterpriseDomainTableName;
                     //创建字段及其类型
-                    ADOX.Column col1 = (ADOX.Column)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("0000061B-0000-0010-8000-00AA006D2EA4")));
+                    ADOX.Column col1 = new ADOX.Column();
                     col1.Name = "Domain";
                     col1.Type = ADOX.DataTypeEnum.adLongVarWChar;
                     table1.Columns.Append(col1, col1.Type, 0);
 
                     //创建字段及其类型
-                    ADOX.Column col2 = (ADOX.Column)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("0000061B-0000-0010-8000-00AA006D2EA4")));
+                    ADOX.Column col2 = new ADOX.Column();
                     col2.Name = "RememberDomain";
                     col2.Type = ADOX.DataTypeEnum.adBoolean;
                     table1.Columns.Append(col2, col2.Type, 0);
@@ -300,7 +300,7 @@ namespace VellaLix.Module.DataCenter
             try
             {
 
-                ADOX.Catalog catlog = (ADOX.Catalog)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00000602-0000-0010-8000-00AA006D2EA4")));
+                ADOX.Catalog catlog = new ADOX.Catalog();
 
                 if (!System.IO.File.Exists(mDBFile))
                 {
@@ -317,14 +317,14 @@ namespace VellaLix.Module.DataCenter
                 if (!IsTableExisting(enteringToneTableName))
                 {
                     //创建数据库对象和连接
-                    ADODB.Connection connection = (ADODB.Connection)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00000514-0000-0010-8000-00AA006D2EA4")));
+                    ADODB.Connection connection = new ADODB.Connection();
                     connection.Open(connectionString, null, null, -1);
                     catlog.ActiveConnection = connection;
                     //创建表格
-                    ADOX.Table table1 = (ADOX.Table)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00000609-0000-0010-8000-00AA006D2EA4")));
+                    ADOX.Table table1 = new ADOX.Table();
                     table1.Name = enteringToneTableName;
                     //创建字段及其类型
-                    ADOX.Column col1 = (ADOX.Column)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("0000061B-0000-0010-8000-00AA006D2EA4")));
+                    ADOX.Column col1 = new ADOX.Column();
                     col1.Name = "enableEnteringTone";
                     col1.Type = ADOX.DataTypeEnum.adBoolean;
                     table1.Columns.Append(col1, col1.Type, 0);
@@ -460,7 +460,7 @@ namespace VellaLix.Module.DataCenter
         {
             try
             {
-                ADOX.Catalog catlog = (ADOX.Catalog)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00000602-0000-0010-8000-00AA006D2EA4")));
+                ADOX.Catalog catlog = new ADOX.Catalog();
 
                 if (!System.IO.File.Exists(mDBFile))
                 {
@@ -477,20 +477,20 @@ namespace VellaLix.Module.DataCenter
                 if (!IsTableExisting(firstExperienceTableName))
                 {
                     //创建数据库对象和连接
-                    ADODB.Connection connection = (ADODB.Connection)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00000514-0000-0010-8000-00AA006D2EA4")));
+                    ADODB.Connection connection = new ADODB.Connection();
                     connection.Open(connectionString, null, null, -1);
                     catlog.ActiveConnection = connection;
                     //创建表格
-                    ADOX.Table table1 = (ADOX.Table)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00000609-0000-0010-8000-00AA006D2EA4")));
+                    ADOX.Table table1 = new ADOX.Table();
                     table1.Name = firstExperienceTableName;
                     //创建字段及其类型
-                    ADOX.Column col1 = (ADOX.Column)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("0000061B-0000-0010-8000-00AA006D2EA4")));
+                    ADOX.Column col1 = new ADOX.Column();
                     col1.Name = "userID";
                     col1.Type = ADOX.DataTypeEnum.adVarWChar;
                     table1.Columns.Append(col1, col1.Type, 0);
 
                     //创建字段及其类型
-                    ADOX.Column col2 = (ADOX.Column)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("0000061B-0000-0010-8000-00AA006D2EA4")));
+                    ADOX.Column col2 = new ADOX.Column();
                     col2.Name = "hasLogined";
                     col2.Type = ADOX.DataTypeEnum.adBoolean;
                     table1.Columns.Append(col2, col2.Type, 0);
@@ -622,7 +622,7 @@ namespace VellaLix.Module.DataCenter
         {
             try
             {
-                ADOX.Catalog catlog = (ADOX.Catalog)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00000602-0000-0010-8000-00AA006D2EA4")));
+                ADOX.Catalog catlog = new ADOX.Catalog();
 
                 if (!System.IO.File.Exists(mDBFile))
                 {
@@ -639,11 +639,11 @@ namespace VellaLix.Module.DataCenter
                 if (!IsTableExisting(userLoginAutoTableName))
                 {
                     //创建数据库对象和连接
-                    ADODB.Connection connection = (ADODB.Connection)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00000514-0000-0010-8000-00AA006D2EA4")));
+                    ADODB.Connection connection = new ADODB.Connection();
                     connection.Open(connectionString, null, null, -1);
                     catlog.ActiveConnection = connection;
                     //创建表格
-                    ADOX.Table table1 = (ADOX.Table)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00000609-0000-0010-8000-00AA006D2EA4")));
+                    ADOX.Table table1 = new ADOX.Table();
                     table1.Name = userLoginAutoTableName;
 
                     //创建字段及其类型
@@ -701,7 +701,7 @@ namespace VellaLix.Module.DataCenter
 
         private ADOX.Column AddColumnToTable(ADOX.Table table, string ColumnName, ADOX.DataTypeEnum columnType)
         {
-            ADOX.Column col = (ADOX.Column)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("0000061B-0000-0010-8000-00AA006D2EA4")));
+            ADOX.Column col = new ADOX.Column();
             col.Name = ColumnName;
             col.Type = columnType;
             table.Columns.Append(col, col.Type, 0);
@@ -985,7 +985,7 @@ namespace VellaLix.Module.DataCenter
         {
             try
             {
-                ADOX.Catalog catlog = (ADOX.Catalog)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00000602-0000-0010-8000-00AA006D2EA4")));
+                ADOX.Catalog catlog = new ADOX.Catalog();
 
                 if (!System.IO.File.Exists(mDBFile))
                 {
@@ -1002,14 +1002,14 @@ namespace VellaLix.Module.DataCenter
                 if (!IsTableExisting(tabldeName))
                 {
                     //创建数据库对象和连接
-                    ADODB.Connection connection = (ADODB.Connection)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00000514-0000-0010-8000-00AA006D2EA4")));
+                    ADODB.Connection connection = new ADODB.Connection();
                     connection.Open(connectionString, null, null, -1);
                     catlog.ActiveConnection = connection;
                     //创建表格
-                    ADOX.Table table1 = (ADOX.Table)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00000609-0000-0010-8000-00AA006D2EA4")));
+                    ADOX.Table table1 = new ADOX.Table();
                     table1.Name = tabldeName;
                     //创建字段及其类型
-                    ADOX.Column col1 = (ADOX.Column)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("0000061B-0000-0010-8000-00AA006D2EA4")));
+                    ADOX.Column col1 = new ADOX.Column();
                     col1.Name = "ConfigInfo";
                     col1.Type = ADOX.DataTypeEnum.adLongVarWChar;
                     table1.Columns.Append(col1, col1.Type, 0);

@@ -684,6 +684,7 @@ namespace VellaLix.Module.DataCenter
                    
 
                     //一键求助
+                    table_temp.Columns.Append("mCustomerExperienceNemo", ADOX.DataTypeEnum.adVarWChar, 0);
                     table_temp.Columns.Append("mCustomerServiceNemo", ADOX.DataTypeEnum.adVarWChar, 0);
                     table_temp.Columns.Append("mCustomerServicePhone", ADOX.DataTypeEnum.adVarWChar, 0);
 

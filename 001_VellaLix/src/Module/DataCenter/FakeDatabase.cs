@@ -132,12 +132,12 @@ namespace VellaLix.Module.DataCenter
             return new DBAddressInfo();
         }
 
-        public DBGalvelioRoomConfig getGalvelioRoomConfig()
+        public DBNemoRoomConfig getNemoRoomConfig()
         {
             return null;
         }
 
-        public void updateGalvelioRoomConfig(DBGalvelioRoomConfig config, bool waitDone = false)
+        public void updateNemoRoomConfig(DBNemoRoomConfig config, bool waitDone = false)
         {
         }   
 

@@ -362,7 +362,7 @@ namespace VellaLix.Module.Log
         {
             var standardLog = new StandardLog()
             {
-                sn = mRestAPI.GetGalvelioRoomSN(),
+                sn = mRestAPI.GetNemoRoomSN(),
                 userId = mRestAPI.loginData?.userProfile?.id.ToString(),
                 deviceId = mRestAPI.getProvision().deviceId.ToString(),
                 deviceType = mDeviceType,
@@ -584,7 +584,7 @@ namespace VellaLix.Module.Log
 
             if (STR_CLIENT_TYPE == "Bruce")
             {
-                feedbackurl = feedbackurl + "&comments=" + comments2 + "&dataType=audio data&deviceType=" + mDeviceType + "&deviceId=" + mRestAPI.getProvision().deviceId + "&number=" + mRestAPI.getProvision().id + "&SN=" + mRestAPI.GetGalvelioRoomSN() + "&userDisplayName=" + mRestAPI.getProvision().displayName + "&deviceDisplayName=" + mRestAPI.getProvision().displayName;
+                feedbackurl = feedbackurl + "&comments=" + comments2 + "&dataType=audio data&deviceType=" + mDeviceType + "&deviceId=" + mRestAPI.getProvision().deviceId + "&number=" + mRestAPI.getProvision().id + "&SN=" + mRestAPI.GetNemoRoomSN() + "&userDisplayName=" + mRestAPI.getProvision().displayName + "&deviceDisplayName=" + mRestAPI.getProvision().displayName;
             }
             else
             {

@@ -14,6 +14,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using VellaLix.Utils.Common;
 using ElraLin;
+using WinXYSDK;
 
 namespace VellaLix.Module.RestAPI
 {
@@ -1743,7 +1744,7 @@ namespace VellaLix.Module.RestAPI
         {
             log.Info("<--get call url info --> number :" + LogUtil.Base64Log(number));
 
-            Uri url = mUris.getCallUriInfo(number);
+            Uri url = mUris.getCallUriInfo(number, "");
             HttpGet request = new HttpGet(url);
             HttpConnector.postExecute(request, handleCallUrlInfo);
         }
@@ -1761,7 +1762,7 @@ namespace VellaLix.Module.RestAPI
         {
             log.Info("<--getSDKCallUriInfo--> number :" + number);
 
-            Uri url = mUris.getSDKCallUriInfo(number);
+            Uri url = mUris.getSDKCallUriInfo(number, "");
             HttpGet request = new HttpGet(url);
             HttpConnector.postExecute(request, handleCallUrlInfo);
         }

@@ -18,7 +18,7 @@ using SnlDataReportSDK;
 
 namespace VellaLix.Service
 {
-	public interface IGalvelioService
+	public interface INemoService
 	{
 
         string getSigVersion();
@@ -744,16 +744,16 @@ namespace VellaLix.Service
 		void restGetDefaultSite(string callUrl);
 
 		//**@brief Galvelio Room 登录
-		void restGalvelioRoomlogin(string sn, string model, LoginEPResponse lastLoginResp);
+		void restNemoRoomlogin(string sn, string model, LoginEPResponse lastLoginResp);
 
 		//Galvelio Room Touch登录，用Matrix序列号代替Nemo Room MachineCode
-		void restGalvelioRoomTouchlogin(string machineCode, string model, LoginEPResponse lastLoginResp);
+		void restNemoRoomTouchlogin(string machineCode, string model, LoginEPResponse lastLoginResp);
 
         // GalvelioTouchLicense的激活
-        void restGalvelioRoomTouchLicenseActive(string machineCode, string activationCode);
+        void restNemoRoomTouchLicenseActive(string machineCode, string activationCode);
 
         //**@brief Galvelio Room 登出
-		void restGalvelioRoomlogout(string sn);
+		void restNemoRoomlogout(string sn);
         //**@brief 登出
         void restLogout(string user);
 
@@ -973,7 +973,7 @@ namespace VellaLix.Service
         void restSetDeviceConfig(string configJson);
 
         //获取iGalvelio-room 在线体验地址
-        string restGetGalvelioRoomLiveUrl();
+        string restGetNemoRoomLiveUrl();
 
         //获取盒子地址
         string restGetSitPathUrl();
@@ -984,7 +984,7 @@ namespace VellaLix.Service
         void restGetPortExpire();
 
         //恢复出厂
-        void restGalvelioRoomReset();
+        void restNemoRoomReset();
 
         /// <summary>
         /// 获取分享号信息
@@ -1089,12 +1089,12 @@ namespace VellaLix.Service
         /// <summary>
         /// 获取NemoRoom配置信息
         /// </summary>
-        DBGalvelioRoomConfig dbGetGalvelioRoomConfig();
+        DBNemoRoomConfig dbGetNemoRoomConfig();
 
         /// <summary>
         /// 更新NemoRoom配置信息
         /// </summary>
-        void dbUpdateGalvelioRoomConfig(DBGalvelioRoomConfig config, bool waitDone = false);
+        void dbUpdateNemoRoomConfig(DBNemoRoomConfig config, bool waitDone = false);
 
 
         /*  -------------camera_preset 摄像头预置位数据库--------------*/

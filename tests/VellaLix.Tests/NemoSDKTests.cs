@@ -1,0 +1,182 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using CloudStandIn;
+using NemoSDK;
+using VellaLix.Service;
+using WinXYSDK;
+using Xunit;
+
+namespace VellaLix.Tests
+{
+    /// <summary>
+    /// The NemoSDK facade as VideoMeeting uses it: created over a fresh folder, started against the cloud
+    /// stand-in (in-process) with the SDK stand-in underneath, and answered through INemoSDKCallback.
+    /// </summary>
+    [Collection("NemoService")] // one service a process: NemoServiceFactory and the media host are single
+    public class NemoSDKTests : IDisposable
+    {
+        const string EXT_ID = "EXT-CLINIC";
+        static readonly TimeSpan TIMEOUT = TimeSpan.FromSeconds(15);
+
+        readonly string mFolder = Path.Combine(Path.GetTempPath(), "nemosdk-" + Guid.NewGuid().ToString("N"));
+        readonly CloudServer mCloud = new CloudServer(CloudServer.FreePort());
+        readonly Recorder mEvents = new Recorder();
+        readonly INemoSDK mSDK;
+
+        public NemoSDKTests()
+        {
+            Directory.CreateDirectory(mFolder);
+            mCloud.Start();
+            mSDK = NemoSDKFactory.Create(mEvents, mFolder);
+            mSDK.Start("", -1, "", -1, mCloud.HttpAddress);
+        }
+
+        public void Dispose()
+        {
+            mSDK.Shutdown();
+            mCloud.Stop();
+            try { Directory.Delete(mFolder, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+        }
+
+        /// <summary>Every callback, in arrival order, as (name, arguments).</summary>
+        class Recorder : INemoSDKCallback
+        {
+            readonly BlockingCollection<Tuple<string, object[]>> mQueue = new BlockingCollection<Tuple<string, object[]>>();
+
+            /// <summary>The arguments of the next callback of that name; the others in between are dropped.</summary>
+            public object[] Next(string name)
+            {
+                Tuple<string, object[]> e;
+                do
+                {
+                    Assert.True(mQueue.TryTake(out e, TIMEOUT), "no " + name);
+                }
+                while (e.Item1 != name);
+                return e.Item2;
+            }
+
+            void Add(string name, params object[] args) { mQueue.Add(Tuple.Create(name, args)); }
+
+            public void OnSDKError(SDKError error) { Add("OnSDKError", error); }
+            public void OnLoginState(SDKLoginState state, SDKError error, SDKLoginInfo info) { Add("OnLoginState", state, error, info); }
+            public void OnCallState(SDKCallStateInfo info) { Add("OnCallState", info); }
+            public void OnAddCalleeSate(SDKAddCalleeSate state) { Add("OnAddCalleeSate", state); }
+            public void OnVideoStreams(SDKVideoStreamInfo[] streams, int participantNumber) { Add("OnVideoStreams", streams, participantNumber); }
+            public void OnDeviceEvent(SDKDeviceEventParam evtParam) { Add("OnDeviceEvent", evtParam); }
+            public void OnIncomingCall(SDKIncomingCallInfo callInfo) { Add("OnIncomingCall", callInfo); }
+            public void OnContentState(SDKContentState state) { Add("OnContentState", state); }
+            public void OnRosterInfo(SDKRosterInfo info) { Add("OnRosterInfo", info); }
+            public void OnNetworkIndicatorLevel(int lvl) { Add("OnNetworkIndicatorLevel", lvl); }
+            public void OnLogUploadResult(int errorCode, bool result) { Add("OnLogUploadResult", errorCode, result); }
+            public void OnLogUploadProgress(int progress) { Add("OnLogUploadProgress", progress); }
+            public void OnHoldMedia(int callIndex, bool onHold) { Add("OnHoldMedia", callIndex, onHold); }
+        }
+
+        void LogIn()
+        {
+            mSDK.Login("u1001", "Dr Wang", EXT_ID);
+            Assert.Equal(SDKLoginState.LOGIN_SUCCESS, mEvents.Next("OnLoginState")[0]);
+        }
+
+        SDKCallStateInfo NextCallState()
+        {
+            return (SDKCallStateInfo)mEvents.Next("OnCallState")[0];
+        }
+
+        [Fact]
+        public void LoginRegistersTheUserAndLogoutEndsIt()
+        {
+            mSDK.Login("u1001", "Dr Wang", EXT_ID);
+            object[] login = mEvents.Next("OnLoginState");
+            Assert.Equal(SDKLoginState.LOGIN_SUCCESS, login[0]);
+            Assert.Null(login[1]);
+            SDKLoginInfo info = (SDKLoginInfo)login[2];
+            Assert.Equal("u1001", info.userId);
+            Assert.Equal("Dr Wang", info.displayName);
+            Assert.Contains(mCloud.State.Accounts, a => a.ExtId == EXT_ID && a.ExternalUserId == "u1001");
+
+            mSDK.Logout();
+            object[] logout = mEvents.Next("OnLoginState");
+            Assert.Equal(SDKLoginState.LOGGED_OUT, logout[0]);
+            Assert.Null(logout[1]);
+        }
+
+        [Fact]
+        public void LoginWhereNoCloudAnswersFails()
+        {
+            mSDK.Start("", -1, "", -1, "http://127.0.0.1:" + CloudServer.FreePort());
+            mSDK.Login("u1001", "Dr Wang", EXT_ID);
+            object[] login = mEvents.Next("OnLoginState");
+            Assert.Equal(SDKLoginState.LOGIN_FAILED, login[0]);
+            Assert.NotNull(login[1]);
+            Assert.Null(login[2]);
+        }
+
+        [Fact]
+        public void DevicesAreListedAndTheChosenCameraIsUsed()
+        {
+            foreach (SDKMediaDevType type in Enum.GetValues(typeof(SDKMediaDevType)))
+            {
+                SDKMediaDevInfo[] devs = mSDK.GetDevList(type);
+                Assert.NotEmpty(devs);
+                Assert.All(devs, d => Assert.False(string.IsNullOrEmpty(d.devName) || string.IsNullOrEmpty(d.devId)));
+            }
+
+            // what the camera captures at most follows the camera chosen
+            SDKMediaDevInfo[] cameras = mSDK.GetDevList(SDKMediaDevType.SDKAV_SOURCE_VIDEO);
+            INemoService service = NemoServiceFactory.getNemoService();
+            mSDK.ChooseDev(SDKMediaDevType.SDKAV_SOURCE_VIDEO, SDKCameraOrdinal.SDKCameraUp, cameras[1].devId);
+            VideoCaptureCapabilityManaged second = service.GetMaxCameraCapability(VideoCaptureOrdinalManaged.VIDEOCAPTURE_ORDINAL_WEBCAMERA);
+            mSDK.ChooseDev(SDKMediaDevType.SDKAV_SOURCE_VIDEO, SDKCameraOrdinal.SDKCameraUp, cameras[0].devId);
+            VideoCaptureCapabilityManaged first = service.GetMaxCameraCapability(VideoCaptureOrdinalManaged.VIDEOCAPTURE_ORDINAL_WEBCAMERA);
+            Assert.NotEqual(first.width * first.height, second.width * second.height);
+        }
+
+        [Fact]
+        public void JoinAndHangUpGoThroughTheCallStatesInOrder()
+        {
+            LogIn();
+            mSDK.JoinMeeting("9001", "Dr Wang", "");
+            SDKCallStateInfo connecting = NextCallState();
+            Assert.Equal(SDKCallState.CALL_CONNECTING, connecting.state);
+            Assert.Equal("9001", connecting.meetingNumber);
+            Assert.Equal(SDKCallState.CALL_CONNECTED, NextCallState().state);
+
+            mSDK.Hangup();
+            Assert.Equal(SDKCallState.CALL_DISCONNECTING, NextCallState().state);
+            SDKCallStateInfo ended = NextCallState();
+            Assert.Equal(SDKCallState.CALL_DIS_CONNECTED, ended.state);
+            Assert.Equal(connecting.callIndex, ended.callIndex);
+        }
+
+        [Fact]
+        public void CreatedConferenceIsJoined()
+        {
+            LogIn();
+            mSDK.CreateConference("Consultation", "Dr Wang");
+            Assert.Equal(SDKCallState.CALL_CONNECTING, NextCallState().state);
+            SDKCallStateInfo connected = NextCallState();
+            Assert.Equal(SDKCallState.CALL_CONNECTED, connected.state);
+            CloudMeeting meeting = mCloud.State.Meetings.Single(m => m.DisplayName == "Consultation");
+            Assert.Equal(meeting.Number, connected.meetingNumber);
+        }
+
+        [Fact]
+        public void ShareStartsAndStopsInACallOnly()
+        {
+            mSDK.StartShare();
+            Assert.NotNull(mEvents.Next("OnSDKError")[0]);
+
+            LogIn();
+            mSDK.JoinMeeting("9001", "Dr Wang", "");
+            NextCallState();
+            Assert.Equal(SDKCallState.CALL_CONNECTED, NextCallState().state);
+            mSDK.StartShare();
+            Assert.Equal(SDKContentState.CONTENT_STARTED, mEvents.Next("OnContentState")[0]);
+            mSDK.StopShare();
+            Assert.Equal(SDKContentState.CONTENT_IDLE, mEvents.Next("OnContentState")[0]);
+        }
+    }
+}
