@@ -98,7 +98,9 @@ namespace CloudStandIn
                 return json(loginAnswer(guest, name));
             });
             route("PUT", P + "sdk/autoRegisterAndLogin", false, r =>
-                json(loginAnswer(sdkAccount(r.Q("extId"), r.Q("externalUserId"), r.Q("displayName"), true), null)));
+                State.SdkExtIds.Count > 0 && !State.SdkExtIds.Contains(r.Q("extId") ?? "")
+                    ? error(403, 2001, "unknown app")
+                    : json(loginAnswer(sdkAccount(r.Q("extId"), r.Q("externalUserId"), r.Q("displayName"), true), null)));
             route("PUT", "/api/rest/v1/en/sdk/edu/login", false, r =>
             {
                 JObject body = r.Json();

@@ -18,6 +18,8 @@ namespace CloudStandIn
         public List<CloudMeeting> Meetings { get; set; } = new List<CloudMeeting>();
         public List<CloudContact> Contacts { get; set; } = new List<CloudContact>();
         public List<CloudDepartment> Departments { get; set; } = new List<CloudDepartment>();
+        // the apps (extId) whose SDK users may auto-register and log in; empty: any app
+        public List<string> SdkExtIds { get; set; } = new List<string>();
         // version of the enterprise contacts; a client holding an older one gets the contacts again
         public int ContactsVersion { get; set; } = 1;
         // latest software version offered by the version check; empty: no update (204)

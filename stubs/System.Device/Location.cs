@@ -9,6 +9,31 @@ namespace System.Device.Location
         public double Latitude { get; private set; } = double.NaN;
         public double Longitude { get; private set; } = double.NaN;
         public bool IsUnknown { get { return double.IsNaN(Latitude) || double.IsNaN(Longitude); } }
+
+        // The compiled client compares coordinates with these operators.
+        public static bool operator ==(GeoCoordinate left, GeoCoordinate right)
+        {
+            if (ReferenceEquals(left, null) || ReferenceEquals(right, null))
+            {
+                return ReferenceEquals(left, right);
+            }
+            return left.Latitude.Equals(right.Latitude) && left.Longitude.Equals(right.Longitude);
+        }
+
+        public static bool operator !=(GeoCoordinate left, GeoCoordinate right)
+        {
+            return !(left == right);
+        }
+
+        public override bool Equals(object obj)
+        {
+            return this == obj as GeoCoordinate;
+        }
+
+        public override int GetHashCode()
+        {
+            return Latitude.GetHashCode() ^ Longitude.GetHashCode();
+        }
     }
 
     public class GeoPosition<T>

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using CloudStandIn;
 using NemoSDK;
+using VellaLix.Module.RestAPI;
 using VellaLix.Service;
 using WinXYSDK;
 using Xunit;
@@ -112,6 +113,18 @@ namespace VellaLix.Tests
             Assert.Equal(SDKLoginState.LOGIN_FAILED, login[0]);
             Assert.NotNull(login[1]);
             Assert.Null(login[2]);
+        }
+
+        [Fact]
+        public void LoginOfAnUnknownAppIsRefused()
+        {
+            mCloud.State.SdkExtIds.Add(EXT_ID);
+            mSDK.Login("u1001", "Dr Wang", "EXT-UNKNOWN");
+            object[] login = mEvents.Next("OnLoginState");
+            Assert.Equal(SDKLoginState.LOGIN_FAILED, login[0]);
+            Assert.Equal((int)RestAPIResults.E_403_2001_InvalidAccountPsw, ((SDKError)login[1]).code);
+            Assert.Null(login[2]);
+            Assert.DoesNotContain(mCloud.State.Accounts, a => a.ExtId == "EXT-UNKNOWN");
         }
 
         [Fact]
