@@ -187,8 +187,8 @@ namespace WinXYSDK
         public string data;
     }
 
-    /// <summary>url: the board's socket path on the access server, /annotation/{remote uri} (/whiteboard/… for the
-    /// whiteboard), which the drawing manager puts after the access server's address.</summary>
+    /// <summary>url: the board's socket path on the access server, /annotation?room={remote uri} (/whiteboard?room=… for
+    /// the whiteboard), which the drawing manager puts after the access server's address.</summary>
     public class AnnotationStateInfoManaged
     {
         public int callIndex;

@@ -703,11 +703,11 @@ namespace WinXYSDK
         #endregion
 
         #region content, whiteboard, annotation
-        /// <summary>The drawing board's socket path on the access server: /whiteboard/{remote uri} or /annotation/{remote uri},
-        /// the same for every party of the meeting.</summary>
+        /// <summary>The drawing board's socket path on the access server: /whiteboard?room={remote uri} or
+        /// /annotation?room={remote uri}, the same for every party of the meeting.</summary>
         private static string BoardPath(string kind, Call call)
         {
-            return "/" + kind + "/" + Uri.EscapeDataString(call.remoteUri ?? "");
+            return "/" + kind + "?room=" + Uri.EscapeDataString(call.remoteUri ?? "");
         }
 
         public void dualStreamStart(int callIndex, DualStreamModeManaged mode, DualStreamTypeManaged type, bool bEnableAnnotation)

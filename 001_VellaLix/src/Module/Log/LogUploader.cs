@@ -213,6 +213,8 @@ namespace VellaLix.Module.Log
                 if (!IsLogServerValid)
                 {
                     log.Error("Log server is empty, log can't be uploaded");
+                    if (!uploadFromNconsole)
+                        mCallbacks.onLogUploadResult(mCurLogType, false, -1);
                     return;
                 }
 

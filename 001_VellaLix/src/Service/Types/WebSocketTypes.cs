@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace VellaLix.Service.Types
 {
     // The data the web-socket managers (AccessMgr, WhiteboardMgr, AnnotationMgr) hand to their
@@ -70,13 +72,24 @@ namespace VellaLix.Service.Types
     {
     }
 
-    /// <summary>A line drawn on the whiteboard or annotation, as the drawing server echoes it.</summary>
+    /// <summary>
+    /// A line drawn on the whiteboard or annotation, as the drawing server echoes it (DrawingBoardMgr's DRAW_LINE):
+    /// the first part of a line (isStart) carries its color and width; points are x0,y0,x1,y1,…; cid names the command.
+    /// </summary>
     public class DrawLineResponseData
     {
+        public string lineId;
+        public string color;
+        public int width;
+        public List<double> points;
+        public bool isStart;
+        public bool isComplete;
+        public string cid;
     }
 
-    /// <summary>The drawing server's notice that a command was received.</summary>
+    /// <summary>The drawing server's notice that a command (cid) was received.</summary>
     public class NotifyRecvedCommandMetaData
     {
+        public string cid;
     }
 }
