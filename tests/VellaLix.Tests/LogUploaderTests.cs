@@ -39,10 +39,9 @@ namespace VellaLix.Tests
             Directory.CreateDirectory(mLogFolder);
             CloudState state = new CloudState();
             state.Accounts.Add(new CloudAccount { Id = 101, Account = "alice", Password = "secret", DisplayName = "Alice" });
-            mCloud = new CloudServer(CloudServer.FreePort(), state);
-            mCloud.Start();
+            mCloud = LocalCloud.Start(state);
             mRestAPI = new RestAPI(mEvents.Object, new FakeDatabase(), WinDeviceType.PC_CLIENT);
-            mRestAPI.setServerAddress(new DBAddressInfo { mServerAddress = "http://127.0.0.1", mHttpPort = mCloud.Port, mDisplayAddress = "127.0.0.1" });
+            mRestAPI.setServerAddress(mCloud.Address());
             mUploader = new LogUploader(mRestAPI, mEvents.Object, mAppData, WinDeviceType.PC_CLIENT);
         }
 
@@ -61,15 +60,9 @@ namespace VellaLix.Tests
             mUploader.updateLogServer(mRestAPI.getLogServer());
         }
 
-        object[][] Calls(string callback)
-        {
-            return mEvents.Invocations.ToArray().Where(i => i.Method.Name == callback).Select(i => i.Arguments.ToArray()).ToArray();
-        }
-
         object[] Wait(string callback)
         {
-            Assert.True(SpinWait.SpinUntil(() => Calls(callback).Length > 0, WAIT), "no " + callback);
-            return Calls(callback)[0];
+            return mEvents.WaitFor(callback, WAIT);
         }
 
         static Dictionary<string, byte[]> WriteFiles(string folder, params string[] names)
@@ -153,7 +146,7 @@ namespace VellaLix.Tests
 
             Assert.Equal(new object[] { LogType.LOG_TYPE_AE_DIAGNOSIS, true, 200 }, Wait("onLogUploadResult"));
             Assert.True(SpinWait.SpinUntil(() => !Directory.Exists(aeFolder), WAIT), "data folder kept");
-            int[] progress = Calls("onLogUploadProgress").Select(a => (int)a[1]).ToArray();
+            int[] progress = mEvents.Calls("onLogUploadProgress").Select(a => (int)a[1]).ToArray();
             Assert.Equal(100, progress.Last());
             Assert.Equal(progress.OrderBy(p => p), progress);
             DebugLogChunk[] chunks = mCloud.DebugLogChunks;

@@ -22,14 +22,14 @@ namespace VellaLix.Tests
         static readonly TimeSpan TIMEOUT = TimeSpan.FromSeconds(15);
 
         readonly string mFolder = Path.Combine(Path.GetTempPath(), "nemosdk-" + Guid.NewGuid().ToString("N"));
-        readonly CloudServer mCloud = new CloudServer(CloudServer.FreePort());
+        readonly CloudServer mCloud;
         readonly Recorder mEvents = new Recorder();
         readonly INemoSDK mSDK;
 
         public NemoSDKTests()
         {
             Directory.CreateDirectory(mFolder);
-            mCloud.Start();
+            mCloud = LocalCloud.Start();
             mSDK = NemoSDKFactory.Create(mEvents, mFolder);
             mSDK.Start("", -1, "", -1, mCloud.HttpAddress);
         }

@@ -55,23 +55,15 @@ namespace VellaLix.Tests
             return mService;
         }
 
-        /// <summary>The arguments of each call of the observer's member so far, in order.</summary>
-        List<object[]> Events(string member)
-        {
-            return mObserver.Invocations.ToArray().Where(i => i.Method.Name == member).Select(i => i.Arguments.ToArray()).ToList();
-        }
-
         /// <summary>Waits for a call of the observer's member whose arguments match; returns them.</summary>
         object[] WaitFor(string member, Func<object[], bool> match = null)
         {
-            object[] found = null;
-            Assert.True(SpinWait.SpinUntil(() => (found = Events(member).FirstOrDefault(a => match == null || match(a))) != null, TIMEOUT), "no " + member);
-            return found;
+            return mObserver.WaitFor(member, TIMEOUT, match: match);
         }
 
         List<CallStateChangedInfoManaged> CallStates(int callIndex)
         {
-            return Events(nameof(INemoServiceObserver.onCallStateUpdated)).Select(a => (CallStateChangedInfoManaged)a[0])
+            return mObserver.Calls(nameof(INemoServiceObserver.onCallStateUpdated)).Select(a => (CallStateChangedInfoManaged)a[0])
                 .Where(s => s.callIndex == callIndex).ToList();
         }
 
@@ -109,10 +101,9 @@ namespace VellaLix.Tests
         /// <summary>Starts the cloud stand-in, points the service at it and logs an SDK user in; the login answer.</summary>
         LoginResponse LogIn()
         {
-            mCloud = new CloudServer(CloudServer.FreePort());
-            mCloud.Start();
+            mCloud = LocalCloud.Start();
             Start();
-            mService.setServerAddress(new DBAddressInfo { mServerAddress = "http://127.0.0.1", mDisplayAddress = "127.0.0.1", mHttpPort = mCloud.Port });
+            mService.setServerAddress(mCloud.Address());
             mService.restSDKAutoRegisterAndLogin(EXT_ID, "u1001", "Dr Wang");
             object[] login = WaitFor(nameof(INemoServiceObserver.onRestLoginResult));
             Assert.Equal(RestAPIResults.NoError, login[1]);
@@ -223,7 +214,7 @@ namespace VellaLix.Tests
 
             WaitFor(nameof(INemoServiceObserver.onConfereeStateChanged), a => ((ConfereeStateInfoManaged)a[0]).state == "CANCELED");
             Assert.Equal(new[] { "3001@DESK CALLING", "3002@DESK CALLING", "3002@DESK CANCELED" },
-                Events(nameof(INemoServiceObserver.onConfereeStateChanged)).Select(a => (ConfereeStateInfoManaged)a[0])
+                mObserver.Calls(nameof(INemoServiceObserver.onConfereeStateChanged)).Select(a => (ConfereeStateInfoManaged)a[0])
                     .Select(c => c.uri + " " + c.state));
         }
 
@@ -307,9 +298,9 @@ namespace VellaLix.Tests
 
             WaitFor(nameof(INemoServiceObserver.onRecordingStateChanged), a => ((RecordStateChangedManaged)a[0]).state == "STOPPED");
             Assert.Equal(new[] { "RECORDING", "PAUSED", "RECORDING", "STOPPED" },
-                Events(nameof(INemoServiceObserver.onRecordingStateChanged)).Select(a => ((RecordStateChangedManaged)a[0]).state));
-            Assert.All(Events(nameof(INemoServiceObserver.onOperateRecordAck)), a => Assert.Equal("OK", (string)JObject.Parse((string)a[0])["result"]));
-            Assert.Equal(2, Events(nameof(INemoServiceObserver.onOperateRecordAck)).Count);
+                mObserver.Calls(nameof(INemoServiceObserver.onRecordingStateChanged)).Select(a => ((RecordStateChangedManaged)a[0]).state));
+            Assert.All(mObserver.Calls(nameof(INemoServiceObserver.onOperateRecordAck)), a => Assert.Equal("OK", (string)JObject.Parse((string)a[0])["result"]));
+            Assert.Equal(2, mObserver.Calls(nameof(INemoServiceObserver.onOperateRecordAck)).Length);
         }
         #endregion
 
@@ -322,8 +313,8 @@ namespace VellaLix.Tests
             PlaceCall("9001", "3001@DESK");
 
             mService.requestLayoutInfo();
-            Assert.True(SpinWait.SpinUntil(() => Events(nameof(INemoServiceObserver.onVideoStreamChanged)).Count == 2, TIMEOUT), "no layout");
-            LayoutChangedInfoManaged layout = (LayoutChangedInfoManaged)Events(nameof(INemoServiceObserver.onVideoStreamChanged))[1][0];
+            Assert.True(SpinWait.SpinUntil(() => mObserver.Calls(nameof(INemoServiceObserver.onVideoStreamChanged)).Length == 2, TIMEOUT), "no layout");
+            LayoutChangedInfoManaged layout = (LayoutChangedInfoManaged)mObserver.Calls(nameof(INemoServiceObserver.onVideoStreamChanged))[1][0];
             Assert.Equal(2, layout.layoutInfos.Length);
 
             mService.requestRoster(0, 10);

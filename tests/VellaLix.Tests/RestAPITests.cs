@@ -42,8 +42,7 @@ namespace VellaLix.Tests
             state.Meetings.Add(new CloudMeeting { Number = "9002", DisplayName = "Alice's room", Owner = "alice" });
             state.Departments.Add(new CloudDepartment { Id = "d1", Name = "Sales" });
             state.Contacts.Add(new CloudContact { Id = "c1", Name = "Carol", DepartmentId = "d1", CallUri = "103@DESK" });
-            mCloud = new CloudServer(CloudServer.FreePort(), state);
-            mCloud.Start();
+            mCloud = LocalCloud.Start(state);
         }
 
         public void Dispose()
@@ -54,7 +53,7 @@ namespace VellaLix.Tests
         RestAPI Client(WinDeviceType type = WinDeviceType.PC_CLIENT)
         {
             RestAPI api = new RestAPI(mEvents.Object, new FakeDatabase(), type);
-            api.setServerAddress(new DBAddressInfo { mServerAddress = "http://127.0.0.1", mHttpPort = mCloud.Port, mDisplayAddress = "127.0.0.1" });
+            api.setServerAddress(mCloud.Address());
             return api;
         }
 
@@ -67,28 +66,16 @@ namespace VellaLix.Tests
             return api;
         }
 
-        object[][] Calls(string callback)
-        {
-            return mEvents.Invocations.ToArray().Where(i => i.Method.Name == callback).Select(i => i.Arguments.ToArray()).ToArray();
-        }
-
         /// <summary>The arguments of the count-th call of the callback, waited for a few seconds.</summary>
         object[] Wait(string callback, int count = 1)
         {
-            DateTime end = DateTime.UtcNow + WAIT;
-            object[][] calls;
-            while ((calls = Calls(callback)).Length < count)
-            {
-                Assert.True(DateTime.UtcNow < end, "no " + callback);
-                Thread.Sleep(10);
-            }
-            return calls[count - 1];
+            return mEvents.WaitFor(callback, WAIT, count);
         }
 
         /// <summary>Makes the request and returns the arguments of the callback call it brings.</summary>
         object[] Await(string callback, Action request)
         {
-            int before = Calls(callback).Length;
+            int before = mEvents.Calls(callback).Length;
             request();
             return Wait(callback, before + 1);
         }

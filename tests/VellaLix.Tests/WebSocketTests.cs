@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Text;
-using System.Threading;
 using System.Windows;
 using CloudStandIn;
 using Moq;
@@ -27,7 +25,7 @@ namespace VellaLix.Tests
         static readonly TimeSpan TIMEOUT = TimeSpan.FromSeconds(15);
 
         readonly string mFolder = Path.Combine(Path.GetTempPath(), "websocket-" + Guid.NewGuid().ToString("N"));
-        readonly CloudServer mCloud = new CloudServer(CloudServer.FreePort());
+        readonly CloudServer mCloud;
         readonly Mock<INemoServiceObserver> mObserver = new Mock<INemoServiceObserver>();
         readonly Dictionary<string, int> mTaken = new Dictionary<string, int>();
         readonly INemoService mService;
@@ -35,9 +33,9 @@ namespace VellaLix.Tests
         public WebSocketTests()
         {
             Directory.CreateDirectory(mFolder);
-            mCloud.Start();
+            mCloud = LocalCloud.Start();
             mService = NemoServiceFactory.createNemoService(mObserver.Object, mFolder, false, WinDeviceType.APPSDK);
-            mService.setServerAddress(new DBAddressInfo { mServerAddress = "http://127.0.0.1", mHttpPort = mCloud.Port, mDisplayAddress = "127.0.0.1" });
+            mService.setServerAddress(mCloud.Address());
         }
 
         public void Dispose()
@@ -52,25 +50,14 @@ namespace VellaLix.Tests
         {
             int taken;
             mTaken.TryGetValue(name, out taken);
-            object[] args = null;
-            Eventually(() =>
-            {
-                var calls = mObserver.Invocations.Where(i => i.Method.Name == name).ToList();
-                args = calls.Count > taken ? calls[taken].Arguments.ToArray() : null;
-                return args != null;
-            }, name);
+            object[] args = mObserver.WaitFor(name, TIMEOUT, taken + 1);
             mTaken[name] = taken + 1;
             return args;
         }
 
         static void Eventually(Func<bool> condition, string what)
         {
-            DateTime end = DateTime.UtcNow + TIMEOUT;
-            while (!condition())
-            {
-                Assert.True(DateTime.UtcNow < end, "no " + what);
-                Thread.Sleep(20);
-            }
+            Recorded.Eventually(condition, TIMEOUT, "no " + what);
         }
 
         /// <summary>Logs in and waits for the server config (which names the access server); returns the login's key.</summary>
