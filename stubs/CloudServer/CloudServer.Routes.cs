@@ -370,7 +370,11 @@ namespace CloudStandIn
                 return json(new JObject
                 {
                     ["vs"] = State.ContactsVersion, ["changed"] = changed,
-                    ["contacts"] = changed ? new JArray(State.Contacts.Select(member)) : new JArray()
+                    ["contacts"] = changed ? new JArray(State.Contacts.Select(c => new JObject
+                    {
+                        ["id"] = c.Id, ["uId"] = c.Id, ["number"] = c.Phone ?? "", ["name"] = c.Name,
+                        ["url"] = c.CallUri ?? "", ["deviceType"] = c.ClientType ?? ""
+                    })) : new JArray()
                 });
             });
             route("GET", P + "presence/query", false, r => json(new JObject

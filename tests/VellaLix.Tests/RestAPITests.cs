@@ -127,8 +127,12 @@ namespace VellaLix.Tests
 
             object[] info = Await("onRestCallUrlInfo", () => api.anonymousCallInfo("share9001"));
             Assert.Equal(CallInfoType.ANONYMOUS, info[0]);
-            Assert.NotNull(info[1]);
+            Assert.Equal("9001@CONFNO", ((CallUrlInfoResponse)info[1]).callUrl);
+            Assert.True(((CallUrlInfoResponse)info[1]).needPassword);
             Assert.Equal(NoError, info[2]);
+
+            ShareCodeVO code = (ShareCodeVO)Await("onRestShareCodeInfo", () => api.restGetShareCodeInfo("9001"))[0];
+            Assert.Equal("share9001", code.shareCode);
         }
 
         [Fact]
@@ -151,7 +155,7 @@ namespace VellaLix.Tests
             RestAPI api = Client();
             LoginQRInfo qr = (LoginQRInfo)Await("onRestLoginQRinfo", api.GetLoginQRInfo)[0];
             Assert.True(mCloud.ScanQrCode(qr.token, "alice"));
-            Assert.Equal(NoError, Await("onRestLoginQRCodeStatus", api.GetLoginQRcodeStatus)[1]);
+            Assert.Equal("scanned", ((LoginQRstatus)Await("onRestLoginQRCodeStatus", api.GetLoginQRcodeStatus)[0]).status);
             object[] login = Await("onRestLoginResult", api.QRlogin);
             Assert.Equal(NoError, login[1]);
             Assert.Equal(mAlice.Id, ((LoginResponse)login[0]).userProfile.id);
@@ -200,17 +204,18 @@ namespace VellaLix.Tests
         public void CallUrlInfoIsFoundForNumbersCallUrlsAndUsers()
         {
             RestAPI api = LoggedIn();
-            foreach (var ask in new Tuple<Action, CallInfoType>[]
+            foreach (var ask in new Tuple<Action, CallInfoType, string>[]
             {
-                Tuple.Create<Action, CallInfoType>(() => api.getCallUrlInfo("9001"), CallInfoType.NORMAL),
-                Tuple.Create<Action, CallInfoType>(() => api.getIncomingCallUrlInfo(mBob.Id + "@DESK", false), CallInfoType.INCOMING),
-                Tuple.Create<Action, CallInfoType>(() => api.getUserIdCallUrlInfo(mBob.Id.ToString()), CallInfoType.NORMAL),
-                Tuple.Create<Action, CallInfoType>(() => api.sdkGetCallUrlInfo("20001"), CallInfoType.NORMAL),
+                Tuple.Create<Action, CallInfoType, string>(() => api.getCallUrlInfo("9001"), CallInfoType.NORMAL, "9001@CONFNO Weekly"),
+                Tuple.Create<Action, CallInfoType, string>(() => api.getIncomingCallUrlInfo(mBob.Id + "@DESK", false), CallInfoType.INCOMING, "102@DESK Bob"),
+                Tuple.Create<Action, CallInfoType, string>(() => api.getUserIdCallUrlInfo(mBob.Id.ToString()), CallInfoType.NORMAL, "102@DESK Bob"),
+                Tuple.Create<Action, CallInfoType, string>(() => api.sdkGetCallUrlInfo("20001"), CallInfoType.NORMAL, "20001@BRUCE Room 1"),
             })
             {
                 object[] info = Await("onRestCallUrlInfo", ask.Item1);
                 Assert.Equal(ask.Item2, info[0]);
-                Assert.NotNull(info[1]);
+                CallUrlInfoResponse found = (CallUrlInfoResponse)info[1];
+                Assert.Equal(ask.Item3, found.callUrl + " " + found.displayName);
                 Assert.Equal(NoError, info[2]);
             }
 
@@ -225,7 +230,10 @@ namespace VellaLix.Tests
             RestAPI api = LoggedIn();
             object[] contacts = Await("onRestEnterpriseContactsResult", api.getEnterpriseContacts);
             Assert.Equal(NoError, contacts[1]);
-            Assert.NotNull(contacts[0]);
+            EntContResponse sent = (EntContResponse)contacts[0];
+            Assert.True(sent.changed);
+            Assert.Equal(1, sent.vs);
+            Assert.Equal("Carol 103@DESK", string.Join(";", sent.contacts.Select(c => c.name + " " + c.url)));
 
             HttpResponse zip = null;
             ManualResetEventSlim received = new ManualResetEventSlim();
@@ -249,8 +257,12 @@ namespace VellaLix.Tests
             object[] list = Await("onRestCloudMeetingListChanged", () => api.getCloudMeetingList());
             Assert.Equal(new[] { "9001", "9002" }, ((List<CloudMeetingRoom>)list[0]).Select(m => m.id));
             CloudMeetingRoom room = (CloudMeetingRoom)Await("onRestCloudMeetingConfigResult", () => api.getCloudMeetingConfig("9002"))[0];
-            Assert.Equal("9002", room.id);
+            Assert.Equal("9002 Alice's room", room.meetingNumber + " " + room.displayName);
+            room.displayName = "Alice's team";
+            room.password = "4321";
             Assert.Equal(NoError, Await("onRestModifyCloudMeetingResponse", () => api.modifyCloudMeeting(room))[0]);
+            room = (CloudMeetingRoom)Await("onRestCloudMeetingConfigResult", () => api.getCloudMeetingConfig("9002"))[0];
+            Assert.Equal("Alice's team 4321", room.displayName + " " + room.password);
 
             Assert.Equal(NoError, Await("onRestValidatePasswordResult", () => api.validateCalleePassword("9001", "1234"))[0]);
             Assert.Equal(E_401_InvalidConfPassword, Await("onRestValidatePasswordResult", () => api.validateCalleePassword("9001", "0000"))[0]);
@@ -264,7 +276,7 @@ namespace VellaLix.Tests
 
             object[] ended = Await("onRestEndMeeting", () => api.EndMeeting("m-9001", "101@DESK", "9001"));
             Assert.Equal(NoError, ended[1]);
-            Assert.NotNull(ended[0]);
+            Assert.True(((EndMeetingResponse)ended[0]).ended);
             Assert.True(mCloud.State.Meetings.Single(m => m.Number == "9001").Ended);
         }
 
@@ -315,33 +327,35 @@ namespace VellaLix.Tests
             Assert.Equal(new object[] { null, NoError }, Await("onRestUpgradeEvent", () => api.getLatestVersion("windows")));
             mCloud.State.LatestVersion = "3.9.1";
             object[] offer = Await("onRestUpgradeEvent", () => api.getLatestVersion("windows"));
-            Assert.NotNull(offer[0]);
+            Assert.Equal("3.9.1", ((VersionResponse)offer[0]).version);
+            Assert.EndsWith("/3.9.1", ((VersionResponse)offer[0]).url);
             Assert.Equal(NoError, offer[1]);
         }
 
         [Fact]
         public void EducationAiAndVoteAnswersArePassedOn()
         {
-            mCloud.State.PassThrough["/api/rest/v1/education/classes"] = new JArray(new JObject(), new JObject());
+            mCloud.State.PassThrough["/api/rest/v1/education/classes"] = new JArray(new JObject { ["name"] = "Maths" }, new JObject { ["name"] = "Art" });
             mCloud.State.PassThrough["/api/rest/v1/education/uri/role"] = new JObject { ["role"] = "teacher" };
             RestAPI api = LoggedIn();
             string key = api.loginData.securityKey;
             object[] classes = Await("onRestGetEduClassesResult", () => api.GetEduClasses(mAlice.Id, key, DateTime.Today, "101@DESK"));
-            Assert.Equal(2, ((List<ClassItem>)classes[0]).Count);
+            Assert.Equal(new[] { "Maths", "Art" }, ((List<ClassItem>)classes[0]).Select(c => (string)c.mFields["name"]));
             Assert.Equal(NoError, classes[1]);
             object[] role = Await("onRestGetEduRoleResult", () => api.GetEduRole(key, "class-1", "101@DESK"));
-            Assert.NotNull(role[0]);
+            Assert.Equal("teacher", (string)((EduRoleResponse)role[0]).mFields["role"]);
             Assert.Equal(NoError, role[1]);
 
             object[] ai = Await("onRestAiUserInfo", () => api.getAiUserInfo((int)mBob.Id));
-            Assert.NotNull(ai[0]);
+            Assert.Equal("Bob", ((AiUserInfoResponse)ai[0]).displayName);
             Assert.Equal(NoError, ai[1]);
             AiUserProfileResponse profile = (AiUserProfileResponse)Await("onRestAiUserProfile", () => api.GetAIUserProfile((int)mBob.Id, "img-1"))[0];
+            Assert.Equal("Bob", profile.displayName);
             Assert.Equal((int)mBob.Id, profile.userId);
             Assert.Equal("img-1", profile.imageId);
 
             object[] vote = Await("onRestVoteShortUrlResponse", () => api.getVoteShortUrl("http://127.0.0.1/vote/1"));
-            Assert.NotNull(vote[0]);
+            Assert.StartsWith(mCloud.HttpAddress, ((VoteShortUrlResponse)vote[0]).shortUrl);
             Assert.Equal(NoError, vote[1]);
         }
 

@@ -119,20 +119,21 @@ namespace VellaLix.Tests
         public void VersionInfoIsRegistered()
         {
             string key = ConnectAccessServer();
-            mService.reportVersionInfo(new RegisterVersionInfo());
+            mService.reportVersionInfo(new RegisterVersionInfo { softVersion = "3.1.0", model = "PC" });
             Eventually(() => mCloud.Sockets.Registration(key) != null, "registration");
+            Assert.Equal("3.1.0", (string)JObject.Parse(mCloud.Sockets.Registration(key))["softVersion"]);
         }
 
         [Fact]
         public void PushedNotificationsReachTheirCallbacks()
         {
             string key = ConnectAccessServer();
-            mCloud.Sockets.Push(key, "caption", new JObject());
+            mCloud.Sockets.Push(key, "caption", new JObject { ["text"] = "Hello" });
             mCloud.Sockets.Push(key, "reboot", JValue.CreateNull());
             mCloud.Sockets.Push(key, "inspection", new JObject { ["start"] = true, ["inspectionId"] = "insp-7" });
             mCloud.Sockets.Push(key, "expDateInfo", new JObject { ["expDate"] = "2031-01-31", ["effectiveDays"] = 30 });
 
-            Assert.IsType<CaptionNotify>(Next("onAccessServerCaptionNotify")[0]);
+            Assert.Equal("Hello", (string)((CaptionNotify)Next("onAccessServerCaptionNotify")[0]).mFields["text"]);
             Next("onAccessServerRebootNotify");
             Assert.Equal(new object[] { true, "insp-7" }, Next("onAccessServerInspection"));
             Assert.Equal(new object[] { "2031-01-31", 30 }, Next("onAccessServerExpDateInfoUpdate"));

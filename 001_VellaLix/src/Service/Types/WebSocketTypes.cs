@@ -1,10 +1,11 @@
 using System.Collections.Generic;
+using VellaLix.Module.RestAPI;
 
 namespace VellaLix.Service.Types
 {
     // The data the web-socket managers (AccessMgr, WhiteboardMgr, AnnotationMgr) hand to their
-    // callbacks (Module/WebSocket/I*Callbacks.cs). Each gets its members with the code that
-    // fills it from the server's messages; none is read by the library yet.
+    // callbacks (Module/WebSocket/I*Callbacks.cs). A push whose fields nothing in the client names
+    // keeps them all in CloudData.mFields.
 
     /// <summary>
     /// Connection state of a web socket (onAccessServer/Whiteboard/AnnotationServerConnChanged,
@@ -30,45 +31,49 @@ namespace VellaLix.Service.Types
     /// <summary>The version information sent when registering with the access server (INemoService.reportVersionInfo).</summary>
     public class RegisterVersionInfo
     {
+        public string softVersion;
+        public string hardVersion;
+        public string model;
+        public string packageName;
     }
 
-    public class ScheduleMeetingContent
+    public class ScheduleMeetingContent : CloudData
     {
     }
 
-    public class CaptionNotify
+    public class CaptionNotify : CloudData
     {
     }
 
-    public class InDRCNotify
+    public class InDRCNotify : CloudData
     {
     }
 
-    public class ConfMgmtVoteSignature
+    public class ConfMgmtVoteSignature : CloudData
     {
     }
 
-    public class ConfMgmtVoteSignatureUser
+    public class ConfMgmtVoteSignatureUser : CloudData
     {
     }
 
-    public class ConfMgmtAnswerPublish
+    public class ConfMgmtAnswerPublish : CloudData
     {
     }
 
-    public class LayoutList
+    public class LayoutList : CloudData
     {
     }
 
-    public class StateReportRequest
+    public class StateReportRequest : CloudData
     {
     }
 
-    public class TranslationSource
+    public class TranslationSource : CloudData
     {
     }
 
-    public class Translator
+    public class Translator : CloudData
     {
     }
 

@@ -277,12 +277,12 @@ namespace VellaLix.Module.RestAPI
     }
 
     /// <summary>The client's customised settings (getCustomConfig).</summary>
-    public class CustomConfigs
+    public class CustomConfigs : CloudData
     {
     }
 
     /// <summary>The device's UI customization (getUICustomization).</summary>
-    public class UICustomizationConfigs
+    public class UICustomizationConfigs : CloudData
     {
     }
 
@@ -299,7 +299,7 @@ namespace VellaLix.Module.RestAPI
     }
 
     /// <summary>The account's settings of several kinds (GetMultiConfig); userId is the account asked for.</summary>
-    public class MultiConfig
+    public class MultiConfig : CloudData
     {
         public string userId;
     }
@@ -324,23 +324,28 @@ namespace VellaLix.Module.RestAPI
     }
 
     /// <summary>The route options of the device (GetRouteOptions).</summary>
-    public class RouteOptionsResponse
+    public class RouteOptionsResponse : CloudData
     {
     }
 
     /// <summary>The network test server (GetNetToolServer).</summary>
     public class NetToolServerResponse
     {
+        public string netToolServer;
     }
 
     /// <summary>The default site for a call URL (GetDefaultSite).</summary>
-    public class AutonetTestServer
+    public class AutonetTestServer : CloudData
     {
     }
 
     /// <summary>The room's port expiry (getPortExpire).</summary>
     public class PortExpire
     {
+        public string sn;
+        public long leftTime;
+        public bool expired;
+        public bool paid;
     }
 
     /// <summary>The server time in ms since 1970 (checkWssTime).</summary>
@@ -352,5 +357,10 @@ namespace VellaLix.Module.RestAPI
     /// <summary>The latest version of the software (getLatestVersion).</summary>
     public class VersionResponse
     {
+        public string platform;
+        public string type;
+        public string version;
+        // where the version is downloaded
+        public string url;
     }
 }

@@ -245,5 +245,8 @@ namespace VellaLix.Module.RestAPI
     /// <summary>State of a shown login QR code (passed to onRestLoginQRCodeStatus).</summary>
     public class LoginQRstatus
     {
+        public string token;
+        // waiting until the phone app scans the code, then scanned
+        public string status;
     }
 }

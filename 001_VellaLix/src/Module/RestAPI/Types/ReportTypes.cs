@@ -69,7 +69,7 @@ namespace VellaLix.Module.RestAPI
     }
 
     /// <summary>A call of the call history sent to the server (SetCallHistory2Server).</summary>
-    public class CallHistory
+    public class CallHistory : CloudData
     {
     }
 }
