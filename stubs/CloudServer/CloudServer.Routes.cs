@@ -26,11 +26,9 @@ namespace CloudStandIn
         private readonly Dictionary<string, CloudAccount> mThirdCodes = new Dictionary<string, CloudAccount>();
         private readonly Dictionary<long, JObject> mDeviceConfigs = new Dictionary<long, JObject>();
         private readonly Dictionary<string, HashSet<string>> mHands = new Dictionary<string, HashSet<string>>();
-        private readonly Dictionary<string, string> mShortUrls = new Dictionary<string, string>();
 
         private sealed class QrTicket
         {
-            public string DeviceSn;
             public CloudAccount Account;
         }
 
@@ -143,7 +141,7 @@ namespace CloudStandIn
             route("GET", "/api/rest/v1/en/activity/qr/show", false, r =>
             {
                 string token = Guid.NewGuid().ToString("N");
-                mQrTickets[token] = new QrTicket { DeviceSn = r.Q("deviceSn") };
+                mQrTickets[token] = new QrTicket();
                 return json(new JObject { ["token"] = token, ["url"] = HttpAddress + "/qr/" + token });
             });
             route("GET", "/api/rest/v1/en/activity/qr/check", false, r =>
@@ -153,8 +151,6 @@ namespace CloudStandIn
                     return notFound("QR token");
                 return json(new JObject { ["token"] = r.Q("token"), ["status"] = ticket.Account == null ? "waiting" : "scanned" });
             });
-            route("PUT", "/api/rest/v1/en/activity/qr/scan", true, r =>
-                r.Session.Account != null && scan(r.Q("token") ?? "", r.Session.Account) ? ok() : notFound("QR token"));
             route("PUT", P + "iauth/qr/login", false, r =>
             {
                 CloudAccount account = takeScanned((string)r.Json()["token"]);
@@ -245,11 +241,6 @@ namespace CloudStandIn
             {
                 new JObject { ["type"] = "standin", ["authorizationUrl"] = HttpAddress + "/api/rest/v1/thirdAuth/standin/authorize" }
             }));
-            route("GET", "/api/rest/v1/thirdAuth/{type}/authorize", false, r =>
-            {
-                string code = authorizeThird(r.Q("account"), r.Q("password"));
-                return code == null ? error(403, 2001, "wrong account or password") : json(new JObject { ["code"] = code });
-            });
             // third-party login and the token login (LXlogin) of a login page: both answer {"data": login}
             route("POST", "/api/rest/v1/thirdAuth/{type}/login", false, r =>
             {
@@ -541,20 +532,10 @@ namespace CloudStandIn
                 record("signEnd", r);
                 return ok();
             });
-            route("POST", "/api/rest/v1/shorturl", false, r =>
-            {
-                string code = (mShortUrls.Count + 1).ToString();
-                mShortUrls[code] = (string)r.Json()["longUrl"];
-                return json(new JObject { ["shortUrl"] = HttpAddress + "/s/" + code });
-            });
-            route("GET", "/s/{code}", false, r =>
-            {
-                string url;
-                return mShortUrls.TryGetValue(r.Arg("code"), out url) ? new CloudResponse { Status = 302, Location = url } : notFound("short URL");
-            });
+            route("POST", "/api/rest/v1/shorturl", false, r => json(new JObject { ["shortUrl"] = HttpAddress + "/s/" + (++mNextId) }));
             route("*", "/api/rest/v1/education/*", false, r => stateOr(r, null));
 
-            // ---- reports and logs (kept; read back through the members or GET /stand-in/received)
+            // ---- reports and logs (kept; read back through the members)
             route("POST", P + "eventReport", false, r =>
             {
                 record("eventReport", r);
@@ -584,16 +565,6 @@ namespace CloudStandIn
             {
                 mDebugLogChunks.Add(new DebugLogChunk { Query = r.Query, Data = r.Body });
                 return ok();
-            });
-            route("GET", "/stand-in/received", false, r => json(JObject.FromObject(new
-            {
-                reports = mReports, standardLogs = mStandardLogs, debugLogChunks = mDebugLogChunks, verificationCodes = mCodes
-            })));
-            route("GET", "/stand-in/files/*", false, r =>
-            {
-                byte[] data;
-                return State.Files.TryGetValue(r.Arg("rest"), out data)
-                    ? new CloudResponse { Body = data, ContentType = "application/octet-stream" } : notFound("file");
             });
         }
 

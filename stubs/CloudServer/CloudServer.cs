@@ -225,7 +225,6 @@ namespace CloudStandIn
             public int Status = 200;
             public byte[] Body = new byte[0];
             public string ContentType = "application/json; charset=utf-8";
-            public string Location;
         }
 
         private static CloudResponse json(JToken body, int status = 200)
@@ -293,10 +292,6 @@ namespace CloudStandIn
                 HttpListenerResponse output = context.Response;
                 output.StatusCode = response.Status;
                 output.ContentType = response.ContentType;
-                if (response.Location != null)
-                {
-                    output.RedirectLocation = response.Location;
-                }
                 output.ContentLength64 = response.Body.Length;
                 output.OutputStream.Write(response.Body, 0, response.Body.Length);
                 output.Close();
@@ -413,7 +408,7 @@ namespace CloudStandIn
 
         private void record(string kind, CloudRequest request)
         {
-            mReports.Add(new ReceivedReport { Kind = kind, Path = request.Path, Query = request.Query, Body = request.Text });
+            mReports.Add(new ReceivedReport { Kind = kind, Body = request.Text });
         }
 
         // ---- multipart/form-data -------------------------------------------------------------------
@@ -451,7 +446,7 @@ namespace CloudStandIn
                 Match fileName = Regex.Match(headers, "filename=\"([^\"]*)\"");
                 if (fileName.Success)
                 {
-                    upload.Files.Add(new UploadedFile { Field = name, FileName = fileName.Groups[1].Value, Data = data });
+                    upload.Files.Add(new UploadedFile { Data = data });
                 }
                 else
                 {

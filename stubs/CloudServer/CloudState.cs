@@ -110,8 +110,6 @@ namespace CloudStandIn
     public class ReceivedReport
     {
         public string Kind { get; set; }
-        public string Path { get; set; }
-        public Dictionary<string, string> Query { get; set; }
         public string Body { get; set; }
     }
 
@@ -124,8 +122,6 @@ namespace CloudStandIn
 
     public class UploadedFile
     {
-        public string Field { get; set; }
-        public string FileName { get; set; }
         public byte[] Data { get; set; }
     }
 

@@ -1,5 +1,4 @@
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using NemoSDK;
@@ -62,10 +61,7 @@ namespace VellaLix.Tests
 
         private static VideoServer StartServer(out int port)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            port = CloudStandIn.CloudServer.FreePort();
             var server = new VideoServer();
             Assert.True(server.Setup(new ServerConfig { Ip = "127.0.0.1", Port = port, TextEncoding = "UTF-8" }));
             Assert.True(server.Start());

@@ -199,29 +199,12 @@ namespace VellaLix.Module.DataCenter
         /// </summary>
         private void createCommonStringTable(bool reCreate)
         {
-            try
+            if (reCreate)
             {
-                using (SQLiteConnection conn = new SQLiteConnection(mSQLiteConnString))
-                {
-                    using (SQLiteCommand command = new SQLiteCommand())
-                    {
-                        command.Connection = conn;
-                        conn.Open();
-                        SQLiteHelper sq = new SQLiteHelper(command);
-                        if (reCreate)
-                        {
-                            sq.DropTable(commonStringTableName);
-                        }
-                        sq.Execute(string.Format("CREATE TABLE IF NOT EXISTS {0} (commonKey TEXT NOT NULL PRIMARY KEY, commonValue TEXT)",
-                            commonStringTableName));
-                        conn.Close();
-                    }
-                }
+                createSQLiteTable("DROP TABLE IF EXISTS " + commonStringTableName);
             }
-            catch (Exception ex)
-            {
-                log.Error("create commonString table failure: ex" + ex);
-            }
+            createSQLiteTable(string.Format("CREATE TABLE IF NOT EXISTS {0} (commonKey TEXT NOT NULL PRIMARY KEY, commonValue TEXT)",
+                commonStringTableName));
         }
 
         public void updateCommonStringInfo(string key, string value, bool isRestoreOp = false)

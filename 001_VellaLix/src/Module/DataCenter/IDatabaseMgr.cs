@@ -39,9 +39,6 @@ namespace VellaLix.Module.DataCenter
         void updateAppSettingsInfo(DBAppSettingsInfo appSettingInfo);
         DBAppSettingsInfo getAppSettingsInfo(string userID);
 
-        void updateDBVersion(int ver);
-        int getDBVersion();
-
         void updateServerAddress(DBAddressInfo address, bool isDefault = false);
         DBAddressInfo getServerAddress();
 
@@ -62,9 +59,6 @@ namespace VellaLix.Module.DataCenter
         void delCameraAutoSwitch(string location, int micChannel);
         void updateCameraAutoSwitch(string location, int micChannel, DBCameraAutoSwitchInfo info);
         Dictionary<string, Dictionary<int, DBCameraAutoSwitchInfo>> getCameraAutoSwitchDict();
-
-        void updateNotificationFloor(long floor);
-        long getNotificationFloor();
 
         /// <summary>Answers through IDatabaseMgrCallbacks.onDBGetLoginUserListResult.</summary>
         void getLoginUserList();
