@@ -1,5 +1,5 @@
 // Stand-in for the native media SDK (WinXYSDK): NativeMedia, the host of the media devices (cameras, microphones,
-// speakers, screen capture, renderers). It offers a small fixed set of devices, remembers the choices, volumes,
+// speakers, screen capture, renderers). It offers a small fixed set of devices, remembers the cameras chosen, volumes,
 // mutes and camera settings in memory and reads them back. The renderer is not rebuilt: GetVideoElement* give null.
 using System;
 using System.Collections.Generic;
@@ -54,14 +54,10 @@ namespace WinXYSDK
         };
 
         private readonly object mLock = new object();
-        private INativeMediaCallbacks mCallbacks;
         private int mMaxRecvVideo;
         private IntPtr[] mRenderPool = new IntPtr[0];
-        private readonly Dictionary<string, object> mSettings = new Dictionary<string, object>();
 
-        // chosen devices: audio by type, cameras by ordinal
-        private string mAudioCaptureDev;
-        private string mAudioRenderDev;
+        // chosen cameras, by ordinal
         private readonly Dictionary<VideoCaptureOrdinalManaged, string> mCameraDev = new Dictionary<VideoCaptureOrdinalManaged, string>();
         private readonly Dictionary<VideoCaptureOrdinalManaged, VideoCaptureCapabilityManaged> mCameraLimit = new Dictionary<VideoCaptureOrdinalManaged, VideoCaptureCapabilityManaged>();
         private readonly HashSet<VideoCaptureOrdinalManaged> mCamerasStarted = new HashSet<VideoCaptureOrdinalManaged>();
@@ -70,27 +66,14 @@ namespace WinXYSDK
         private readonly Dictionary<string, ControlValue> mControls = new Dictionary<string, ControlValue>();
 
         private int mSpeakerVolume = 50;
-        private bool mSpeakerMute;
         private bool mMicMute;
         private float mSpeakerScaler = 1.0f;
         private float mMicScaler = 1.0f;
-        private float mMicVolumeDB;
-        private readonly HashSet<AudioEndpointOrdinalManaged> mAudioCaptureStarted = new HashSet<AudioEndpointOrdinalManaged>();
-        private readonly HashSet<AudioEndpointOrdinalManaged> mAudioRenderStarted = new HashSet<AudioEndpointOrdinalManaged>();
 
         private bool mExternalPeopleVideo, mExternalPeopleAudio, mExternalContentVideo, mExternalContentAudio;
-        private bool mScreenCapture;
 
         private NativeMedia()
         {
-        }
-
-        private void Store(string name, object value)
-        {
-            lock (mLock)
-            {
-                mSettings[name] = value;
-            }
         }
 
         private Device FindDevice(MediaDevTypeManaged type, string symbolicLink)
@@ -119,7 +102,6 @@ namespace WinXYSDK
         {
             lock (mLock)
             {
-                mCallbacks = callbacks;
                 mMaxRecvVideo = maxRecvVideo > 0 ? maxRecvVideo : 1;
                 // Handles standing for the renderer's views; nothing draws into them.
                 mRenderPool = new IntPtr[mMaxRecvVideo];
@@ -127,7 +109,6 @@ namespace WinXYSDK
                 {
                     mRenderPool[i] = new IntPtr(i + 1);
                 }
-                mSettings["Startup"] = new object[] { enableAudio, maxRecvVideo, hwEncoding, sysType, forceBaseRender };
             }
             return true;
         }
@@ -136,11 +117,7 @@ namespace WinXYSDK
         {
             lock (mLock)
             {
-                mCallbacks = null;
                 mCamerasStarted.Clear();
-                mAudioCaptureStarted.Clear();
-                mAudioRenderStarted.Clear();
-                mScreenCapture = false;
             }
         }
 
@@ -184,41 +161,23 @@ namespace WinXYSDK
             return new DisplayDevInfoManaged[0];
         }
 
-        /// <summary>Remembers the device chosen for its type (cameras per ordinal); an unknown device is not taken.</summary>
+        /// <summary>Remembers the camera chosen for its ordinal; an unknown device is not taken.</summary>
         public void ChooseDev(ChooseDevParamManaged param)
         {
-            if (param == null || FindDevice(param.devType, param.symbolicLink) == null)
+            if (param == null || param.devType != MediaDevTypeManaged.MEDIADEV_TYPE_VIDEOCAP
+                || FindDevice(param.devType, param.symbolicLink) == null)
             {
                 return;
             }
             lock (mLock)
             {
-                switch (param.devType)
-                {
-                    case MediaDevTypeManaged.MEDIADEV_TYPE_VIDEOCAP:
-                        mCameraDev[param.vidCapOrdinal] = param.symbolicLink;
-                        break;
-                    case MediaDevTypeManaged.MEDIADEV_TYPE_AUDIOCAPTURE:
-                        mAudioCaptureDev = param.symbolicLink;
-                        break;
-                    case MediaDevTypeManaged.MEDIADEV_TYPE_AUDIORENDER:
-                        mAudioRenderDev = param.symbolicLink;
-                        break;
-                }
+                mCameraDev[param.vidCapOrdinal] = param.symbolicLink;
             }
         }
 
         public bool SetDefaultAudioPlaybackDevice(string symbolicLink)
         {
-            if (FindDevice(MediaDevTypeManaged.MEDIADEV_TYPE_AUDIORENDER, symbolicLink) == null)
-            {
-                return false;
-            }
-            lock (mLock)
-            {
-                mAudioRenderDev = symbolicLink;
-            }
-            return true;
+            return FindDevice(MediaDevTypeManaged.MEDIADEV_TYPE_AUDIORENDER, symbolicLink) != null;
         }
         #endregion
 
@@ -252,32 +211,26 @@ namespace WinXYSDK
 
         public void SelectVideoInput(VideoStreamTypeManaged streamType, VideoCaptureOrdinalManaged videoInput)
         {
-            Store("SelectVideoInput:" + streamType, videoInput);
         }
 
         public void SetLocalPreviewFlipping(VideoCaptureOrdinalManaged ordinal, bool flipping)
         {
-            Store("SetLocalPreviewFlipping:" + ordinal, flipping);
         }
 
         public void ShowLocalPreviewMuteIcon(VideoCaptureOrdinalManaged ordinal, bool bShowMuteIcon)
         {
-            Store("ShowLocalPreviewMuteIcon:" + ordinal, bShowMuteIcon);
         }
 
         public void SetXYLinkVGA_DVIFormat(VideoCaptureOrdinalManaged videoInput, XYLinkVGAFormatManaged fmt)
         {
-            Store("SetXYLinkVGA_DVIFormat:" + videoInput, fmt);
         }
 
         public void SetVideoCaptureLatency(VideoCaptureOrdinalManaged ordinal, int latency)
         {
-            Store("SetVideoCaptureLatency:" + ordinal, latency);
         }
 
         public void SetVideoPreprocessorParam(VideoCaptureOrdinalManaged ordinal, VideoPreprocessorNameManaged name, VideoPreprocessorParamManaged param)
         {
-            Store("SetVideoPreprocessorParam:" + ordinal + ":" + name, param);
         }
 
         public void SetCameraCapabilityLimit(VideoCaptureOrdinalManaged ordinal, VideoCaptureCapabilityManaged cap)
@@ -460,10 +413,6 @@ namespace WinXYSDK
 
         public void SetSpeakerMute(bool bMute)
         {
-            lock (mLock)
-            {
-                mSpeakerMute = bMute;
-            }
         }
 
         public void SetMicMute(bool bMute)
@@ -514,10 +463,6 @@ namespace WinXYSDK
 
         public void SetMicEndpointVolume(float volumeDB)
         {
-            lock (mLock)
-            {
-                mMicVolumeDB = volumeDB;
-            }
         }
 
         /// <summary>Energy of the captured sound: nothing is captured here.</summary>
@@ -548,168 +493,104 @@ namespace WinXYSDK
 
         public void SetAudioSpeakerPosition(string position)
         {
-            Store("SetAudioSpeakerPosition", position);
         }
 
         public void DisableAudioEffect(bool disable)
         {
-            Store("DisableAudioEffect", disable);
         }
 
         public void EnableMicStatusEstimate(bool enable)
         {
-            Store("EnableMicStatusEstimate", enable);
         }
 
         public void EnableListenTest(AudioEndpointOrdinalManaged ordinal, bool bListen)
         {
-            Store("EnableListenTest:" + ordinal, bListen);
         }
 
         public void StartAudioRender(AudioEndpointOrdinalManaged ordinal)
         {
-            lock (mLock)
-            {
-                mAudioRenderStarted.Add(ordinal);
-            }
         }
 
         public void StopAudioRender(AudioEndpointOrdinalManaged ordinal)
         {
-            lock (mLock)
-            {
-                mAudioRenderStarted.Remove(ordinal);
-            }
         }
 
         public void StartAudioCapture(AudioEndpointOrdinalManaged ordinal)
         {
-            lock (mLock)
-            {
-                mAudioCaptureStarted.Add(ordinal);
-            }
         }
 
         public void StopAudioCapture(AudioEndpointOrdinalManaged ordinal)
         {
-            lock (mLock)
-            {
-                mAudioCaptureStarted.Remove(ordinal);
-            }
         }
 
         public void AudioRenderLimitSourceKey(int sourceKey, bool enable, bool isContent)
         {
-            Store("AudioRenderLimitSourceKey:" + sourceKey + ":" + isContent, enable);
         }
 
         public void AudioCaptureLimitSourceKey(int sourceKey, bool enable, bool isContent)
         {
-            Store("AudioCaptureLimitSourceKey:" + sourceKey + ":" + isContent, enable);
         }
 
         public void ClearAudioRenderLimitSourceKey(bool isContent)
         {
-            ClearSettings("AudioRenderLimitSourceKey:", ":" + isContent);
         }
 
         public void ClearAudioCaptureLimitSourceKey(bool isContent)
         {
-            ClearSettings("AudioCaptureLimitSourceKey:", ":" + isContent);
-        }
-
-        private void ClearSettings(string prefix, string suffix)
-        {
-            lock (mLock)
-            {
-                List<string> keys = new List<string>(mSettings.Keys);
-                foreach (string key in keys)
-                {
-                    if (key.StartsWith(prefix) && key.EndsWith(suffix))
-                    {
-                        mSettings.Remove(key);
-                    }
-                }
-            }
         }
 
         public void StartPlayRing(string wavfile, int loopTimes)
         {
-            Store("Ring", new object[] { wavfile, loopTimes });
         }
 
         public void StopPlayRing()
         {
-            lock (mLock)
-            {
-                mSettings.Remove("Ring");
-            }
         }
         #endregion
 
         #region streams of the call
         public void AddVideoCapRequest(string sourceId, bool isContent, int width, int height, int frameRate)
         {
-            Store("VideoCapRequest:" + sourceId + ":" + isContent, new[] { width, height, frameRate });
         }
 
         public void RemoveVideoCapRequest(string sourceId, bool isContent)
         {
-            lock (mLock)
-            {
-                mSettings.Remove("VideoCapRequest:" + sourceId + ":" + isContent);
-            }
         }
 
         public void AddAudioCaptureStream(string sourceId, bool isContent, int sourceKey)
         {
-            Store("AudioCaptureStream:" + sourceId + ":" + isContent, sourceKey);
         }
 
         public void RemoveAudioCaptureStream(string sourceId, bool isContent, int sourceKey)
         {
-            lock (mLock)
-            {
-                mSettings.Remove("AudioCaptureStream:" + sourceId + ":" + isContent);
-            }
         }
 
         public void AddAudioRenderStream(string sourceId, bool isContent, int sourceKey)
         {
-            Store("AudioRenderStream:" + sourceId + ":" + isContent, sourceKey);
         }
 
         public void RemoveAduioRenderStream(string sourceId, bool isContent, int sourceKey)
         {
-            lock (mLock)
-            {
-                mSettings.Remove("AudioRenderStream:" + sourceId + ":" + isContent);
-            }
         }
 
         public void UpdateVideoStreams(VideoStreamInfoManaged[] streams)
         {
-            Store("VideoStreams", streams);
         }
 
         public void SetActiveContent(bool isLocal)
         {
-            Store("SetActiveContent", isLocal);
         }
 
         public void SetLoopbackCaptureAsContent(bool enable)
         {
-            Store("SetLoopbackCaptureAsContent", enable);
         }
 
         public void StartMediafileRendering()
         {
-            Store("MediafileRendering", true);
         }
 
         public void StopMediafileRendering()
         {
-            Store("MediafileRendering", false);
         }
         #endregion
 
@@ -736,51 +617,36 @@ namespace WinXYSDK
 
         public void SetVideoBkColor(byte r, byte g, byte b)
         {
-            Store("SetVideoBkColor", new[] { r, g, b });
         }
         #endregion
 
         #region screen and application capture
         public void StartScreenCapture()
         {
-            lock (mLock)
-            {
-                mScreenCapture = true;
-                mSettings["ScreenCapturePaused"] = false;
-            }
         }
 
         public void StopScreenCapture()
         {
-            lock (mLock)
-            {
-                mScreenCapture = false;
-            }
         }
 
         public void PauseScreenCapture()
         {
-            Store("ScreenCapturePaused", mScreenCapture);
         }
 
         public void SetNotIgnoreCaptureWnd(IntPtr hwnd)
         {
-            Store("SetNotIgnoreCaptureWnd", hwnd);
         }
 
         public void EnableReionalCapture(bool enable)
         {
-            Store("EnableReionalCapture", enable);
         }
 
         public void UpdateRegionalCaptureArea(Rectangle rc)
         {
-            Store("UpdateRegionalCaptureArea", rc);
         }
 
         public void EnableFluentMode(bool enable)
         {
-            Store("EnableFluentMode", enable);
         }
 
         /// <summary>No monitor is attached to the stand-in.</summary>
@@ -791,12 +657,10 @@ namespace WinXYSDK
 
         public void SelectMonitorToShare(string monitorName)
         {
-            Store("SelectMonitorToShare", monitorName);
         }
 
         public void SelectMonitorByRect(Rectangle rect)
         {
-            Store("SelectMonitorByRect", rect);
         }
 
         /// <summary>No application window exists for the stand-in.</summary>
@@ -812,7 +676,6 @@ namespace WinXYSDK
 
         public void AppSharingIgnoreCoveredWindow(IntPtr hCoverdWnd, bool bIgnore)
         {
-            Store("AppSharingIgnoreCoveredWindow:" + hCoverdWnd, bIgnore);
         }
 
         public void GetAppWindowVisibleArea(IntPtr hAppMain, ref Rectangle rect)
