@@ -26,9 +26,7 @@ namespace VellaLix.Module.WebSocket
 
         private readonly RestAPI.RestAPI mRestAPI;
         private readonly LogUploader mLogUploader;
-        private readonly IDatabaseMgr mDbMgr;
         private readonly IAccessMgrCallbacks mCallbacks;
-        private readonly WinDeviceType mDeviceType;
 
         /// <summary>What each pushed kind raises: one line a kind.</summary>
         private readonly Dictionary<string, Action<JToken>> mPushHandlers;
@@ -38,9 +36,7 @@ namespace VellaLix.Module.WebSocket
         {
             mRestAPI = restAPI;
             mLogUploader = logUploader;
-            mDbMgr = dbMgr;
             mCallbacks = callbacks;
-            mDeviceType = deviceType;
 
             mPushHandlers = new Dictionary<string, Action<JToken>>
             {
