@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net.WebSockets;
 using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows;
 using CloudStandIn;
 using Moq;
@@ -88,6 +91,15 @@ namespace VellaLix.Tests
                 points.Add(new Point(xy[i], xy[i + 1]));
             }
             return points;
+        }
+
+        /// <summary>The next text message on a socket, waited for with a bound.</summary>
+        static string Receive(ClientWebSocket socket)
+        {
+            byte[] buffer = new byte[4096];
+            Task<WebSocketReceiveResult> received = socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
+            Assert.True(received.Wait(TIMEOUT), "no board message");
+            return Encoding.UTF8.GetString(buffer, 0, received.Result.Count);
         }
 
         /// <summary>Places a call and waits until it is connected; returns its index.</summary>
@@ -192,6 +204,15 @@ namespace VellaLix.Tests
 
             mService.clearWhiteboard();
             Next("onWhiteboardAllLinesCleared");
+
+            // another party in the board's room is shown the board open and is told when it stops
+            using (ClientWebSocket party = new ClientWebSocket())
+            {
+                Assert.True(party.ConnectAsync(new Uri(mCloud.Sockets.Url + CloudSockets.WhiteboardPath + "?room=9001"), CancellationToken.None).Wait(TIMEOUT));
+                Assert.Equal("{\"type\":0,\"data\":{\"start\":true,\"width\":800,\"height\":600}}", Receive(party));
+                mService.stopWhiteboard(call);
+                Assert.Equal("{\"type\":0,\"data\":{\"start\":false}}", Receive(party));
+            }
         }
 
         [Fact]

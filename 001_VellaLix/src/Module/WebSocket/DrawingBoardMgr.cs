@@ -85,12 +85,6 @@ namespace VellaLix.Module.WebSocket
             }
             else if (mStarted)
             {
-                if (mOpenBySelf)
-                {
-                    JObject stop = new JObject();
-                    stop["start"] = false;
-                    sendCommand(WhiteboardCommandType.START_STOP, stop);
-                }
                 disconnect();
             }
             return false;
@@ -131,6 +125,12 @@ namespace VellaLix.Module.WebSocket
 
         public void disconnect()
         {
+            if (mOpenBySelf)
+            {
+                JObject stop = new JObject();
+                stop["start"] = false;
+                sendCommand(WhiteboardCommandType.START_STOP, stop);
+            }
             mStarted = false;
             mOpenBySelf = false;
             mBoardUri = null;
