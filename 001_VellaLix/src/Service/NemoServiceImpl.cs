@@ -1752,7 +1752,7 @@ namespace VellaLix.Service
 
         public void dbClearAllCallRecordInfo(bool waitDone = false)
         {
-            mDbMgr.clearAllCallRecordInfo();
+            mDbMgr.clearAllCallRecordInfo(waitDone);
         }
 
         public void dbUpdateAppSettings(Service.Types.DBAppSettingsInfo appSettingsInfo)
