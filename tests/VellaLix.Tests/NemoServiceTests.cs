@@ -340,6 +340,27 @@ namespace VellaLix.Tests
         }
 
         [Fact]
+        public void RoomLogsInBySnAndLogoutEndsItsKey()
+        {
+            CloudState state = new CloudState();
+            state.Devices.Add(new RoomDevice { Id = 201, Sn = "SN-ROOM-1", Name = "Room 1", Number = "20001" });
+            mCloud = LocalCloud.Start(state);
+            Start(WinDeviceType.BRUCE);
+            mService.setServerAddress(mCloud.Address());
+            mService.restNemoRoomlogin("SN-ROOM-1", "ME90", null);
+            object[] login = WaitFor(nameof(INemoServiceObserver.onRestLoginResult));
+            Assert.Equal(RestAPIResults.NoError, login[1]);
+            Assert.Equal(RestAPIResults.NoError, WaitFor(nameof(INemoServiceObserver.onRestGetNemoRoomDeviceInfo))[1]);
+
+            mService.restNemoRoomlogout("SN-ROOM-1");
+            Assert.Equal(RestAPIResults.NoError, WaitFor(nameof(INemoServiceObserver.onRestLogoutResult))[0]);
+
+            // started again on its saved login, the room's old key is refused (401)
+            mService.restNemoRoomlogin("SN-ROOM-1", "ME90", (LoginEPResponse)login[0]);
+            Assert.Equal(RestAPIResults.E_401_InvalidConfPassword, mObserver.WaitFor(nameof(INemoServiceObserver.onRestGetNemoRoomDeviceInfo), TIMEOUT, 2)[1]);
+        }
+
+        [Fact]
         public void DtmfDigitsAreSignalledToTheFarEnd()
         {
             string key = LogInAndConnect();

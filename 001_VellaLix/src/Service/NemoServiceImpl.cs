@@ -939,6 +939,8 @@ namespace VellaLix.Service
 
         public void restNemoRoomlogout(string sn)
         {
+            mRestAPI.Logout(sn);
+            mAccessMgr.disconnect();
         }
 
         public void restGetErrorCode()
