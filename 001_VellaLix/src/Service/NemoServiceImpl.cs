@@ -939,6 +939,8 @@ namespace VellaLix.Service
 
         public void restNemoRoomlogout(string sn)
         {
+            mRestAPI.Logout(sn);
+            mAccessMgr.disconnect();
         }
 
         public void restGetErrorCode()
@@ -1752,7 +1754,7 @@ namespace VellaLix.Service
 
         public void dbClearAllCallRecordInfo(bool waitDone = false)
         {
-            mDbMgr.clearAllCallRecordInfo();
+            mDbMgr.clearAllCallRecordInfo(waitDone);
         }
 
         public void dbUpdateAppSettings(Service.Types.DBAppSettingsInfo appSettingsInfo)
