@@ -340,7 +340,7 @@ namespace VellaLix.Tests
         }
 
         [Fact]
-        public void RoomLogsInBySnAndLogoutEndsItsKey()
+        public void RoomLogsInBySnItsLicenceActivationIsRefusedAndLogoutEndsItsKey()
         {
             CloudState state = new CloudState();
             state.Devices.Add(new RoomDevice { Id = 201, Sn = "SN-ROOM-1", Name = "Room 1", Number = "20001" });
@@ -350,7 +350,11 @@ namespace VellaLix.Tests
             mService.restNemoRoomlogin("SN-ROOM-1", "ME90", null);
             object[] login = WaitFor(nameof(INemoServiceObserver.onRestLoginResult));
             Assert.Equal(RestAPIResults.NoError, login[1]);
+            Assert.Equal("20001", ((LoginEPResponse)login[0]).number);
             Assert.Equal(RestAPIResults.NoError, WaitFor(nameof(INemoServiceObserver.onRestGetNemoRoomDeviceInfo))[1]);
+
+            mService.restNemoRoomTouchLicenseActive("MC-1", "CODE-1");
+            Assert.Equal(new object[] { null, RestAPIResults.E_400_700001_TouchLicenseInvalid }, WaitFor(nameof(INemoServiceObserver.onRestLicenseActiveResult)));
 
             mService.restNemoRoomlogout("SN-ROOM-1");
             Assert.Equal(RestAPIResults.NoError, WaitFor(nameof(INemoServiceObserver.onRestLogoutResult))[0]);

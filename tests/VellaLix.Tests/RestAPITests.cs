@@ -136,20 +136,6 @@ namespace VellaLix.Tests
         }
 
         [Fact]
-        public void RoomLogsInBySnAndItsLicenceActivationIsRefused()
-        {
-            RestAPI api = Client(WinDeviceType.BRUCE);
-            object[] login = Await("onRestLoginResult", () => api.NemoRoomlogin("SN-ROOM-1", "ME90", null));
-            Assert.Equal(NoError, login[1]);
-            Assert.Equal("20001", ((LoginEPResponse)login[0]).number);
-            Assert.Contains("SN-ROOM-1", (string)Wait("onRestGetNemoRoomDeviceInfo")[0]);
-
-            object[] licence = Await("onRestLicenseActiveResult", () => api.NemoRoomTouchLicenseActive("MC-1", "CODE-1"));
-            Assert.Null(licence[0]);
-            Assert.Equal(E_400_700001_TouchLicenseInvalid, licence[1]);
-        }
-
-        [Fact]
         public void QrLoginsOpenASessionForTheUserWhoScanned()
         {
             RestAPI api = Client();
