@@ -27,7 +27,6 @@ namespace VellaLix.Module.WebSocket
         private const int DEFAULT_HEIGHT = 1080;
 
         protected readonly RestAPI.RestAPI mRestAPI;
-        protected readonly WinDeviceType mDeviceType;
         private string mUrlPrefix;
         private string mLineId = null;      // the line being drawn by this client
         private bool mStarted = false;      // the SDK said the board is on and the socket was opened for it
@@ -39,7 +38,6 @@ namespace VellaLix.Module.WebSocket
             : base(name)
         {
             mRestAPI = restAPI;
-            mDeviceType = deviceType;
             mUrlPrefix = urlPrefix ?? string.Empty;
         }
 
