@@ -93,6 +93,14 @@ namespace VellaLix.Tests
             return points;
         }
 
+        /// <summary>Another party of the board's room on the stand-in's board socket.</summary>
+        static ClientWebSocket JoinBoard(Uri board)
+        {
+            ClientWebSocket party = new ClientWebSocket();
+            Assert.True(party.ConnectAsync(board, CancellationToken.None).Wait(TIMEOUT));
+            return party;
+        }
+
         /// <summary>The next text message on a socket, waited for with a bound.</summary>
         static string Receive(ClientWebSocket socket)
         {
@@ -207,9 +215,8 @@ namespace VellaLix.Tests
             Next("onWhiteboardAllLinesCleared");
 
             // another party in the board's room is shown the board open and is told when it stops
-            using (ClientWebSocket party = new ClientWebSocket())
+            using (ClientWebSocket party = JoinBoard(new Uri(mCloud.Sockets.Url + CloudSockets.WhiteboardPath + "?room=9001")))
             {
-                Assert.True(party.ConnectAsync(new Uri(mCloud.Sockets.Url + CloudSockets.WhiteboardPath + "?room=9001"), CancellationToken.None).Wait(TIMEOUT));
                 Assert.Equal("{\"type\":0,\"data\":{\"start\":true,\"width\":800,\"height\":600}}", Receive(party));
                 mService.stopWhiteboard(call);
                 Assert.Equal("{\"type\":0,\"data\":{\"start\":false}}", Receive(party));
