@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
+using System.Text;
 using CloudStandIn;
 using NemoSDK;
 using VellaLix.Module.RestAPI;
@@ -162,6 +163,20 @@ namespace VellaLix.Tests
             SDKCallStateInfo ended = NextCallState();
             Assert.Equal(SDKCallState.CALL_DIS_CONNECTED, ended.state);
             Assert.Equal(connecting.callIndex, ended.callIndex);
+        }
+
+        [Fact]
+        public void IncomingCallShowsTheCallersName()
+        {
+            LogIn();
+            string key = NemoServiceFactory.getNemoService().restGetProvision().securityKey;
+            Recorded.Eventually(() => mCloud.Sockets.PushSocketCount(key) == 1, TIMEOUT, "no push socket");
+            byte[] invite = Encoding.UTF8.GetBytes("{\"type\":\"invite\",\"callIndex\":5,\"remoteUri\":\"2002@DESK\",\"remoteName\":\""
+                + Convert.ToBase64String(Encoding.UTF8.GetBytes("Dr Li")) + "\"}");
+            mCloud.Sockets.PushSignal(key, invite, false);
+            SDKIncomingCallInfo call = (SDKIncomingCallInfo)mEvents.Next("OnIncomingCall")[0];
+            Assert.Equal("Dr Li", call.remoteName);
+            Assert.Equal("2002@DESK", call.remoteUri);
         }
 
         [Fact]

@@ -18,7 +18,7 @@ namespace NemoSDK
 
         /// <summary>
         /// SDK auto-register login: the account userId of the app shareExtID, shown as displayName.
-        /// Answered by OnLoginState.
+        /// Answered by OnLoginState; LOGIN_SUCCESS once the access server (the calls' signalling) is being opened.
         /// </summary>
         void Login(string userId, string displayName, string shareExtID);
 

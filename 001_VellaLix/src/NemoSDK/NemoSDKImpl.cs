@@ -1,8 +1,10 @@
 /*
  * The facade over the meeting service (INemoService, created as an app SDK device). It turns the app's calls
  * into service calls, keeps the one call the app is in (its index comes from onCallStateUpdated), and, as the
- * service's observer, turns the service's events into INemoSDKCallback calls with the SDK types. Events the
- * app has no use for are taken and dropped (the empty members at the end).
+ * service's observer, turns the service's events into INemoSDKCallback calls with the SDK types. As the service's
+ * client it opens the access server once the server config arrives after login, hands the pushed signalling to
+ * the SDK and closes the socket on logout. Events the app has no use for are taken and dropped (the empty members
+ * at the end).
  */
 using System;
 using System.Collections.Generic;
@@ -41,6 +43,9 @@ namespace NemoSDK
 
         /// <summary>Display name for the meeting CreateConference asked for, until the cloud answers.</summary>
         private string mConferenceDisplayName = null;
+
+        /// <summary>The login to tell the app of once the server config has come and the access server is being opened.</summary>
+        private SDKLoginInfo mLoginInfo = null;
 
         /// <summary>The device ids of each type as last read, to tell which list a device event changed.</summary>
         private readonly Dictionary<MediaDevTypeManaged, string[]> mDevIds = new Dictionary<MediaDevTypeManaged, string[]>();
@@ -110,7 +115,11 @@ namespace NemoSDK
         {
             log.Info("Logout");
             Hangup();
-            Run("Logout", () => mService.restSDKLogout());
+            Run("Logout", () =>
+            {
+                mService.restSDKLogout();
+                mService.accessServerDisconnect();
+            });
         }
 
         public void JoinMeeting(string meetingNumber, string displayName, string password)
@@ -364,13 +373,17 @@ namespace NemoSDK
             LoginResponse login = response as LoginResponse;
             if (result == RestAPIResults.NoError && login != null)
             {
-                SDKLoginInfo info = new SDKLoginInfo
+                mService.updateConfig(); // the SDK's signalling carries the login's call uri
+                lock (mLock)
                 {
-                    userId = mUserId,
-                    displayName = login.userProfile?.displayName ?? mDisplayName,
-                    callUri = login.callUri
-                };
-                Notify(cb => cb.OnLoginState(SDKLoginState.LOGIN_SUCCESS, null, info));
+                    // told in onRestServerConfigChanged: an invite sent before the access server is asked to open is lost
+                    mLoginInfo = new SDKLoginInfo
+                    {
+                        userId = mUserId,
+                        displayName = login.userProfile?.displayName ?? mDisplayName,
+                        callUri = login.callUri
+                    };
+                }
             }
             else
             {
@@ -445,7 +458,7 @@ namespace NemoSDK
             {
                 return;
             }
-            SDKIncomingCallInfo incoming = new SDKIncomingCallInfo { callIndex = call.callIndex, remoteName = DecodeName(call.remoteName), remoteUri = call.remoteUri };
+            SDKIncomingCallInfo incoming = new SDKIncomingCallInfo { callIndex = call.callIndex, remoteName = call.remoteName, remoteUri = call.remoteUri };
             Notify(cb => cb.OnIncomingCall(incoming));
         }
 
@@ -519,6 +532,30 @@ namespace NemoSDK
         public void onLogUploadProgress(LogType type, int progress)
         {
             Notify(cb => cb.OnLogUploadProgress(progress));
+        }
+        #endregion
+
+        #region observer: the service's client part
+        /// <summary>After login the server config names the access server, whose push socket carries the calls'
+        /// signalling; once it is being opened (what is sent meanwhile waits for it) the app is told of the login.</summary>
+        public void onRestServerConfigChanged(ServerConfigResponse config)
+        {
+            Run("accessServerConnect", () => mService.accessServerConnect(null));
+            SDKLoginInfo info;
+            lock (mLock)
+            {
+                info = mLoginInfo;
+                mLoginInfo = null;
+            }
+            if (info != null)
+            {
+                Notify(cb => cb.OnLoginState(SDKLoginState.LOGIN_SUCCESS, null, info));
+            }
+        }
+
+        public void onAccessServerCallMsgReceived(byte[] signalingMsg, bool isSurv)
+        {
+            mService.notifyCallMsgReceived(signalingMsg, isSurv);
         }
         #endregion
 
@@ -599,7 +636,6 @@ namespace NemoSDK
         public void onRestBaseInfo(bool virtualCellPhone) { }
         public void onRestEnhancePasswordConfig(bool enhancePassword) { }
         public void onRestMultiConfig(MultiConfig config, RestAPIResults result) { }
-        public void onRestServerConfigChanged(ServerConfigResponse config) { }
         public void onRestHtml5UrlChanged(Html5Urls urls) { }
         public void onRestCustomConfigResponse(CustomConfigs config) { }
         public void onRestDeviceConfigResponse(DeviceConfigs configs) { }
@@ -658,7 +694,6 @@ namespace NemoSDK
         public void onDBGetCallRecordInfoListResult(List<DBCallRecordInfo> callList) { }
         public void onDBScheduleInfoListResult(List<DBScheduleInfo> scheduleInfoList) { }
         // IAccessMgrCallbacks
-        public void onAccessServerCallMsgReceived(byte[] signalingMsg, bool isSurv) { }
         public void onAccessServerUserDeviceChanged(DeviceUpdateOp type, UserDevice device) { }
         public void onAccessServerConnChanged(WSConnectionStatus status) { }
         public void onAccessServerScheduleMeetingNotify(ScheduleMeetingContent smContent, ScheduledMeetingMsgType type) { }
