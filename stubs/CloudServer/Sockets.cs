@@ -3,7 +3,9 @@
 // the server config names them as accessServer (ws://127.0.0.1:PORT2). Started and stopped with CloudServer.
 // Push socket /websocket/message?securityKey=K : refuses a key no login gave out (close 4001
 //   "E_INVALIDATE_SECURITY_KEY"); keeps what the client registers and the signalling it sends (sent back to it
-//   when LoopbackSignalling is set); pushes what it is asked to. Every message is {"type":"<kind>","data":<payload>},
+//   when LoopbackSignalling is set); answers an invite on the same socket, as the callee would: an accept when the
+//   state knows the callee's number (a meeting, account or room device), else a bye with the reason "unknown number N";
+//   pushes what it is asked to. Every message is {"type":"<kind>","data":<payload>},
 //   the wire format of VellaLix's AccessMgr (kinds: Module/WebSocket/AccessMgr.cs).
 // Drawing sockets /whiteboard?room=R and /annotation?room=R : relay each message to every member of the room, the
 //   sender included; a room remembers its START_STOP start so that a late member sees the board opened.
@@ -40,6 +42,7 @@ namespace CloudStandIn
         private const int START_STOP = 0;
 
         private readonly Func<string, bool> mIsKnownKey;
+        private readonly Func<string, bool> mIsKnownNumber;
         private readonly object mLock = new object();
         private readonly Dictionary<string, List<PushBehavior>> mPushSessions = new Dictionary<string, List<PushBehavior>>();
         private readonly Dictionary<string, string> mRegistrations = new Dictionary<string, string>();
@@ -49,9 +52,11 @@ namespace CloudStandIn
         private WebSocketServer mServer;
 
         /// <param name="isKnownKey">whether a security key belongs to a logged-in account or device</param>
-        public CloudSockets(Func<string, bool> isKnownKey)
+        /// <param name="isKnownNumber">whether a number is a meeting, account or room device the cloud knows</param>
+        public CloudSockets(Func<string, bool> isKnownKey, Func<string, bool> isKnownNumber)
         {
             mIsKnownKey = isKnownKey;
+            mIsKnownNumber = isKnownNumber;
         }
 
         public int Port { get; private set; }
@@ -225,7 +230,42 @@ namespace CloudStandIn
                 {
                     session.Deliver(text);
                 }
+                answerInvite(session, signal.msg);
             }
+        }
+
+        /// <summary>Answers the SDK's invite (signalling forms: stubs/WinXYSDK/WinXYSDK.cs) on the caller's socket.</summary>
+        private void answerInvite(PushBehavior session, byte[] msg)
+        {
+            JObject invite;
+            try
+            {
+                invite = JObject.Parse(Encoding.UTF8.GetString(msg));
+            }
+            catch (Exception)
+            {
+                return;
+            }
+            if ((string)invite["type"] != "invite")
+            {
+                return;
+            }
+            string callee = (string)invite["calleeUri"] ?? string.Empty;
+            JObject answer = new JObject { ["callIndex"] = invite["callIndex"], ["remoteUri"] = callee };
+            if (mIsKnownNumber(callee))
+            {
+                answer["type"] = "accept";
+            }
+            else
+            {
+                answer["type"] = "bye";
+                answer["reason"] = "unknown number " + callee;
+            }
+            byte[] bytes = Encoding.UTF8.GetBytes(answer.ToString(Newtonsoft.Json.Formatting.None));
+            session.Deliver(new JObject
+            {
+                ["type"] = "callMsg", ["data"] = new JObject { ["msg"] = Convert.ToBase64String(bytes), ["isSurv"] = false }
+            }.ToString(Newtonsoft.Json.Formatting.None));
         }
 
         /// <summary>The push socket of one client.</summary>
@@ -412,7 +452,7 @@ namespace CloudStandIn
 
         partial void OnStarting()
         {
-            mSockets = new CloudSockets(isLiveKey);
+            mSockets = new CloudSockets(isLiveKey, isKnownNumber);
             mSockets.Start();
             // the sockets' url unless a caller named another accessServer
             if (PushServerUrl == "ws://127.0.0.1:" + Port || PushServerUrl == mSocketsUrl)
@@ -445,6 +485,16 @@ namespace CloudStandIn
             lock (mLock)
             {
                 return key != null && mSessions.ContainsKey(key);
+            }
+        }
+
+        // the lookup of the call-URL-info route
+        private bool isKnownNumber(string number)
+        {
+            lock (mLock)
+            {
+                giveIds();
+                return callInfoByNumber(number) != null;
             }
         }
 

@@ -9,7 +9,8 @@
 //   info    {"type":"info","callIndex":n,"uris":[..],"information":json}
 //   addCallee / cancelAddCallee {"type":..,"callIndex":n,"uris":[..]}
 // A received invite raises onCallInvitation (the call rings until acceptCall or endCall); a received bye ends the
-// call; a received info raises onInformation. Calls placed with startCall are answered at once.
+// call; a received info raises onInformation. A call placed with startCall stays calling until the far end answers:
+// a received accept connects it, a received bye ends it.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -313,8 +314,8 @@ namespace WinXYSDK
             }
         }
 
-        /// <summary>Places a call (MakeCallInfo JSON): CALL_STATE_CALLING, the invite sent, then CALL_STATE_CONNECTED and
-        /// the layout of the remote parties. A call without callee ends at once.</summary>
+        /// <summary>Places a call (MakeCallInfo JSON): CALL_STATE_CALLING and the invite sent; the far end's accept
+        /// connects it (notifyCallMsgReceived). A call without callee ends at once.</summary>
         public void startCall(string json)
         {
             JObject req = ParseJson(json, "startCall");
@@ -360,11 +361,6 @@ namespace WinXYSDK
                     ["remoteUri"] = ConfigString("uri"),
                     ["remoteName"] = ToBase64(call.localName)
                 });
-
-                call.state = CallStateManaged.CALL_STATE_CONNECTED;
-                SetActive(index);
-                RaiseCallState(index, CallStateManaged.CALL_STATE_CONNECTED, "");
-                RaiseLayout(call);
             }
         }
 
@@ -596,6 +592,18 @@ namespace WinXYSDK
                                 callInfo = new CallInfoManaged { callIndex = index, remoteName = remoteName, remoteUri = remoteUri }
                             };
                             Post(() => mCallbacks.onCallInvitation(info));
+                            break;
+                        }
+                    case "accept":
+                        {
+                            Call call = FindCall(index, "accept");
+                            if (call != null && !call.incoming && call.state == CallStateManaged.CALL_STATE_CALLING)
+                            {
+                                call.state = CallStateManaged.CALL_STATE_CONNECTED;
+                                SetActive(index);
+                                RaiseCallState(index, CallStateManaged.CALL_STATE_CONNECTED, "");
+                                RaiseLayout(call);
+                            }
                             break;
                         }
                     case "bye":

@@ -30,7 +30,7 @@ namespace VellaLix.Tests
         public NemoSDKTests()
         {
             Directory.CreateDirectory(mFolder);
-            mCloud = LocalCloud.Start();
+            mCloud = LocalCloud.Start(new CloudState { Meetings = { new CloudMeeting { Number = "9001" } } });
             mSDK = NemoSDKFactory.Create(mEvents, mFolder);
             mSDK.Start("", -1, "", -1, mCloud.HttpAddress);
         }
@@ -163,6 +163,17 @@ namespace VellaLix.Tests
             SDKCallStateInfo ended = NextCallState();
             Assert.Equal(SDKCallState.CALL_DIS_CONNECTED, ended.state);
             Assert.Equal(connecting.callIndex, ended.callIndex);
+        }
+
+        [Fact]
+        public void CallToANumberTheCloudDoesNotKnowEndsWithItsReason()
+        {
+            LogIn();
+            mSDK.JoinMeeting("7070707", "Dr Wang", "");
+            Assert.Equal(SDKCallState.CALL_CONNECTING, NextCallState().state);
+            SDKCallStateInfo ended = NextCallState();
+            Assert.Equal(SDKCallState.CALL_DIS_CONNECTED, ended.state);
+            Assert.Equal("unknown number 7070707", ended.reason);
         }
 
         [Fact]

@@ -101,7 +101,7 @@ namespace VellaLix.Tests
         /// <summary>Starts the cloud stand-in, points the service at it and logs an SDK user in; the login answer.</summary>
         LoginResponse LogIn()
         {
-            mCloud = LocalCloud.Start();
+            mCloud = LocalCloud.Start(new CloudState { Meetings = { new CloudMeeting { Number = "9001" } } });
             Start();
             mService.setServerAddress(mCloud.Address());
             mService.restSDKAutoRegisterAndLogin(EXT_ID, "u1001", "Dr Wang");
@@ -110,10 +110,13 @@ namespace VellaLix.Tests
             return Assert.IsType<LoginResponse>(login[0]);
         }
 
-        /// <summary>Logs in and opens the push socket of the server config's access server; the security key.</summary>
+        /// <summary>Logs in and opens the push socket of the server config's access server, whose pushed signalling
+        /// goes to the SDK as the service's client hands it on; the security key.</summary>
         string LogInAndConnect()
         {
             string key = LogIn().securityKey;
+            mObserver.Setup(o => o.onAccessServerCallMsgReceived(It.IsAny<byte[]>(), It.IsAny<bool>()))
+                .Callback<byte[], bool>((msg, isSurv) => mService.notifyCallMsgReceived(msg, isSurv));
             WaitFor(nameof(INemoServiceObserver.onRestServerConfigChanged));
             mService.accessServerConnect(null);
             Assert.True(SpinWait.SpinUntil(() => mCloud.Sockets.PushSocketCount(key) == 1, TIMEOUT), "no push socket");
@@ -161,7 +164,7 @@ namespace VellaLix.Tests
         [Fact]
         public void PlacedCallConnectsAndHangsUp()
         {
-            Start();
+            LogInAndConnect();
             int index = PlaceCall("9001");
             Assert.Equal(index, mService.getActiveCallIndex());
 
@@ -203,7 +206,7 @@ namespace VellaLix.Tests
         [Fact]
         public void AddedCalleesAreCalledAndACancelledOneIsWithdrawn()
         {
-            Start();
+            LogInAndConnect();
             int index = PlaceCall("9001");
             mService.addOtherCallee(new AddOtherCalleeInfo
             {
@@ -221,7 +224,7 @@ namespace VellaLix.Tests
         [Fact]
         public void CallModeAndMicMuteChangeWhatTheCallSends()
         {
-            Start();
+            LogInAndConnect();
             UseCamera(0);
             int index = PlaceCall("9001");
             StatisticsInfo before = mService.getStatisticsInfo();
@@ -272,7 +275,7 @@ namespace VellaLix.Tests
         [Fact]
         public void SharedScreenIsSentUntilSharingStops()
         {
-            Start();
+            LogInAndConnect();
             int index = PlaceCall("9001");
             mService.dualStreamStart(index, DualStreamModeManaged.PERSENTER_MODE, DualStreamTypeManaged.DUALSTREAM_TYPE_START, false);
             mService.startScreenCapture();
@@ -289,7 +292,7 @@ namespace VellaLix.Tests
         [Fact]
         public void RecordingStartsPausesResumesAndStops()
         {
-            Start();
+            LogInAndConnect();
             int index = PlaceCall("9001");
             mService.requestStartRecording(index, "9001", false);
             mService.requestPauseRecording(index, "9001");
@@ -308,7 +311,7 @@ namespace VellaLix.Tests
         [Fact]
         public void LayoutRosterAndStatisticsFollowTheCall()
         {
-            Start();
+            LogInAndConnect();
             UseCamera(1);
             PlaceCall("9001", "3001@DESK");
 

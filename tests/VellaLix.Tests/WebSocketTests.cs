@@ -33,7 +33,7 @@ namespace VellaLix.Tests
         public WebSocketTests()
         {
             Directory.CreateDirectory(mFolder);
-            mCloud = LocalCloud.Start();
+            mCloud = LocalCloud.Start(new CloudState { Meetings = { new CloudMeeting { Number = "9001" } } });
             mService = NemoServiceFactory.createNemoService(mObserver.Object, mFolder, false, WinDeviceType.APPSDK);
             mService.setServerAddress(mCloud.Address());
         }
@@ -70,10 +70,13 @@ namespace VellaLix.Tests
             return ((LoginResponse)login[0]).securityKey;
         }
 
-        /// <summary>Logs in and connects the push socket the server config names; returns the login's key.</summary>
+        /// <summary>Logs in and connects the push socket the server config names, whose pushed signalling goes to
+        /// the SDK as the service's client hands it on; returns the login's key.</summary>
         string ConnectAccessServer()
         {
             string key = LogIn();
+            mObserver.Setup(o => o.onAccessServerCallMsgReceived(It.IsAny<byte[]>(), It.IsAny<bool>()))
+                .Callback<byte[], bool>((msg, isSurv) => mService.notifyCallMsgReceived(msg, isSurv));
             mService.accessServerConnect(null);
             Assert.True(((WSConnectionStatus)Next("onAccessServerConnChanged")[0]).connected);
             Eventually(() => mCloud.Sockets.PushSocketCount(key) == 1, "push socket of the login's key");
@@ -150,10 +153,10 @@ namespace VellaLix.Tests
             Assert.Equal("invite", (string)invite["type"]);
             Assert.Equal("9001", (string)invite["calleeUri"]);
 
-            // what the access server pushes reaches the observer as it was sent
+            // what the access server pushes reaches the observer as it was sent (after the cloud's answer to the invite)
             byte[] bye = Encoding.UTF8.GetBytes("{\"type\":\"bye\",\"callIndex\":1,\"remoteUri\":\"9001\",\"reason\":\"HANGUP\"}");
             mCloud.Sockets.PushSignal(key, bye, true);
-            Assert.Equal(new object[] { bye, true }, Next("onAccessServerCallMsgReceived"));
+            Assert.Equal(new object[] { bye, true }, mObserver.WaitFor("onAccessServerCallMsgReceived", TIMEOUT, match: a => (bool)a[1]));
         }
 
         [Fact]
@@ -172,7 +175,7 @@ namespace VellaLix.Tests
         [Fact]
         public void WhiteboardLinesAndClearAreEchoedBack()
         {
-            LogIn();
+            ConnectAccessServer();
             int call = ConnectedCall();
             mService.startWhiteboard(call, "{\"width\":800,\"height\":600}");
             Assert.Equal(new object[] { 800, 600 }, Next("onWhiteboardOpened"));
@@ -200,7 +203,7 @@ namespace VellaLix.Tests
             // the UI hands the SDK's annotation state to the service, saying that it opened the annotation itself
             mObserver.Setup(o => o.onAnnotationStateChanged(It.IsAny<AnnotationStateInfoManaged>()))
                 .Callback<AnnotationStateInfoManaged>(info => mService.updateAnnotation(info, true));
-            LogIn();
+            ConnectAccessServer();
             int call = ConnectedCall();
             mService.startAnnotation(call);
             Assert.Equal(new object[] { 1920, 1080 }, Next("onAnnotationOpened")); // no size given: the default
