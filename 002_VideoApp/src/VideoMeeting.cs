@@ -321,11 +321,6 @@ namespace VideoApp
             post(CallBackFunc.OnContentState, new ContentStateData { State = state });
         }
 
-        public void OnConfManagmentState(SDKConfManagmentState state)
-        {
-            post(CallBackFunc.OnConfManagmentState, new ConfManagmentStateData { State = state });
-        }
-
         public void OnRosterInfo(SDKRosterInfo info)
         {
             post(CallBackFunc.OnRosterInfo, new RosterInfoData { Info = info });
@@ -349,11 +344,6 @@ namespace VideoApp
         public void OnHoldMedia(int callIndex, bool onHold)
         {
             post(CallBackFunc.OnHoldMedia, new HoldMediaData { callIndex = callIndex, onHold = onHold });
-        }
-
-        public void OnInOutReminder(SDKReminderInfo[] reminderUserList)
-        {
-            post(CallBackFunc.OnInOutReminder, new OnInOutReminderData { reminderUserList = reminderUserList });
         }
 
         /// <summary>Hands the callback to the UI thread; before initSdk there is no UI to tell.</summary>

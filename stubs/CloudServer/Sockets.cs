@@ -2,20 +2,17 @@
 // servers), served with WebSocketSharp on a port of their own (Mono's HttpListener cannot accept web sockets);
 // the server config names them as accessServer (ws://127.0.0.1:PORT2). Started and stopped with CloudServer.
 // Push socket /websocket/message?securityKey=K : refuses a key no login gave out (close 4001
-//   "E_INVALIDATE_SECURITY_KEY"); keeps what the client registers and the signalling it sends (sent back to it
-//   when LoopbackSignalling is set); answers an invite on the same socket, as the callee would: an accept when the
-//   state knows the callee's number (a meeting, account or room device), else a bye with the reason "unknown number N";
-//   pushes what it is asked to. Every message is {"type":"<kind>","data":<payload>},
+//   "E_INVALIDATE_SECURITY_KEY"); keeps what the client registers and the signalling it sends; answers an invite
+//   on the same socket, as the callee would: an accept when the state knows the callee's number (a meeting, account
+//   or room device), else a bye with the reason "unknown number N"; pushes what it is asked to. Every message is {"type":"<kind>","data":<payload>},
 //   the wire format of VellaLix's AccessMgr (kinds: Module/WebSocket/AccessMgr.cs).
 // Drawing sockets /whiteboard?room=R and /annotation?room=R : relay each message to every member of the room, the
 //   sender included; a room remembers its START_STOP start so that a late member sees the board opened.
-// HTTP routes on the REST port: POST /stand-in/push, GET /stand-in/signalling, GET /stand-in/registration (below).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using Newtonsoft.Json.Linq;
 using WebSocketSharp;
@@ -28,7 +25,6 @@ namespace CloudStandIn
     {
         public string securityKey;
         public byte[] msg;
-        public bool isSurv;
     }
 
     /// <summary>The web-socket side of the cloud stand-in, on its own port (the server config's accessServer).</summary>
@@ -67,18 +63,12 @@ namespace CloudStandIn
             get { return "ws://127.0.0.1:" + Port; }
         }
 
-        /// <summary>Signalling a push socket receives is sent straight back to that socket.</summary>
-        public bool LoopbackSignalling { get; set; }
-
         /// <summary>Starts on 127.0.0.1:port (0: a free port).</summary>
         public void Start(int port = 0)
         {
             if (port == 0)
             {
-                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
+                port = CloudServer.FreePort();
             }
             Port = port;
             mServer = new WebSocketServer(IPAddress.Loopback, port);
@@ -221,14 +211,9 @@ namespace CloudStandIn
                 ReceivedSignal signal = new ReceivedSignal();
                 signal.securityKey = session.SecurityKey;
                 signal.msg = Convert.FromBase64String((string)data["msg"] ?? string.Empty);
-                signal.isSurv = (bool?)data["isSurv"] ?? false;
                 lock (mLock)
                 {
                     mSignalling.Add(signal);
-                }
-                if (LoopbackSignalling)
-                {
-                    session.Deliver(text);
                 }
                 answerInvite(session, signal.msg);
             }
@@ -433,15 +418,11 @@ namespace CloudStandIn
 
     /// <summary>
     /// The cloud's part that starts the sockets with the REST listener (their url becomes the server config's
-    /// accessServer) and serves the routes through which a test or a person drives the push socket:
-    ///   POST /stand-in/push?securityKey=K  body: a message {"type":…,"data":…} -> 200 {"delivered":N}; 404 when K has no socket
-    ///   GET  /stand-in/signalling?securityKey=K -> [{"msg":base64,"isSurv":bool},…] the signalling K's clients sent
-    ///   GET  /stand-in/registration?securityKey=K -> what K's client registered; 404 when nothing
+    /// accessServer).
     /// </summary>
     public partial class CloudServer
     {
         private CloudSockets mSockets;
-        private bool mSocketRoutesAdded;
         private string mSocketsUrl;
 
         /// <summary>The web sockets (push, whiteboard, annotation) while the server runs.</summary>
@@ -464,11 +445,6 @@ namespace CloudStandIn
             if (trace != null)
             {
                 trace.WriteLine("web sockets on " + mSockets.Url);
-            }
-            if (!mSocketRoutesAdded)
-            {
-                mSocketRoutesAdded = true;
-                addSocketRoutes();
             }
         }
 
@@ -496,33 +472,6 @@ namespace CloudStandIn
                 giveIds();
                 return callInfoByNumber(number) != null;
             }
-        }
-
-        private void addSocketRoutes()
-        {
-            route("POST", "/stand-in/push", false, r =>
-            {
-                try
-                {
-                    JObject.Parse(r.Text);
-                }
-                catch (Exception)
-                {
-                    return error(400, 400, "the body is no JSON message");
-                }
-                int delivered = mSockets.Push(r.Q("securityKey"), r.Text);
-                return json(new JObject { ["delivered"] = delivered }, delivered > 0 ? 200 : 404);
-            });
-            route("GET", "/stand-in/signalling", false, r =>
-                json(new JArray(mSockets.Signalling(r.Q("securityKey")).Select(signal => new JObject
-                {
-                    ["msg"] = Convert.ToBase64String(signal.msg), ["isSurv"] = signal.isSurv
-                }))));
-            route("GET", "/stand-in/registration", false, r =>
-            {
-                string data = mSockets.Registration(r.Q("securityKey"));
-                return data == null ? notFound("registration") : json(JToken.Parse(data));
-            });
         }
     }
 }

@@ -163,9 +163,6 @@ namespace WinXYSDK
     /// <summary>Recording state of a call: state is "RECORDING", "PAUSED" or "STOPPED".</summary>
     public class RecordStateChangedManaged
     {
-        public int callIndex;
-        public string remoteUri;
-        public bool isLocal;
         public string state;
     }
 
@@ -180,7 +177,6 @@ namespace WinXYSDK
     /// <summary>url: the board's socket path on the access server (see AnnotationStateInfoManaged).</summary>
     public class WhiteboardStateInfoManaged
     {
-        public int callIndex;
         public bool isStarted;
         public string url;
         /// <summary>The data whiteboardStart was given.</summary>
@@ -191,7 +187,6 @@ namespace WinXYSDK
     /// the whiteboard), which the drawing manager puts after the access server's address.</summary>
     public class AnnotationStateInfoManaged
     {
-        public int callIndex;
         public bool isStarted;
         public string url;
     }

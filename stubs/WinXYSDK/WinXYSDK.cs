@@ -56,15 +56,12 @@ namespace WinXYSDK
             public HashSet<MediaMuteTypeManaged> mutes = new HashSet<MediaMuteTypeManaged>();
             public bool audioMuteByMode;
             public bool videoMuteByMode;
-            public bool forcedFocus;
             public string dtmf = "";
             public bool dualStream;
             public DualStreamModeManaged dualStreamMode;
             public bool whiteboard;
             public bool annotation;
             public string recordState = RECORD_STOPPED;
-            public string recordUri;
-            public bool recordLocal;
         }
 
         private readonly object mLock = new object();
@@ -79,7 +76,6 @@ namespace WinXYSDK
         private int mLastCallIndex = 0;
         private int mActiveCallIndex = -1;
 
-        private readonly Dictionary<string, object> mSettings = new Dictionary<string, object>();
         private readonly JObject mConfig = new JObject();
         private UILayoutResourceManaged[] mLayoutResources = new UILayoutResourceManaged[0];
 
@@ -142,10 +138,6 @@ namespace WinXYSDK
 
         private void Store(string name, object value)
         {
-            lock (mLock)
-            {
-                mSettings[name] = value;
-            }
             Log(LOG_DEBUG, name + ": " + (value is Array ? string.Join(",", ((Array)value).Cast<object>()) : Convert.ToString(value)));
         }
 
@@ -271,12 +263,12 @@ namespace WinXYSDK
             }
             if (call.whiteboard)
             {
-                WhiteboardStateInfoManaged wb = new WhiteboardStateInfoManaged { callIndex = index, isStarted = false, url = BoardPath("whiteboard", call), data = "" };
+                WhiteboardStateInfoManaged wb = new WhiteboardStateInfoManaged { isStarted = false, url = BoardPath("whiteboard", call), data = "" };
                 Post(() => mCallbacks.onWhiteboardStateChanged(wb));
             }
             if (call.annotation)
             {
-                AnnotationStateInfoManaged an = new AnnotationStateInfoManaged { callIndex = index, isStarted = false, url = BoardPath("annotation", call) };
+                AnnotationStateInfoManaged an = new AnnotationStateInfoManaged { isStarted = false, url = BoardPath("annotation", call) };
                 Post(() => mCallbacks.onAnnotationStateChanged(an));
             }
             if (call.recordState != RECORD_STOPPED)
@@ -424,11 +416,7 @@ namespace WinXYSDK
         {
             lock (mLock)
             {
-                Call call = FindCall(callIndex, "setForcedFocus");
-                if (call != null)
-                {
-                    call.forcedFocus = isFocus;
-                }
+                FindCall(callIndex, "setForcedFocus");
             }
         }
 
@@ -643,9 +631,6 @@ namespace WinXYSDK
         {
             RecordStateChangedManaged info = new RecordStateChangedManaged
             {
-                callIndex = call.index,
-                remoteUri = call.recordUri,
-                isLocal = call.recordLocal,
                 state = call.recordState
             };
             Post(() => mCallbacks.onRecordingStateChanged(info));
@@ -660,8 +645,6 @@ namespace WinXYSDK
                 {
                     return;
                 }
-                call.recordUri = remoteUri;
-                call.recordLocal = isLocal;
                 call.recordState = RECORD_RECORDING;
                 RaiseRecordState(call);
             }
@@ -757,7 +740,7 @@ namespace WinXYSDK
                     return;
                 }
                 call.whiteboard = true;
-                WhiteboardStateInfoManaged info = new WhiteboardStateInfoManaged { callIndex = callIndex, isStarted = true, url = BoardPath("whiteboard", call), data = data ?? "" };
+                WhiteboardStateInfoManaged info = new WhiteboardStateInfoManaged { isStarted = true, url = BoardPath("whiteboard", call), data = data ?? "" };
                 Post(() => mCallbacks.onWhiteboardStateChanged(info));
             }
         }
@@ -772,7 +755,7 @@ namespace WinXYSDK
                     return;
                 }
                 call.whiteboard = false;
-                WhiteboardStateInfoManaged info = new WhiteboardStateInfoManaged { callIndex = callIndex, isStarted = false, url = BoardPath("whiteboard", call), data = "" };
+                WhiteboardStateInfoManaged info = new WhiteboardStateInfoManaged { isStarted = false, url = BoardPath("whiteboard", call), data = "" };
                 Post(() => mCallbacks.onWhiteboardStateChanged(info));
             }
         }
@@ -787,7 +770,7 @@ namespace WinXYSDK
                     return;
                 }
                 call.annotation = true;
-                AnnotationStateInfoManaged info = new AnnotationStateInfoManaged { callIndex = callIndex, isStarted = true, url = BoardPath("annotation", call) };
+                AnnotationStateInfoManaged info = new AnnotationStateInfoManaged { isStarted = true, url = BoardPath("annotation", call) };
                 Post(() => mCallbacks.onAnnotationStateChanged(info));
             }
         }
@@ -802,7 +785,7 @@ namespace WinXYSDK
                     return;
                 }
                 call.annotation = false;
-                AnnotationStateInfoManaged info = new AnnotationStateInfoManaged { callIndex = callIndex, isStarted = false, url = BoardPath("annotation", call) };
+                AnnotationStateInfoManaged info = new AnnotationStateInfoManaged { isStarted = false, url = BoardPath("annotation", call) };
                 Post(() => mCallbacks.onAnnotationStateChanged(info));
             }
         }

@@ -1,9 +1,10 @@
 using System;
-using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
 using CloudStandIn;
+using Moq;
 using NemoSDK;
 using VellaLix.Module.RestAPI;
 using VellaLix.Service;
@@ -24,14 +25,15 @@ namespace VellaLix.Tests
 
         readonly string mFolder = Path.Combine(Path.GetTempPath(), "nemosdk-" + Guid.NewGuid().ToString("N"));
         readonly CloudServer mCloud;
-        readonly Recorder mEvents = new Recorder();
+        readonly Mock<INemoSDKCallback> mEvents = new Mock<INemoSDKCallback>();
+        readonly Dictionary<string, int> mTaken = new Dictionary<string, int>();
         readonly INemoSDK mSDK;
 
         public NemoSDKTests()
         {
             Directory.CreateDirectory(mFolder);
             mCloud = LocalCloud.Start(new CloudState { Meetings = { new CloudMeeting { Number = "9001" } } });
-            mSDK = NemoSDKFactory.Create(mEvents, mFolder);
+            mSDK = NemoSDKFactory.Create(mEvents.Object, mFolder);
             mSDK.Start("", -1, "", -1, mCloud.HttpAddress);
         }
 
@@ -42,56 +44,28 @@ namespace VellaLix.Tests
             try { Directory.Delete(mFolder, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
         }
 
-        /// <summary>Every callback, in arrival order, as (name, arguments).</summary>
-        class Recorder : INemoSDKCallback
+        /// <summary>The arguments of the next callback of that name, waited for with a bound.</summary>
+        object[] Next(string name)
         {
-            readonly BlockingCollection<Tuple<string, object[]>> mQueue = new BlockingCollection<Tuple<string, object[]>>();
-
-            /// <summary>The arguments of the next callback of that name; the others in between are dropped.</summary>
-            public object[] Next(string name)
-            {
-                Tuple<string, object[]> e;
-                do
-                {
-                    Assert.True(mQueue.TryTake(out e, TIMEOUT), "no " + name);
-                }
-                while (e.Item1 != name);
-                return e.Item2;
-            }
-
-            void Add(string name, params object[] args) { mQueue.Add(Tuple.Create(name, args)); }
-
-            public void OnSDKError(SDKError error) { Add("OnSDKError", error); }
-            public void OnLoginState(SDKLoginState state, SDKError error, SDKLoginInfo info) { Add("OnLoginState", state, error, info); }
-            public void OnCallState(SDKCallStateInfo info) { Add("OnCallState", info); }
-            public void OnAddCalleeSate(SDKAddCalleeSate state) { Add("OnAddCalleeSate", state); }
-            public void OnVideoStreams(SDKVideoStreamInfo[] streams, int participantNumber) { Add("OnVideoStreams", streams, participantNumber); }
-            public void OnDeviceEvent(SDKDeviceEventParam evtParam) { Add("OnDeviceEvent", evtParam); }
-            public void OnIncomingCall(SDKIncomingCallInfo callInfo) { Add("OnIncomingCall", callInfo); }
-            public void OnContentState(SDKContentState state) { Add("OnContentState", state); }
-            public void OnRosterInfo(SDKRosterInfo info) { Add("OnRosterInfo", info); }
-            public void OnNetworkIndicatorLevel(int lvl) { Add("OnNetworkIndicatorLevel", lvl); }
-            public void OnLogUploadResult(int errorCode, bool result) { Add("OnLogUploadResult", errorCode, result); }
-            public void OnLogUploadProgress(int progress) { Add("OnLogUploadProgress", progress); }
-            public void OnHoldMedia(int callIndex, bool onHold) { Add("OnHoldMedia", callIndex, onHold); }
+            return mEvents.Next(mTaken, name, TIMEOUT);
         }
 
         void LogIn()
         {
             mSDK.Login("u1001", "Dr Wang", EXT_ID);
-            Assert.Equal(SDKLoginState.LOGIN_SUCCESS, mEvents.Next("OnLoginState")[0]);
+            Assert.Equal(SDKLoginState.LOGIN_SUCCESS, Next("OnLoginState")[0]);
         }
 
         SDKCallStateInfo NextCallState()
         {
-            return (SDKCallStateInfo)mEvents.Next("OnCallState")[0];
+            return (SDKCallStateInfo)Next("OnCallState")[0];
         }
 
         [Fact]
         public void LoginRegistersTheUserAndLogoutEndsIt()
         {
             mSDK.Login("u1001", "Dr Wang", EXT_ID);
-            object[] login = mEvents.Next("OnLoginState");
+            object[] login = Next("OnLoginState");
             Assert.Equal(SDKLoginState.LOGIN_SUCCESS, login[0]);
             Assert.Null(login[1]);
             SDKLoginInfo info = (SDKLoginInfo)login[2];
@@ -100,7 +74,7 @@ namespace VellaLix.Tests
             Assert.Contains(mCloud.State.Accounts, a => a.ExtId == EXT_ID && a.ExternalUserId == "u1001");
 
             mSDK.Logout();
-            object[] logout = mEvents.Next("OnLoginState");
+            object[] logout = Next("OnLoginState");
             Assert.Equal(SDKLoginState.LOGGED_OUT, logout[0]);
             Assert.Null(logout[1]);
         }
@@ -110,7 +84,7 @@ namespace VellaLix.Tests
         {
             mSDK.Start("", -1, "", -1, "http://127.0.0.1:" + CloudServer.FreePort());
             mSDK.Login("u1001", "Dr Wang", EXT_ID);
-            object[] login = mEvents.Next("OnLoginState");
+            object[] login = Next("OnLoginState");
             Assert.Equal(SDKLoginState.LOGIN_FAILED, login[0]);
             Assert.NotNull(login[1]);
             Assert.Null(login[2]);
@@ -121,7 +95,7 @@ namespace VellaLix.Tests
         {
             mCloud.State.SdkExtIds.Add(EXT_ID);
             mSDK.Login("u1001", "Dr Wang", "EXT-UNKNOWN");
-            object[] login = mEvents.Next("OnLoginState");
+            object[] login = Next("OnLoginState");
             Assert.Equal(SDKLoginState.LOGIN_FAILED, login[0]);
             Assert.Equal((int)RestAPIResults.E_403_2001_InvalidAccountPsw, ((SDKError)login[1]).code);
             Assert.Null(login[2]);
@@ -185,7 +159,7 @@ namespace VellaLix.Tests
             byte[] invite = Encoding.UTF8.GetBytes("{\"type\":\"invite\",\"callIndex\":5,\"remoteUri\":\"2002@DESK\",\"remoteName\":\""
                 + Convert.ToBase64String(Encoding.UTF8.GetBytes("Dr Li")) + "\"}");
             mCloud.Sockets.PushSignal(key, invite, false);
-            SDKIncomingCallInfo call = (SDKIncomingCallInfo)mEvents.Next("OnIncomingCall")[0];
+            SDKIncomingCallInfo call = (SDKIncomingCallInfo)Next("OnIncomingCall")[0];
             Assert.Equal("Dr Li", call.remoteName);
             Assert.Equal("2002@DESK", call.remoteUri);
         }
@@ -206,16 +180,16 @@ namespace VellaLix.Tests
         public void ShareStartsAndStopsInACallOnly()
         {
             mSDK.StartShare();
-            Assert.NotNull(mEvents.Next("OnSDKError")[0]);
+            Assert.NotNull(Next("OnSDKError")[0]);
 
             LogIn();
             mSDK.JoinMeeting("9001", "Dr Wang", "");
             NextCallState();
             Assert.Equal(SDKCallState.CALL_CONNECTED, NextCallState().state);
             mSDK.StartShare();
-            Assert.Equal(SDKContentState.CONTENT_STARTED, mEvents.Next("OnContentState")[0]);
+            Assert.Equal(SDKContentState.CONTENT_STARTED, Next("OnContentState")[0]);
             mSDK.StopShare();
-            Assert.Equal(SDKContentState.CONTENT_IDLE, mEvents.Next("OnContentState")[0]);
+            Assert.Equal(SDKContentState.CONTENT_IDLE, Next("OnContentState")[0]);
         }
     }
 }

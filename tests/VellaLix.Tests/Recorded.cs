@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using CloudStandIn;
@@ -30,6 +31,19 @@ namespace VellaLix.Tests
             Eventually(() => (found = mock.Calls(member).Where(a => match == null || match(a)).Skip(nth - 1).FirstOrDefault()) != null,
                 timeout, "no " + member);
             return found;
+        }
+
+        /// <summary>
+        /// The arguments of the mock's next call of the member that was not taken yet (taken counts them by member),
+        /// waited for with a bound.
+        /// </summary>
+        public static object[] Next(this Mock mock, IDictionary<string, int> taken, string member, TimeSpan timeout)
+        {
+            int count;
+            taken.TryGetValue(member, out count);
+            object[] args = mock.WaitFor(member, timeout, count + 1);
+            taken[member] = count + 1;
+            return args;
         }
 
         /// <summary>Waits until the condition holds; fails with the message once the timeout has passed.</summary>

@@ -51,11 +51,7 @@ namespace VellaLix.Tests
         /// <summary>The arguments of the next call of that observer member (calls are taken in order, once each).</summary>
         object[] Next(string name)
         {
-            int taken;
-            mTaken.TryGetValue(name, out taken);
-            object[] args = mObserver.WaitFor(name, TIMEOUT, taken + 1);
-            mTaken[name] = taken + 1;
-            return args;
+            return mObserver.Next(mTaken, name, TIMEOUT);
         }
 
         static void Eventually(Func<bool> condition, string what)

@@ -488,7 +488,7 @@ namespace NemoSDK
         public void onVideoStreamChanged(LayoutChangedInfoManaged info)
         {
             SDKVideoStreamInfo[] streams = (info?.layoutInfos ?? new LayoutInfoManaged[0])
-                .Select(l => new SDKVideoStreamInfo { sourceId = l.dataSourceID, displayName = DecodeName(l.remoteName), isAudioMute = l.isAudioMute })
+                .Select(l => new SDKVideoStreamInfo { sourceId = l.dataSourceID, displayName = DecodeName(l.remoteName) })
                 .ToArray();
             Notify(cb => cb.OnVideoStreams(streams, streams.Length + 1));
         }
@@ -498,8 +498,7 @@ namespace NemoSDK
             SDKRosterInfo roster = new SDKRosterInfo
             {
                 callIndex = rosterInfo.callIndex,
-                participantCount = rosterInfo.participantCount,
-                participants = rosterInfo.participants ?? new string[0]
+                participantCount = rosterInfo.participantCount
             };
             Notify(cb => cb.OnRosterInfo(roster));
         }

@@ -80,7 +80,6 @@ namespace NemoSDK
         /// <summary>What GetVideoElement takes.</summary>
         public string sourceId;
         public string displayName;
-        public bool isAudioMute;
     }
 
     /// <summary>The device list of this type changed (a device came or went).</summary>
@@ -106,7 +105,6 @@ namespace NemoSDK
     {
         public int callIndex;
         public int participantCount;
-        public string[] participants;
     }
 
     // Named by 002_VideoApp's CallbackData.cs only; the service's events of these kinds carry nothing
