@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Threading;
 using CloudStandIn;
 using ICSharpCode.SharpZipLib.Zip;
 using Moq;
@@ -145,7 +144,7 @@ namespace VellaLix.Tests
             mUploader.uploadAudioEnhancement(aeFolder, LogType.LOG_TYPE_AE_DIAGNOSIS.ToString());
 
             Assert.Equal(new object[] { LogType.LOG_TYPE_AE_DIAGNOSIS, true, 200 }, Wait("onLogUploadResult"));
-            Assert.True(SpinWait.SpinUntil(() => !Directory.Exists(aeFolder), WAIT), "data folder kept");
+            Recorded.Eventually(() => !Directory.Exists(aeFolder), WAIT, "data folder kept");
             int[] progress = mEvents.Calls("onLogUploadProgress").Select(a => (int)a[1]).ToArray();
             Assert.Equal(100, progress.Last());
             Assert.Equal(progress.OrderBy(p => p), progress);

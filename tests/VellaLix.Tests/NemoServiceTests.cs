@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Threading;
 using CloudStandIn;
 using Moq;
 using Newtonsoft.Json.Linq;
@@ -119,7 +118,7 @@ namespace VellaLix.Tests
                 .Callback<byte[], bool>((msg, isSurv) => mService.notifyCallMsgReceived(msg, isSurv));
             WaitFor(nameof(INemoServiceObserver.onRestServerConfigChanged));
             mService.accessServerConnect(null);
-            Assert.True(SpinWait.SpinUntil(() => mCloud.Sockets.PushSocketCount(key) == 1, TIMEOUT), "no push socket");
+            Recorded.Eventually(() => mCloud.Sockets.PushSocketCount(key) == 1, TIMEOUT, "no push socket");
             return key;
         }
 
@@ -127,9 +126,9 @@ namespace VellaLix.Tests
         JObject WaitForSignal(string key, string type)
         {
             JObject found = null;
-            Assert.True(SpinWait.SpinUntil(() => (found = mCloud.Sockets.Signalling(key)
+            Recorded.Eventually(() => (found = mCloud.Sockets.Signalling(key)
                 .Select(s => JObject.Parse(Encoding.UTF8.GetString(s.msg)))
-                .FirstOrDefault(m => (string)m["type"] == type)) != null, TIMEOUT), "no " + type + " signalling");
+                .FirstOrDefault(m => (string)m["type"] == type)) != null, TIMEOUT, "no " + type + " signalling");
             return found;
         }
         #endregion
@@ -316,7 +315,7 @@ namespace VellaLix.Tests
             PlaceCall("9001", "3001@DESK");
 
             mService.requestLayoutInfo();
-            Assert.True(SpinWait.SpinUntil(() => mObserver.Calls(nameof(INemoServiceObserver.onVideoStreamChanged)).Length == 2, TIMEOUT), "no layout");
+            Recorded.Eventually(() => mObserver.Calls(nameof(INemoServiceObserver.onVideoStreamChanged)).Length == 2, TIMEOUT, "no layout");
             LayoutChangedInfoManaged layout = (LayoutChangedInfoManaged)mObserver.Calls(nameof(INemoServiceObserver.onVideoStreamChanged))[1][0];
             Assert.Equal(2, layout.layoutInfos.Length);
 
