@@ -376,7 +376,8 @@ namespace CloudStandIn
                 }
                 return candidate.Handler(request);
             }
-            return pathKnown ? error(405, 405, "method not allowed") : notFound("path " + request.Path);
+            // a path with no route of its own is answered from PassThrough
+            return pathKnown ? error(405, 405, "method not allowed") : stateOr(request, null);
         }
 
         // ids for what the state was given without one

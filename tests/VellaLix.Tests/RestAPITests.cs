@@ -9,6 +9,7 @@ using Moq;
 using Newtonsoft.Json.Linq;
 using VellaLix.Module.DataCenter;
 using VellaLix.Module.RestAPI;
+using VellaLix.Service;
 using VellaLix.Service.RestAPI.Contact;
 using VellaLix.Service.Types;
 using VellaLix.Utils.Common;
@@ -343,6 +344,56 @@ namespace VellaLix.Tests
             object[] vote = Await("onRestVoteShortUrlResponse", () => api.getVoteShortUrl("http://127.0.0.1/vote/1"));
             Assert.StartsWith(mCloud.HttpAddress, ((VoteShortUrlResponse)vote[0]).shortUrl);
             Assert.Equal(NoError, vote[1]);
+        }
+
+        [Fact]
+        public void HistoryVodsErrorCodesDefaultSiteThirdAppAndLdapDomainComeFromTheCloudThroughTheService()
+        {
+            Dictionary<string, JToken> cloud = mCloud.State.PassThrough;
+            cloud["/page/client/callhistoryBySk/101"] = new JArray(new JObject { ["number"] = "9001" });
+            cloud["/api/rest/v3/vods/folder/user/entrance"] = new JArray(new JObject { ["name"] = "Lessons" });
+            cloud["/api/rest/css/errorCode"] = new JObject { ["link"] = mCloud.HttpAddress + "/files/codes.json", ["version"] = "7" };
+            cloud["/files/codes.json"] = new JObject { ["2001"] = "wrong password" };
+            cloud["/api/rest/v3/en/auto/netToolServer"] = new JObject { ["site"] = "east" };
+            cloud["/apps/download"] = new JObject { ["downloadUrl"] = "http://apps/viewer.exe" };
+            cloud["/api/rest/v1/thirdAuth/ldap/returnUrl"] = new JObject { ["returnUrl"] = "https://corp/ldap" };
+            string folder = Path.Combine(Path.GetTempPath(), "restservice-" + Guid.NewGuid().ToString("N"));
+            string codes = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "errorcode", "errorcode_7.json");
+            Directory.CreateDirectory(folder);
+            Mock<INemoServiceObserver> observer = new Mock<INemoServiceObserver>();
+            INemoService service = NemoServiceFactory.createNemoService(observer.Object, folder, false, WinDeviceType.PC_CLIENT);
+            try
+            {
+                service.setServerAddress(mCloud.Address());
+                service.restLogin("alice", "secret");
+                Assert.Equal(NoError, observer.WaitFor("onRestLoginResult", WAIT)[1]);
+
+                service.restGetCallHistory();
+                Assert.Equal(new object[] { "[{\"number\":\"9001\"}]", NoError }, observer.WaitFor("onRestCallHistoryResult", WAIT));
+                service.restGetVodFolderInfo();
+                Assert.Equal(new object[] { "[{\"name\":\"Lessons\"}]", NoError }, observer.WaitFor("onRestVodFolderInfoResult", WAIT));
+                service.restGetErrorCode();
+                Recorded.Eventually(() => File.Exists(codes), WAIT, "no error-code file");
+                Assert.Equal("{\"2001\":\"wrong password\"}", File.ReadAllText(codes));
+                service.restGetDefaultSite("101@DESK");
+                Assert.Equal("east", (string)((AutonetTestServer)observer.WaitFor("onRestGetDefaultSite", WAIT)[0]).mFields["site"]);
+                service.restGetThirdAppDownloadUrl(mCloud.HttpAddress + "/apps/download", "SN-1", "101", "00-11");
+                object[] app = observer.WaitFor("onRestThirdAppUrlResponse", WAIT);
+                Assert.Equal("http://apps/viewer.exe", (string)((ThirdAppUrlResponse)app[0]).mFields["downloadUrl"]);
+                service.getLdapEnterpriseDomain("carol@corp");
+                Assert.Equal(new object[] { "{\"returnUrl\":\"https://corp/ldap\"}", NoError }, observer.WaitFor("onEnterpriseDomainResponse", WAIT));
+
+                // a path the cloud does not hold gives no data
+                service.restGetThirdAppDownloadUrl(mCloud.HttpAddress + "/apps/other", "SN-1", "101", "00-11");
+                Drain();
+                Assert.Single(observer.Calls("onRestThirdAppUrlResponse"));
+            }
+            finally
+            {
+                service.shutdown();
+                File.Delete(codes);
+                try { Directory.Delete(folder, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+            }
         }
 
         [Fact]
