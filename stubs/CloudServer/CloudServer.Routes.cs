@@ -511,7 +511,7 @@ namespace CloudStandIn
                     ["url"] = HttpAddress + "/download/" + r.Q("platform") + "/" + State.LatestVersion
                 }));
 
-            // ---- AI, votes and sign-in, education
+            // ---- AI, votes and sign-in (education answers come from PassThrough)
             route("POST", "/ai/face/user-info", false, r =>
             {
                 CloudAccount account = State.Accounts.FirstOrDefault(a => a.Id == ((long?)r.Json()["id"] ?? 0));
@@ -533,7 +533,6 @@ namespace CloudStandIn
                 return ok();
             });
             route("POST", "/api/rest/v1/shorturl", false, r => json(new JObject { ["shortUrl"] = HttpAddress + "/s/" + (++mNextId) }));
-            route("*", "/api/rest/v1/education/*", false, r => stateOr(r, null));
 
             // ---- reports and logs (kept; read back through the members)
             route("POST", P + "eventReport", false, r =>

@@ -24,8 +24,8 @@ namespace CloudStandIn
         public int ContactsVersion { get; set; } = 1;
         // latest software version offered by the version check; empty: no update (204)
         public string LatestVersion { get; set; } = "";
-        // answers handed out as they are, by request path (education, any path with no route of its own, and the
-        // data of the follow-up routes that have no state of their own: scheduled events, features, UI customization...)
+        // answers handed out as they are, by request path (any path with no route of its own, such as education's,
+        // and the data of the follow-up routes that have no state of their own: scheduled events, features, UI customization...)
         public Dictionary<string, JToken> PassThrough { get; set; } = new Dictionary<string, JToken>(StringComparer.OrdinalIgnoreCase);
         // uploaded files by name ("profilePicture/{userId}")
         public Dictionary<string, byte[]> Files { get; set; } = new Dictionary<string, byte[]>();
