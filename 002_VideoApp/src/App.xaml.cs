@@ -159,14 +159,15 @@ namespace VideoApp
 
             if (mFirstInstance)
             {
-                mSem = new Semaphore(0, 1, mSemName);
+                mSem = mSem ?? new Semaphore(0, 1, mSemName);
                 mMonitorThread = new Thread(MonitorThreadProc) { IsBackground = true };
                 mMonitorThread.Start();
                 // The relative path is resolved against the current working directory, not the
                 // executable's folder.
                 System.IO.FileInfo finfo = new System.IO.FileInfo("./log4net.config");
                 log4net.Config.XmlConfigurator.Configure(finfo); // 初始化log4net
-                startSocketServer(); // 启动socket服务
+                if (!startSocketServer()) // 启动socket服务
+                    return;
                 mVideoMeeting = VideoMeeting.getInstance();
                 LogText.WriteFormat("VideoApp 启动开始 传入userId：{0},displayName:{1},shareExtID:{2}", userId, displayName, shareExtID);
                 mVideoMeeting.initSdk(userId, displayName, shareExtID, mHttpProxy, mHttpProxyPort, mUdpProxy, mUdpProxyPort, loginServer);
@@ -193,9 +194,9 @@ namespace VideoApp
 
         /// <summary>
         /// Listens for UTF-8 text on port 8889 on every local interface; a setup or start failure
-        /// is logged and ends the application.
+        /// is logged, ends the application and returns false, so the meeting SDK is not started.
         /// </summary>
-        private void startSocketServer()
+        private bool startSocketServer()
         {
             var server = new VideoServer();
             ServerConfig config = new ServerConfig();
@@ -207,12 +208,15 @@ namespace VideoApp
             {
                 LogText.WriteLog("Failed to setup!");
                 Shutdown();
+                return false;
             }
             else if (!server.Start())
             {
                 LogText.WriteLog("Failed to start!");
                 Shutdown();
+                return false;
             }
+            return true;
         }
 
         /// <summary>

@@ -1,9 +1,12 @@
+using System;
 using System.IO;
 using System.Net.Sockets;
 using System.Text;
 using NemoSDK;
 using SuperSocket.SocketBase.Config;
 using VideoApp;
+using VideoApp.Common.ComConst;
+using VideoApp.Common.Logs;
 using VideoApp.Protocol;
 using Xunit;
 
@@ -56,6 +59,29 @@ namespace VellaLix.Tests
             finally
             {
                 server.Stop();
+            }
+        }
+
+        [Fact]
+        public void TheDayLogIsWrittenInItsFolderAndAFailedWriteLetsTheProgramGoOn()
+        {
+            string logPath = BasicPath.LogPath;
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            BasicPath.LogPath = Path.Combine(folder, "Log") + Path.DirectorySeparatorChar;
+            try
+            {
+                // Before FileInit the folder is missing: the write fails and returns.
+                LogText.WriteLog("before the folder");
+                LogText.FileInit();
+                LogText.WriteFormat("VideoApp 启动开始 传入userId：{0}", "u1");
+                string[] lines = File.ReadAllLines(BasicPath.LogPath + DateTime.Now.ToString("yyyy-MM-dd") + "_VieoApp.txt");
+                Assert.Single(lines);
+                Assert.EndsWith(" >>> VideoApp 启动开始 传入userId：u1", lines[0]);
+            }
+            finally
+            {
+                BasicPath.LogPath = logPath;
+                Directory.Delete(folder, true);
             }
         }
 

@@ -69,7 +69,8 @@ namespace VideoApp.Common.Logs
             }
             catch (Exception ex)
             {
-                WriteFormat("写入日志异常：{0}", ex.Message);
+                // 写日志文件失败时只输出到控制台，再写同一文件也会失败，不能再调用自己
+                Console.WriteLine("写入日志异常：{0}", ex.Message);
             }
 
 
