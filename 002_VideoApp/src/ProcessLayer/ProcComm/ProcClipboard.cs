@@ -20,19 +20,24 @@ namespace VideoApp.ProcessLayer.ProcComm
         /// <summary>
         /// 整张保存粘贴板的图片
         /// </summary>
-        public static void SaveScreen()
+        /// <returns>粘贴板有图片并已保存时为true</returns>
+        public static bool SaveScreen()
         {
             LogText.WriteLog("整张保存粘贴板的图片 Start");
+            bool saved = false;
             try
             {
-                // With no image on the clipboard nothing is saved, and only the start and end log
-                // lines are written.
+                // With no image on the clipboard nothing is saved, only the start and end log
+                // lines are written, and false is returned.
                 if (System.Windows.Forms.Clipboard.ContainsImage())
                 {
                     LogText.WriteLog("粘贴板的图片存在，可以保存！"); 
                     System.Windows.Forms.IDataObject data = System.Windows.Forms.Clipboard.GetDataObject();  
-                    // Cloning gives this method its own bitmap, which it disposes after saving.
-                    System.Drawing.Bitmap bitmap = (System.Drawing.Bitmap)System.Windows.Forms.Clipboard.GetImage().Clone(); 
+                    // Cloning gives this method its own bitmap, which it disposes after saving; the
+                    // clipboard's own image is disposed at once.
+                    System.Drawing.Image image = System.Windows.Forms.Clipboard.GetImage();
+                    System.Drawing.Bitmap bitmap = (System.Drawing.Bitmap)image.Clone(); 
+                    image.Dispose();
 
                     //目录以及图片名称
                     string basePath = Path.Combine(BasicPath.DesktopPath, DateTime.Now.ToString(TimeFormat.Date2));
@@ -49,12 +54,18 @@ namespace VideoApp.ProcessLayer.ProcComm
                     // The file is named 图片 plus 14 digits of yyyyMMddHHmmss plus .png, so names
                     // change once per second. Disposing and clearing afterwards means a repeat
                     // call with no new capture finds no image and writes nothing.
-                    bitmap.Save(fullPath);//保存成png格式的图片 ，这种方式不会用指定的格式  
-
-                    //释放bitmap占用的内存  
-                    bitmap.Dispose();
+                    try
+                    {
+                        bitmap.Save(fullPath);//保存成png格式的图片 ，这种方式不会用指定的格式  
+                    }
+                    finally
+                    {
+                        //释放bitmap占用的内存  
+                        bitmap.Dispose();
+                    }
                     //清空剪切板  
                     System.Windows.Forms.Clipboard.Clear();
+                    saved = true;
                 }
                 
             }
@@ -63,6 +74,7 @@ namespace VideoApp.ProcessLayer.ProcComm
                 throw ex;
             }
             LogText.WriteLog("整张保存粘贴板的图片 End");
+            return saved;
         }
     }
 }

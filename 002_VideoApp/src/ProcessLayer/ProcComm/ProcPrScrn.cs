@@ -1,6 +1,7 @@
 /*
  * Takes a screenshot by faking key presses through keybd_event, so the system itself copies the
- * image to the clipboard and nothing reaches disk here. PrintScreen sends print-screen alone.
+ * image to the clipboard and nothing reaches disk here. PrintScreen sends print-screen alone and
+ * waits until the image is on the clipboard.
  * AltPrintScreen holds Alt around it to take only the active window.
  */
 using System;
@@ -35,6 +36,13 @@ namespace VideoApp.ProcessLayer.ProcComm
                 Application.DoEvents();
                 KeyUp(Keys.Snapshot);
                 Application.DoEvents();
+                // The system copies the screen after it has handled the key: wait for the image,
+                // a second at most.
+                for (int i = 0; i < 20 && !Clipboard.ContainsImage(); i++)
+                {
+                    System.Threading.Thread.Sleep(50);
+                    Application.DoEvents();
+                }
             }
             catch (Exception ex)
             {
