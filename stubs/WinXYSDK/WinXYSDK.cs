@@ -50,6 +50,7 @@ namespace WinXYSDK
             public int callMode;
             public string remoteUri;
             public string remoteName;              // plain text
+            public string signalledName;           // Base64 as the invite carried it (incoming calls)
             public string localName;
             public List<string> participants = new List<string>();   // remote parties, remoteUri first
             public List<string> pendingCallees = new List<string>(); // added with addOtherCallee, not cancelled
@@ -216,7 +217,8 @@ namespace WinXYSDK
             Post(() => mCallbacks.onCallStateUpdated(info));
         }
 
-        /// <summary>Raises onVideoStreamChanged with one active view per remote party of the call (none without a call).</summary>
+        /// <summary>Raises onVideoStreamChanged with one active view per remote party of the call (none without a call);
+        /// the caller's name as its invite carried it.</summary>
         private void RaiseLayout(Call call)
         {
             List<LayoutInfoManaged> infos = new List<LayoutInfoManaged>();
@@ -231,7 +233,7 @@ namespace WinXYSDK
                         dataSourceID = call.index + ":" + call.participants[i],
                         isAudioMute = false,
                         layoutUIResources = new UILayoutResourceManaged { viewId = i < mLayoutResources.Length && mLayoutResources[i] != null ? mLayoutResources[i].viewId : IntPtr.Zero },
-                        remoteName = ToBase64(name)
+                        remoteName = i == 0 && call.signalledName != null ? call.signalledName : ToBase64(name)
                     });
                 }
             }
@@ -569,6 +571,7 @@ namespace WinXYSDK
                                 callMode = (int?)msg["callMode"] ?? 0,
                                 remoteUri = remoteUri,
                                 remoteName = FromBase64(remoteName),
+                                signalledName = remoteName,
                                 localName = ConfigString("displayName"),
                                 state = CallStateManaged.IDLE
                             };

@@ -176,14 +176,15 @@ namespace VellaLix.Tests
             Assert.Equal(-1, mService.getActiveCallIndex());
         }
 
-        // Senders may drop the Base64 padding: none, one and two '=' are missing here.
+        // Senders may drop the Base64 padding: none, one and two '=' are missing here. A PC client also shows the
+        // name in the caller's video, whose layout carries it so.
         [Theory]
         [InlineData("王医生")]
         [InlineData("Dr Li")]
         [InlineData("Dr Wang")]
         public void IncomingCallShowsTheCallersNameAndIsAccepted(string name)
         {
-            Start();
+            Start(WinDeviceType.PC_CLIENT);
             string invite = new JObject
             {
                 ["type"] = "invite",
@@ -200,6 +201,7 @@ namespace VellaLix.Tests
             mService.acceptCall(new AcceptCallInfo { call_index = call.callIndex });
             WaitForCallState(call.callIndex, CallStateManaged.CALL_STATE_CONNECTED);
             Assert.Equal(call.callIndex, mService.getActiveCallIndex());
+            WaitFor(nameof(INemoServiceObserver.onVideoStreamChanged), a => ((LayoutChangedInfoManaged)a[0]).layoutInfos.Length == 1);
         }
 
         [Fact]

@@ -2588,7 +2588,8 @@ namespace VellaLix.Service
 
                     if (mWinDeviceType == VellaLix.Service.Types.WinDeviceType.PC_CLIENT)
                     {
-                        byte[] remoteNameArry = Convert.FromBase64String(info.layoutInfos[i].remoteName);
+                        string remoteName = info.layoutInfos[i].remoteName ?? "";
+                        byte[] remoteNameArry = Convert.FromBase64String(remoteName.PadRight(remoteName.Length + (4 - remoteName.Length % 4) % 4, '='));
                         UTF8Encoding enc = new UTF8Encoding(false);
                         item.displayName = enc.GetString(remoteNameArry);
                     }
