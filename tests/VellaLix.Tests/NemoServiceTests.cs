@@ -157,6 +157,17 @@ namespace VellaLix.Tests
             Assert.True(File.Exists(Path.Combine(mFolder, "desk.mdb")));
             Assert.True(File.Exists(Path.Combine(mFolder, "database.db")));
         }
+
+        [Fact]
+        public void PcClientStoresTheServerAddressAndReadsTheSameBack()
+        {
+            Start(WinDeviceType.PC_CLIENT);
+            DBAddressInfo address = new DBAddressInfo { mServerAddress = "srv.test", mHttpPort = 8080, mHttpsPort = 8443 };
+            mService.dbUpdateServerAddress(address);
+            DBAddressInfo stored = mService.dbGetServerAddress();
+            Assert.True(stored == address);
+            Assert.False(stored != address);
+        }
         #endregion
 
         #region calls

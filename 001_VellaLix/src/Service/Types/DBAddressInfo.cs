@@ -97,7 +97,7 @@ namespace VellaLix.Service.Types
                 return false;
             }
 
-            return false;
+            return info1.Equals(info2);
         }
 
         // 相当于C++/C operator!=重载
