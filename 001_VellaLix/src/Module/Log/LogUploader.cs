@@ -619,7 +619,7 @@ namespace VellaLix.Module.Log
                 "<Select Path =\"System\">*[System[TimeCreated[timediff(@SystemTime) &lt;= 86400000]]]</Select> " +
                 "</Query>" +
                 "</QueryList>";
-                session.ExportLogAndMessages("System", PathType.FilePath, strQuerySystem, STR_LOG_FOLDER + "system.evtx", false, CultureInfo.CurrentCulture);
+                session.ExportLogAndMessages("System", PathType.LogName, strQuerySystem, STR_LOG_FOLDER + "system.evtx", false, CultureInfo.CurrentCulture);
             }
             catch (Exception) { }
             try
@@ -629,9 +629,10 @@ namespace VellaLix.Module.Log
                 "<Select Path =\"Application\">*[System[TimeCreated[timediff(@SystemTime) &lt;= 86400000]]]</Select> " +
                 "</Query>" +
                 "</QueryList>";
-                session.ExportLogAndMessages("Application", PathType.FilePath, strQueryApplication, STR_LOG_FOLDER + "application.evtx", false, CultureInfo.CurrentCulture);
+                session.ExportLogAndMessages("Application", PathType.LogName, strQueryApplication, STR_LOG_FOLDER + "application.evtx", false, CultureInfo.CurrentCulture);
             }
             catch (Exception) { }
+            session.Dispose();
         }
     }
 }
