@@ -304,6 +304,8 @@ namespace VellaLix.Module.Log
                             }
 
                             log.Warn("upload log failed: beyond max log size 300M.");
+                            if (!uploadFromNconsole)
+                                mCallbacks.onLogUploadResult(mCurLogType, false, -1);
                             return;
                         }
                         Byte[] hashData = md5Provider.ComputeHash(fs);
