@@ -531,12 +531,13 @@ namespace VellaLix.Module.Log
         {
             if (File.Exists(file))
             {
+                FileStream fileStream = null;
                 try
                 {
                     bool result = true;
                     long perReadByteLength = 1024 * 1024 * 40;
                     long readByteLength = 0;
-                    FileStream fileStream = new FileStream(file, FileMode.Open, FileAccess.Read);
+                    fileStream = new FileStream(file, FileMode.Open, FileAccess.Read);
                     mAEDataToSendTotalLen = fileStream.Length;
                     mAEDataSendLen = 0;
                     do
@@ -561,7 +562,11 @@ namespace VellaLix.Module.Log
                 }
                 catch (Exception e)
                 {
+                    fileStream?.Close();
                     log.Info("upload audio diagnosis exception:" + e);
+                    // 数据已全部发出时，成功结果已由AeDataUploadLength回调
+                    if (fileStream == null || mAEDataSendLen < mAEDataToSendTotalLen)
+                        mCallbacks.onLogUploadResult(mCurLogType, false, -1);
                 }
             }
             else
