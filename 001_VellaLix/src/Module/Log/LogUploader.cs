@@ -593,11 +593,11 @@ namespace VellaLix.Module.Log
 
             if (STR_CLIENT_TYPE == "Bruce")
             {
-                feedbackurl = feedbackurl + "&comments=" + comments2 + "&dataType=audio data&deviceType=" + mDeviceType + "&deviceId=" + mRestAPI.getProvision().deviceId + "&number=" + mRestAPI.getProvision().id + "&SN=" + mRestAPI.GetNemoRoomSN() + "&userDisplayName=" + mRestAPI.getProvision().displayName + "&deviceDisplayName=" + mRestAPI.getProvision().displayName;
+                feedbackurl = feedbackurl + "&comments=" + System.Web.HttpUtility.UrlEncode(comments2) + "&dataType=audio data&deviceType=" + mDeviceType + "&deviceId=" + mRestAPI.getProvision().deviceId + "&number=" + mRestAPI.getProvision().id + "&SN=" + mRestAPI.GetNemoRoomSN() + "&userDisplayName=" + System.Web.HttpUtility.UrlEncode(mRestAPI.getProvision().displayName) + "&deviceDisplayName=" + System.Web.HttpUtility.UrlEncode(mRestAPI.getProvision().displayName);
             }
             else
             {
-                feedbackurl = feedbackurl + "&comments=" + comments2 + "&dataType=audio data&deviceType=" + mDeviceType + "&userId=" + mRestAPI.getProvision().id + "&number=" + mRestAPI.getProvision().id + "&account=" + mRestAPI.getLoginRequest().account + "&userDisplayName=" + mRestAPI.getProvision().displayName + "&deviceDisplayName=" + mRestAPI.getProvision().displayName;
+                feedbackurl = feedbackurl + "&comments=" + System.Web.HttpUtility.UrlEncode(comments2) + "&dataType=audio data&deviceType=" + mDeviceType + "&userId=" + mRestAPI.getProvision().id + "&number=" + mRestAPI.getProvision().id + "&account=" + System.Web.HttpUtility.UrlEncode(mRestAPI.getLoginRequest().account) + "&userDisplayName=" + System.Web.HttpUtility.UrlEncode(mRestAPI.getProvision().displayName) + "&deviceDisplayName=" + System.Web.HttpUtility.UrlEncode(mRestAPI.getProvision().displayName);
             }
 
             log.Info("<--audio diagnosis upload--> urlWithData:" + feedbackurl);
