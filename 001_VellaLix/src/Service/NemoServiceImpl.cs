@@ -454,7 +454,7 @@ namespace VellaLix.Service
 
         public void ShowLocalPreviewMuteIcon(WinXYSDK.VideoCaptureOrdinalManaged ordinal, bool bShowMuteIcon)
         {
-            mNativeMedia.ShowLocalPreviewMuteIcon(WinXYSDK.VideoCaptureOrdinalManaged.VIDEOCAPTURE_ORDINAL_WEBCAMERA, bShowMuteIcon);
+            mNativeMedia.ShowLocalPreviewMuteIcon(ordinal, bShowMuteIcon);
         }
 
         public void SetAudioSpeakerPosition(string position)
