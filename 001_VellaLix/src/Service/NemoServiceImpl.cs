@@ -671,7 +671,7 @@ namespace VellaLix.Service
             string strJson = mAudioConfig;
             VellaLix.Module.RestAPI.AudioConfig audioConfig = string.IsNullOrEmpty(strJson) ? new VellaLix.Module.RestAPI.AudioConfig() : VellaLix.Utils.Common.JsonUtil.toObject(strJson, typeof(VellaLix.Module.RestAPI.AudioConfig)) as VellaLix.Module.RestAPI.AudioConfig;
             mNativeMedia.DisableAudioEffect(audioConfig != null ? audioConfig.disableAudioEffect != 0 : true);
-            if (mIsAoniAudioCapture)
+            if (mIsAoniAudioCapture && audioConfig != null)
             {
                 audioConfig.initDelay = 60;
                 audioConfig.echoSuppressLevel = 2;
