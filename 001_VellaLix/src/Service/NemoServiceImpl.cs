@@ -454,7 +454,7 @@ namespace VellaLix.Service
 
         public void ShowLocalPreviewMuteIcon(WinXYSDK.VideoCaptureOrdinalManaged ordinal, bool bShowMuteIcon)
         {
-            mNativeMedia.ShowLocalPreviewMuteIcon(WinXYSDK.VideoCaptureOrdinalManaged.VIDEOCAPTURE_ORDINAL_WEBCAMERA, bShowMuteIcon);
+            mNativeMedia.ShowLocalPreviewMuteIcon(ordinal, bShowMuteIcon);
         }
 
         public void SetAudioSpeakerPosition(string position)
@@ -671,7 +671,7 @@ namespace VellaLix.Service
             string strJson = mAudioConfig;
             VellaLix.Module.RestAPI.AudioConfig audioConfig = string.IsNullOrEmpty(strJson) ? new VellaLix.Module.RestAPI.AudioConfig() : VellaLix.Utils.Common.JsonUtil.toObject(strJson, typeof(VellaLix.Module.RestAPI.AudioConfig)) as VellaLix.Module.RestAPI.AudioConfig;
             mNativeMedia.DisableAudioEffect(audioConfig != null ? audioConfig.disableAudioEffect != 0 : true);
-            if (mIsAoniAudioCapture)
+            if (mIsAoniAudioCapture && audioConfig != null)
             {
                 audioConfig.initDelay = 60;
                 audioConfig.echoSuppressLevel = 2;
@@ -2588,7 +2588,8 @@ namespace VellaLix.Service
 
                     if (mWinDeviceType == VellaLix.Service.Types.WinDeviceType.PC_CLIENT)
                     {
-                        byte[] remoteNameArry = Convert.FromBase64String(info.layoutInfos[i].remoteName);
+                        string remoteName = info.layoutInfos[i].remoteName ?? "";
+                        byte[] remoteNameArry = Convert.FromBase64String(remoteName.PadRight(remoteName.Length + (4 - remoteName.Length % 4) % 4, '='));
                         UTF8Encoding enc = new UTF8Encoding(false);
                         item.displayName = enc.GetString(remoteNameArry);
                     }

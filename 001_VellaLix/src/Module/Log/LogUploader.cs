@@ -304,6 +304,8 @@ namespace VellaLix.Module.Log
                             }
 
                             log.Warn("upload log failed: beyond max log size 300M.");
+                            if (!uploadFromNconsole)
+                                mCallbacks.onLogUploadResult(mCurLogType, false, -1);
                             return;
                         }
                         Byte[] hashData = md5Provider.ComputeHash(fs);
@@ -529,12 +531,13 @@ namespace VellaLix.Module.Log
         {
             if (File.Exists(file))
             {
+                FileStream fileStream = null;
                 try
                 {
                     bool result = true;
                     long perReadByteLength = 1024 * 1024 * 40;
                     long readByteLength = 0;
-                    FileStream fileStream = new FileStream(file, FileMode.Open, FileAccess.Read);
+                    fileStream = new FileStream(file, FileMode.Open, FileAccess.Read);
                     mAEDataToSendTotalLen = fileStream.Length;
                     mAEDataSendLen = 0;
                     do
@@ -559,7 +562,11 @@ namespace VellaLix.Module.Log
                 }
                 catch (Exception e)
                 {
+                    fileStream?.Close();
                     log.Info("upload audio diagnosis exception:" + e);
+                    // 数据已全部发出时，成功结果已由AeDataUploadLength回调
+                    if (fileStream == null || mAEDataSendLen < mAEDataToSendTotalLen)
+                        mCallbacks.onLogUploadResult(mCurLogType, false, -1);
                 }
             }
             else
@@ -586,11 +593,11 @@ namespace VellaLix.Module.Log
 
             if (STR_CLIENT_TYPE == "Bruce")
             {
-                feedbackurl = feedbackurl + "&comments=" + comments2 + "&dataType=audio data&deviceType=" + mDeviceType + "&deviceId=" + mRestAPI.getProvision().deviceId + "&number=" + mRestAPI.getProvision().id + "&SN=" + mRestAPI.GetNemoRoomSN() + "&userDisplayName=" + mRestAPI.getProvision().displayName + "&deviceDisplayName=" + mRestAPI.getProvision().displayName;
+                feedbackurl = feedbackurl + "&comments=" + System.Web.HttpUtility.UrlEncode(comments2) + "&dataType=audio data&deviceType=" + mDeviceType + "&deviceId=" + mRestAPI.getProvision().deviceId + "&number=" + mRestAPI.getProvision().id + "&SN=" + mRestAPI.GetNemoRoomSN() + "&userDisplayName=" + System.Web.HttpUtility.UrlEncode(mRestAPI.getProvision().displayName) + "&deviceDisplayName=" + System.Web.HttpUtility.UrlEncode(mRestAPI.getProvision().displayName);
             }
             else
             {
-                feedbackurl = feedbackurl + "&comments=" + comments2 + "&dataType=audio data&deviceType=" + mDeviceType + "&userId=" + mRestAPI.getProvision().id + "&number=" + mRestAPI.getProvision().id + "&account=" + mRestAPI.getLoginRequest().account + "&userDisplayName=" + mRestAPI.getProvision().displayName + "&deviceDisplayName=" + mRestAPI.getProvision().displayName;
+                feedbackurl = feedbackurl + "&comments=" + System.Web.HttpUtility.UrlEncode(comments2) + "&dataType=audio data&deviceType=" + mDeviceType + "&userId=" + mRestAPI.getProvision().id + "&number=" + mRestAPI.getProvision().id + "&account=" + System.Web.HttpUtility.UrlEncode(mRestAPI.getLoginRequest().account) + "&userDisplayName=" + System.Web.HttpUtility.UrlEncode(mRestAPI.getProvision().displayName) + "&deviceDisplayName=" + System.Web.HttpUtility.UrlEncode(mRestAPI.getProvision().displayName);
             }
 
             log.Info("<--audio diagnosis upload--> urlWithData:" + feedbackurl);
@@ -619,7 +626,7 @@ namespace VellaLix.Module.Log
                 "<Select Path =\"System\">*[System[TimeCreated[timediff(@SystemTime) &lt;= 86400000]]]</Select> " +
                 "</Query>" +
                 "</QueryList>";
-                session.ExportLogAndMessages("System", PathType.FilePath, strQuerySystem, STR_LOG_FOLDER + "system.evtx", false, CultureInfo.CurrentCulture);
+                session.ExportLogAndMessages("System", PathType.LogName, strQuerySystem, STR_LOG_FOLDER + "system.evtx", false, CultureInfo.CurrentCulture);
             }
             catch (Exception) { }
             try
@@ -629,9 +636,10 @@ namespace VellaLix.Module.Log
                 "<Select Path =\"Application\">*[System[TimeCreated[timediff(@SystemTime) &lt;= 86400000]]]</Select> " +
                 "</Query>" +
                 "</QueryList>";
-                session.ExportLogAndMessages("Application", PathType.FilePath, strQueryApplication, STR_LOG_FOLDER + "application.evtx", false, CultureInfo.CurrentCulture);
+                session.ExportLogAndMessages("Application", PathType.LogName, strQueryApplication, STR_LOG_FOLDER + "application.evtx", false, CultureInfo.CurrentCulture);
             }
             catch (Exception) { }
+            session.Dispose();
         }
     }
 }
