@@ -550,6 +550,11 @@ namespace CloudStandIn
                 record("inspection", r);
                 return ok();
             });
+            route("PUT", P + "networktopology", true, r =>
+            {
+                record("networkTopology", r);
+                return ok();
+            });
             route("PUT", P + "user/{uid}/callhistory", true, r =>
             {
                 record("callHistory", r);
@@ -761,7 +766,7 @@ namespace CloudStandIn
             JObject config = new JObject
             {
                 ["accessServer"] = PushServerUrl, ["stunserver"] = "127.0.0.1:" + Port,
-                ["shortConnectUrl"] = h + "/api/rest/v1/shorturl", ["connectionTest"] = new JArray()
+                ["shortConnectUrl"] = h + "/api/rest/v1/shorturl", ["connectionTest"] = new JArray(State.ConnectionTests)
             };
             foreach (string host in new[] { "logServer", "matrixApplicationServer", "vodUpload", "vodBrokerHost", "aiUpload",
                 "albumServerClearPrefix", "semanticServer", "contentSourceServer", "webServerUrl" })

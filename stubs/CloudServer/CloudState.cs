@@ -27,6 +27,8 @@ namespace CloudStandIn
         // answers handed out as they are, by request path (any path with no route of its own, such as education's,
         // and the data of the follow-up routes that have no state of their own: scheduled events, features, UI customization...)
         public Dictionary<string, JToken> PassThrough { get; set; } = new Dictionary<string, JToken>(StringComparer.OrdinalIgnoreCase);
+        // the connection tests the server config hands out (connectionTest: addr, timeout, test.result, accessories)
+        public JArray ConnectionTests { get; set; } = new JArray();
         // uploaded files by name ("profilePicture/{userId}")
         public Dictionary<string, byte[]> Files { get; set; } = new Dictionary<string, byte[]>();
 
@@ -106,7 +108,7 @@ namespace CloudStandIn
         public string Pid { get; set; }
     }
 
-    /// <summary>A report received (event/CDR report, device state, inspection, sign-in, call history).</summary>
+    /// <summary>A report received (event/CDR report, device state, inspection, sign-in, call history, connection test).</summary>
     public class ReceivedReport
     {
         public string Kind { get; set; }

@@ -308,6 +308,43 @@ namespace VellaLix.Tests
         }
 
         [Fact]
+        public void ServerConfigThatGetsNoAnswerFallsBackToTheCommonConfig()
+        {
+            RestAPI api = LoggedIn();
+            Wait("onRestServerConfigChanged");
+            // the user's config is asked of a port where nothing listens; the fallback asks the cloud again
+            ManualResetEventSlim held = new ManualResetEventSlim();
+            HttpConnector.postRunAction(() => held.Wait(WAIT));
+            api.setServerAddress(new DBAddressInfo { mServerAddress = "http://127.0.0.1", mHttpPort = CloudServer.FreePort() });
+            api.getServerConfig();
+            api.setServerAddress(mCloud.Address());
+            held.Set();
+            Assert.Equal(mCloud.HttpAddress, ((ServerConfigResponse)Wait("onRestServerConfigChanged", 2)[0]).logServer);
+        }
+
+        [Fact]
+        public void ConnectionTestThatGetsNoAnswerIsReportedAsATimeout()
+        {
+            string target = "http://127.0.0.1:" + CloudServer.FreePort() + "/test";
+            mCloud.State.ConnectionTests.Add(new JObject { ["addr"] = target, ["timeout"] = 1000, ["test"] = new JObject { ["result"] = "ok" } });
+            RestAPI api = LoggedIn();
+            Wait("onRestServerConfigChanged");
+            Assert.Equal(NoError, Await("onRestReportConnectionTestResponse", api.connectTestRun)[0]);
+            JToken report = JObject.Parse(mCloud.Reports.Single(r => r.Kind == "networkTopology").Body)["test"].Single();
+            Assert.Equal(target + " FAILURE TIMEOUT", report["addr"] + " " + report["result"] + " " + report["reason"]);
+        }
+
+        [Fact]
+        public void RequestsThatGetNoAnswerReportNoResponse()
+        {
+            RestAPI api = Client();
+            mCloud.Stop();
+            Assert.Equal(new object[] { null, NoResponse }, Await("onRestThirdPlatformResult", api.GetThirdPlatform));
+            Assert.Equal(new object[] { null, NoResponse }, Await("onEnterpriseDomainResponse", () => api.GetLdapEnterpriseDomain("carol@corp")));
+            Assert.Equal(NoResponse, Await("onRestChargeStorageResult", () => api.checkChargeStorage("rec-1"))[1]);
+        }
+
+        [Fact]
         public void VersionCheckOffersTheLatestVersionOnly()
         {
             RestAPI api = Client();

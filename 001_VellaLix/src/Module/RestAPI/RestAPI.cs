@@ -1310,7 +1310,8 @@ namespace VellaLix.Module.RestAPI
 
             HttpGet request = new HttpGet(url);
             request.RespCallbackData = "CommonServerConfig";
-            HttpConnector.postExecute(request, handleServerConfigResponse);
+            // no answer to the common config either: nothing left to fall back to
+            HttpConnector.postExecute(request, (HttpResponse httpResponse) => { if (null != httpResponse) handleServerConfigResponse(httpResponse); });
         }
 
         public void getServerConfig()
@@ -1379,7 +1380,7 @@ namespace VellaLix.Module.RestAPI
                 }
               
             }
-            else if (RestAPIResults.NoError != result && RestAPIResults.E_401_InvalidConfPassword != result && null == httpResponse.RespCallbackData)
+            else if (RestAPIResults.NoError != result && RestAPIResults.E_401_InvalidConfPassword != result && null == httpResponse?.RespCallbackData)
             {
                 //  获得公共配置
                  getCommonServerConfig();
@@ -1474,25 +1475,25 @@ namespace VellaLix.Module.RestAPI
             log.Info(string.Format("connectTestStart,lx:{0}", mUris?.isRalvozoNetTest));
             if (mUris.isRalvozoNetTest)
             {
-                HttpConnector.sendExecuteOnSecondThread(request, handleConnectTestResponse, 1);
+                HttpConnector.sendExecuteOnSecondThread(request, (HttpResponse httpResponse) => handleConnectTestResponse(httpResponse, cbData), 1);
             }
             else
             {
-                HttpConnector.postExecuteOnSecondThread(request, handleConnectTestResponse, 
+                HttpConnector.postExecuteOnSecondThread(request, (HttpResponse httpResponse) => handleConnectTestResponse(httpResponse, cbData), 
                     testTarget.timeout / HttpConnector.MILLISECONDS_PER_SECOND,
                     (isFirstTest || (testTarget.accessoriesParse.retry_duration <= 0)) ? 0 : (testTarget.accessoriesParse.retry_duration * HttpConnector.MILLISECONDS_PER_SECOND)
                     );
             }
         }
 
-        private void handleConnectTestResponse(HttpResponse httpResponse)
+        // cbData comes from the request: a test that got no answer has no response to carry it
+        private void handleConnectTestResponse(HttpResponse httpResponse, ConnectTestCallBackData cbData)
         {
             log.Info("<--connectTestResponse-->");
 
-            ConnectTestCallBackData cbData = httpResponse.RespCallbackData as ConnectTestCallBackData;
             if (null == cbData)
             {
-                log.Warn("connectTestResponse : RespCallbackData is null.");
+                log.Warn("connectTestResponse : cbData is null.");
                 return;
             }
 
@@ -2022,12 +2023,12 @@ namespace VellaLix.Module.RestAPI
                 string buff = Encoding.UTF8.GetString(httpResponse.Data);
                 data = (ChargeStorage)JsonUtil.toObject(buff, typeof(ChargeStorage));
             }
-            else if(RestAPIResults.NoError != result)
+            else if(RestAPIResults.NoError != result && null != httpResponse)
             {
                 string data1 = Encoding.UTF8.GetString(httpResponse.Data);
                 log.Info("get developerMessage data is: " + data1);
                 var response = (RestAPIExecptionResponse)JsonUtil.toObject(data1, typeof(RestAPIExecptionResponse));
-                data.owner = response.developerMessage;
+                data.owner = response?.developerMessage;
                 data.APIExecption = response;
             }
             mCallbacks.onRestChargeStorageResult(data, result);
@@ -2730,9 +2731,9 @@ namespace VellaLix.Module.RestAPI
                 mCallbacks.onRestThirdPlatformResult(buff, result);
             }
             else {
-                string buff = Encoding.UTF8.GetString(httpResponse.Data);
+                string buff = Encoding.UTF8.GetString(httpResponse?.Data ?? new byte[0]);
                 log.Info(string.Format("handleThirdPlatform response error:{0}", buff));
-                mCallbacks.onRestThirdPlatformResult(null, RestAPIResults.NoError);
+                mCallbacks.onRestThirdPlatformResult(null, result);
             }
         }
 
@@ -3258,7 +3259,7 @@ namespace VellaLix.Module.RestAPI
         {
             RestAPIResults result = GetRestResponseStatusCode(httpResponse);
             log.Info(string.Format("handleEnterpriseDomainResponse result:{0}", result));
-            var buff = Encoding.UTF8.GetString(httpResponse.Data);
+            var buff = Encoding.UTF8.GetString(httpResponse?.Data ?? new byte[0]);
             if (RestAPIResults.NoError == result && httpResponse.hasData())
             {
                 
@@ -3267,7 +3268,7 @@ namespace VellaLix.Module.RestAPI
             else
             {
                 log.Info(string.Format("handleEnterpriseDomainResponse response error:{0}", buff));
-                mCallbacks.onEnterpriseDomainResponse(null, RestAPIResults.NoError);
+                mCallbacks.onEnterpriseDomainResponse(null, result);
             }
         }
         public void GetEntFaceDetectAbility(string entId)
