@@ -754,7 +754,7 @@ namespace CloudStandIn
         {
             return new JObject
             {
-                ["id"] = account.Id, ["displayName"] = account.DisplayName, ["cellPhone"] = account.CellPhone ?? "",
+                ["id"] = account.Id, ["displayName"] = account.DisplayName, ["cellPhone"] = account.CellPhone,
                 ["callNum"] = account.Number, ["email"] = account.Email
             };
         }

@@ -147,6 +147,14 @@ namespace VellaLix.Tests
             Assert.Equal(NoError, login[1]);
             Assert.Equal(mAlice.Id, ((LoginResponse)login[0]).userProfile.id);
 
+            // an account with no phone number logs in the same way
+            RestAPI other = Client();
+            qr = (LoginQRInfo)Await("onRestLoginQRinfo", other.GetLoginQRInfo)[0];
+            Assert.True(mCloud.ScanQrCode(qr.token, "bob"));
+            login = Await("onRestLoginResult", other.QRlogin);
+            Assert.Equal(NoError, login[1]);
+            Assert.Equal(mBob.Id, ((LoginResponse)login[0]).userProfile.id);
+
             // the assistant logs in with a QR code too
             RestAPI assistant = Client(WinDeviceType.PC_ASSISTANT);
             qr = (LoginQRInfo)Await("onRestLoginQRinfo", assistant.GetLoginQRInfo)[0];
@@ -185,6 +193,10 @@ namespace VellaLix.Tests
             object[] login = Await("onRestLoginResult", () => api.restThirdLogin("standin", code, "alice"));
             Assert.Equal(NoError, login[1]);
             Assert.Equal(mAlice.Id, ((ThirdLoginResponse)login[0]).data.userProfile.id);
+
+            // the token login of a login page whose answer holds no login fails
+            mCloud.State.PassThrough["/login/page"] = JValue.CreateNull();
+            Assert.Equal(new object[] { null, ServerError }, Await("onRestLoginResult", () => api.LXlogin("token-1", "/login/page")));
         }
 
         [Fact]

@@ -627,6 +627,7 @@ namespace VellaLix.Module.RestAPI
                         response.indentity = mUris.isRalvozoLogin ? "" : loginRequest.account;
                         handleLoginSuccessResponse(response, result);
                     }
+                    else mCallbacks.onRestLoginResult(response, RestAPIResults.ServerError);
             
                 }
                 catch (Exception ex)
@@ -3006,7 +3007,7 @@ namespace VellaLix.Module.RestAPI
                         mProvision.id = mUserProfile.id.ToString();
                         mProvision.uri = string.IsNullOrEmpty(response.callUri) ? startCallUri(mUserProfile.id.ToString(), mProvision.deviceType) : response.callUri;
                         log.Info(string.Format("mUserProfile.cellPhone: {0}", mUserProfile?.cellPhone));
-                        string acountnumber = Regex.Replace(mUserProfile.cellPhone, @"\+[0-9]{1,}-","");
+                        string acountnumber = Regex.Replace(mUserProfile.cellPhone ?? string.Empty, @"\+[0-9]{1,}-","");
                      
                         loginRequest.account = acountnumber;
                         loginRequest.model = acountnumber + "Win";
@@ -3098,7 +3099,7 @@ namespace VellaLix.Module.RestAPI
                         mProvision.id = mUserProfile.id.ToString();
                         mProvision.uri = string.IsNullOrEmpty(response.callUri) ? startCallUri(mUserProfile.id.ToString(), mProvision.deviceType) : response.callUri;
                         log.Info("mUserProfile.cellPhone: " + LogUtil.Base64Log(string.Format("{0}", mUserProfile?.cellPhone)));
-                        string acountnumber = Regex.Replace(mUserProfile.cellPhone, @"\+[0-9]{1,}-", "");
+                        string acountnumber = Regex.Replace(mUserProfile.cellPhone ?? string.Empty, @"\+[0-9]{1,}-", "");
                         if (loginRequest == null)
                         {
                             PrepareLoginRequest();
@@ -3695,7 +3696,7 @@ namespace VellaLix.Module.RestAPI
                         mProvision.id = mUserProfile.id.ToString();
                         mProvision.uri = string.IsNullOrEmpty(response.callUri) ? startCallUri(mUserProfile.id.ToString(), mProvision.deviceType) : response.callUri;
                         log.Info("mUserProfile.cellPhone: " + LogUtil.Base64Log(string.Format("{0}", mUserProfile?.cellPhone)));
-                        string acountnumber = Regex.Replace(mUserProfile.cellPhone, @"\+[0-9]{1,}-", "");
+                        string acountnumber = Regex.Replace(mUserProfile.cellPhone ?? string.Empty, @"\+[0-9]{1,}-", "");
                         if (loginRequest == null)
                         {
                             PrepareLoginRequest();
