@@ -934,7 +934,7 @@ namespace VellaLix.Module.RestAPI
             if (startTime == 0)
             {
                 // Compute now as unix timestamp in milliseconds
-                TimeSpan span = DateTime.Now - DateTime.Parse("1970-1-1");
+                TimeSpan span = DateTime.UtcNow - DateTime.Parse("1970-1-1");
                 long millSec = (long)span.TotalMilliseconds;
                 url = mUris.getScheduledEvents((long)millSec, days);
             }
