@@ -1802,7 +1802,7 @@ namespace VellaLix.Module.RestAPI
         {
             log.Info("<--validate callee password-->, number=" + number);
             Uri url = mUris.getValidatePwd();
-            string body = "{\"number\":\"" + number + "\", \"passwd\":\"" + password + "\"}";
+            string body = JsonUtil.toJson(new { number = number, passwd = password });
             HttpRequest request = new HttpPut(url);
             request.setData(body);
             HttpConnector.postExecute(request, handleValidatePWResponse);
@@ -3805,6 +3805,8 @@ namespace VellaLix.Module.RestAPI
             if (!int.TryParse(verifyCode, out code))
             {
                 log.Error("restVerifyCodeLogin para error: verification code is not a number");
+                HttpConnector.postRunAction(() => { mCallbacks.onRestLoginResult(null, RestAPIResults.E_403_2034_VertifyCodeError); });
+                return;
             }
 
             phoneRequest.verificationCode = code;
@@ -4134,7 +4136,10 @@ namespace VellaLix.Module.RestAPI
                     var buff = Encoding.UTF8.GetString(response.Data);
                     log.Info(string.Format("GetMultiConfig buff:{0}", buff));
                     data = JsonUtil.toObject<MultiConfig>(buff);
-                    data.userId = indentity;
+                    if (null != data)
+                    {
+                        data.userId = indentity;
+                    }
                 }
                 mCallbacks.onRestMultiConfig(data, result);
             });

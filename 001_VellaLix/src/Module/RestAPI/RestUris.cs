@@ -1021,17 +1021,18 @@ namespace VellaLix.Module.RestAPI
         public Uri getSDKUser(String extId, String displayName, String extUserId)
         {
             string path = mPathPrefix + "sdk/user?extId={0}&displayName={1}";
-            string url = string.Format(path, extId, displayName);
+            string url = string.Format(path, Uri.EscapeDataString(extId ?? string.Empty), Uri.EscapeDataString(displayName ?? string.Empty));
             if (extUserId != null && extUserId.Length > 0)
             {
-                url += "&externalUserId=" + extUserId;
+                url += "&externalUserId=" + Uri.EscapeDataString(extUserId);
             }
             return httpUri(mServer, url, "", null);
         }
 
         public Uri getSDKAutoRegisterAndLoginUrl(String extId, String displayName, String extUserId)
         {
-            string path = string.Format("{0}sdk/autoRegisterAndLogin?extId={1}&displayName={2}&externalUserId={3}", mPathPrefix, extId, displayName, extUserId);
+            string path = string.Format("{0}sdk/autoRegisterAndLogin?extId={1}&displayName={2}&externalUserId={3}", mPathPrefix,
+                Uri.EscapeDataString(extId ?? string.Empty), Uri.EscapeDataString(displayName ?? string.Empty), Uri.EscapeDataString(extUserId ?? string.Empty));
             return httpUri(mServer, path, string.Empty, null);
         }
 
@@ -1327,8 +1328,8 @@ namespace VellaLix.Module.RestAPI
             }
             else
             {
-                string url = string.Format(mServer + "/live/liveVideo/nemo?securityKey={0}", mSecureKey);
-                return url;
+                string url = string.Format("/live/liveVideo/nemo?securityKey={0}", mSecureKey);
+                return httpUri(mServer, url, "", null)?.ToString();
             }
         }
         //sit
