@@ -147,6 +147,14 @@ namespace VellaLix.Tests
             Assert.Equal(NoError, login[1]);
             Assert.Equal(mAlice.Id, ((LoginResponse)login[0]).userProfile.id);
 
+            // an account with no phone number logs in the same way
+            RestAPI other = Client();
+            qr = (LoginQRInfo)Await("onRestLoginQRinfo", other.GetLoginQRInfo)[0];
+            Assert.True(mCloud.ScanQrCode(qr.token, "bob"));
+            login = Await("onRestLoginResult", other.QRlogin);
+            Assert.Equal(NoError, login[1]);
+            Assert.Equal(mBob.Id, ((LoginResponse)login[0]).userProfile.id);
+
             // the assistant logs in with a QR code too
             RestAPI assistant = Client(WinDeviceType.PC_ASSISTANT);
             qr = (LoginQRInfo)Await("onRestLoginQRinfo", assistant.GetLoginQRInfo)[0];
@@ -185,6 +193,10 @@ namespace VellaLix.Tests
             object[] login = Await("onRestLoginResult", () => api.restThirdLogin("standin", code, "alice"));
             Assert.Equal(NoError, login[1]);
             Assert.Equal(mAlice.Id, ((ThirdLoginResponse)login[0]).data.userProfile.id);
+
+            // the token login of a login page whose answer holds no login fails
+            mCloud.State.PassThrough["/login/page"] = JValue.CreateNull();
+            Assert.Equal(new object[] { null, ServerError }, Await("onRestLoginResult", () => api.LXlogin("token-1", "/login/page")));
         }
 
         [Fact]
@@ -305,6 +317,43 @@ namespace VellaLix.Tests
             api.checkWssTime();
             Drain();
             mEvents.Verify(c => c.onRestLocalTimeError(It.IsAny<RestAPIResults>()), Times.Never());
+        }
+
+        [Fact]
+        public void ServerConfigThatGetsNoAnswerFallsBackToTheCommonConfig()
+        {
+            RestAPI api = LoggedIn();
+            Wait("onRestServerConfigChanged");
+            // the user's config is asked of a port where nothing listens; the fallback asks the cloud again
+            ManualResetEventSlim held = new ManualResetEventSlim();
+            HttpConnector.postRunAction(() => held.Wait(WAIT));
+            api.setServerAddress(new DBAddressInfo { mServerAddress = "http://127.0.0.1", mHttpPort = CloudServer.FreePort() });
+            api.getServerConfig();
+            api.setServerAddress(mCloud.Address());
+            held.Set();
+            Assert.Equal(mCloud.HttpAddress, ((ServerConfigResponse)Wait("onRestServerConfigChanged", 2)[0]).logServer);
+        }
+
+        [Fact]
+        public void ConnectionTestThatGetsNoAnswerIsReportedAsATimeout()
+        {
+            string target = "http://127.0.0.1:" + CloudServer.FreePort() + "/test";
+            mCloud.State.ConnectionTests.Add(new JObject { ["addr"] = target, ["timeout"] = 1000, ["test"] = new JObject { ["result"] = "ok" } });
+            RestAPI api = LoggedIn();
+            Wait("onRestServerConfigChanged");
+            Assert.Equal(NoError, Await("onRestReportConnectionTestResponse", api.connectTestRun)[0]);
+            JToken report = JObject.Parse(mCloud.Reports.Single(r => r.Kind == "networkTopology").Body)["test"].Single();
+            Assert.Equal(target + " FAILURE TIMEOUT", report["addr"] + " " + report["result"] + " " + report["reason"]);
+        }
+
+        [Fact]
+        public void RequestsThatGetNoAnswerReportNoResponse()
+        {
+            RestAPI api = Client();
+            mCloud.Stop();
+            Assert.Equal(new object[] { null, NoResponse }, Await("onRestThirdPlatformResult", api.GetThirdPlatform));
+            Assert.Equal(new object[] { null, NoResponse }, Await("onEnterpriseDomainResponse", () => api.GetLdapEnterpriseDomain("carol@corp")));
+            Assert.Equal(NoResponse, Await("onRestChargeStorageResult", () => api.checkChargeStorage("rec-1"))[1]);
         }
 
         [Fact]

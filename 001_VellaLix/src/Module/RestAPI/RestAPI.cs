@@ -627,6 +627,7 @@ namespace VellaLix.Module.RestAPI
                         response.indentity = mUris.isRalvozoLogin ? "" : loginRequest.account;
                         handleLoginSuccessResponse(response, result);
                     }
+                    else mCallbacks.onRestLoginResult(response, RestAPIResults.ServerError);
             
                 }
                 catch (Exception ex)
@@ -933,7 +934,7 @@ namespace VellaLix.Module.RestAPI
             if (startTime == 0)
             {
                 // Compute now as unix timestamp in milliseconds
-                TimeSpan span = DateTime.Now - DateTime.Parse("1970-1-1");
+                TimeSpan span = DateTime.UtcNow - DateTime.Parse("1970-1-1");
                 long millSec = (long)span.TotalMilliseconds;
                 url = mUris.getScheduledEvents((long)millSec, days);
             }
@@ -1310,7 +1311,8 @@ namespace VellaLix.Module.RestAPI
 
             HttpGet request = new HttpGet(url);
             request.RespCallbackData = "CommonServerConfig";
-            HttpConnector.postExecute(request, handleServerConfigResponse);
+            // no answer to the common config either: nothing left to fall back to
+            HttpConnector.postExecute(request, (HttpResponse httpResponse) => { if (null != httpResponse) handleServerConfigResponse(httpResponse); });
         }
 
         public void getServerConfig()
@@ -1379,7 +1381,7 @@ namespace VellaLix.Module.RestAPI
                 }
               
             }
-            else if (RestAPIResults.NoError != result && RestAPIResults.E_401_InvalidConfPassword != result && null == httpResponse.RespCallbackData)
+            else if (RestAPIResults.NoError != result && RestAPIResults.E_401_InvalidConfPassword != result && null == httpResponse?.RespCallbackData)
             {
                 //  获得公共配置
                  getCommonServerConfig();
@@ -1474,25 +1476,25 @@ namespace VellaLix.Module.RestAPI
             log.Info(string.Format("connectTestStart,lx:{0}", mUris?.isRalvozoNetTest));
             if (mUris.isRalvozoNetTest)
             {
-                HttpConnector.sendExecuteOnSecondThread(request, handleConnectTestResponse, 1);
+                HttpConnector.sendExecuteOnSecondThread(request, (HttpResponse httpResponse) => handleConnectTestResponse(httpResponse, cbData), 1);
             }
             else
             {
-                HttpConnector.postExecuteOnSecondThread(request, handleConnectTestResponse, 
+                HttpConnector.postExecuteOnSecondThread(request, (HttpResponse httpResponse) => handleConnectTestResponse(httpResponse, cbData), 
                     testTarget.timeout / HttpConnector.MILLISECONDS_PER_SECOND,
                     (isFirstTest || (testTarget.accessoriesParse.retry_duration <= 0)) ? 0 : (testTarget.accessoriesParse.retry_duration * HttpConnector.MILLISECONDS_PER_SECOND)
                     );
             }
         }
 
-        private void handleConnectTestResponse(HttpResponse httpResponse)
+        // cbData comes from the request: a test that got no answer has no response to carry it
+        private void handleConnectTestResponse(HttpResponse httpResponse, ConnectTestCallBackData cbData)
         {
             log.Info("<--connectTestResponse-->");
 
-            ConnectTestCallBackData cbData = httpResponse.RespCallbackData as ConnectTestCallBackData;
             if (null == cbData)
             {
-                log.Warn("connectTestResponse : RespCallbackData is null.");
+                log.Warn("connectTestResponse : cbData is null.");
                 return;
             }
 
@@ -1800,7 +1802,7 @@ namespace VellaLix.Module.RestAPI
         {
             log.Info("<--validate callee password-->, number=" + number);
             Uri url = mUris.getValidatePwd();
-            string body = "{\"number\":\"" + number + "\", \"passwd\":\"" + password + "\"}";
+            string body = JsonUtil.toJson(new { number = number, passwd = password });
             HttpRequest request = new HttpPut(url);
             request.setData(body);
             HttpConnector.postExecute(request, handleValidatePWResponse);
@@ -2022,12 +2024,12 @@ namespace VellaLix.Module.RestAPI
                 string buff = Encoding.UTF8.GetString(httpResponse.Data);
                 data = (ChargeStorage)JsonUtil.toObject(buff, typeof(ChargeStorage));
             }
-            else if(RestAPIResults.NoError != result)
+            else if(RestAPIResults.NoError != result && null != httpResponse)
             {
                 string data1 = Encoding.UTF8.GetString(httpResponse.Data);
                 log.Info("get developerMessage data is: " + data1);
                 var response = (RestAPIExecptionResponse)JsonUtil.toObject(data1, typeof(RestAPIExecptionResponse));
-                data.owner = response.developerMessage;
+                data.owner = response?.developerMessage;
                 data.APIExecption = response;
             }
             mCallbacks.onRestChargeStorageResult(data, result);
@@ -2730,9 +2732,9 @@ namespace VellaLix.Module.RestAPI
                 mCallbacks.onRestThirdPlatformResult(buff, result);
             }
             else {
-                string buff = Encoding.UTF8.GetString(httpResponse.Data);
+                string buff = Encoding.UTF8.GetString(httpResponse?.Data ?? new byte[0]);
                 log.Info(string.Format("handleThirdPlatform response error:{0}", buff));
-                mCallbacks.onRestThirdPlatformResult(null, RestAPIResults.NoError);
+                mCallbacks.onRestThirdPlatformResult(null, result);
             }
         }
 
@@ -3005,7 +3007,7 @@ namespace VellaLix.Module.RestAPI
                         mProvision.id = mUserProfile.id.ToString();
                         mProvision.uri = string.IsNullOrEmpty(response.callUri) ? startCallUri(mUserProfile.id.ToString(), mProvision.deviceType) : response.callUri;
                         log.Info(string.Format("mUserProfile.cellPhone: {0}", mUserProfile?.cellPhone));
-                        string acountnumber = Regex.Replace(mUserProfile.cellPhone, @"\+[0-9]{1,}-","");
+                        string acountnumber = Regex.Replace(mUserProfile.cellPhone ?? string.Empty, @"\+[0-9]{1,}-","");
                      
                         loginRequest.account = acountnumber;
                         loginRequest.model = acountnumber + "Win";
@@ -3097,7 +3099,7 @@ namespace VellaLix.Module.RestAPI
                         mProvision.id = mUserProfile.id.ToString();
                         mProvision.uri = string.IsNullOrEmpty(response.callUri) ? startCallUri(mUserProfile.id.ToString(), mProvision.deviceType) : response.callUri;
                         log.Info("mUserProfile.cellPhone: " + LogUtil.Base64Log(string.Format("{0}", mUserProfile?.cellPhone)));
-                        string acountnumber = Regex.Replace(mUserProfile.cellPhone, @"\+[0-9]{1,}-", "");
+                        string acountnumber = Regex.Replace(mUserProfile.cellPhone ?? string.Empty, @"\+[0-9]{1,}-", "");
                         if (loginRequest == null)
                         {
                             PrepareLoginRequest();
@@ -3258,7 +3260,7 @@ namespace VellaLix.Module.RestAPI
         {
             RestAPIResults result = GetRestResponseStatusCode(httpResponse);
             log.Info(string.Format("handleEnterpriseDomainResponse result:{0}", result));
-            var buff = Encoding.UTF8.GetString(httpResponse.Data);
+            var buff = Encoding.UTF8.GetString(httpResponse?.Data ?? new byte[0]);
             if (RestAPIResults.NoError == result && httpResponse.hasData())
             {
                 
@@ -3267,7 +3269,7 @@ namespace VellaLix.Module.RestAPI
             else
             {
                 log.Info(string.Format("handleEnterpriseDomainResponse response error:{0}", buff));
-                mCallbacks.onEnterpriseDomainResponse(null, RestAPIResults.NoError);
+                mCallbacks.onEnterpriseDomainResponse(null, result);
             }
         }
         public void GetEntFaceDetectAbility(string entId)
@@ -3694,7 +3696,7 @@ namespace VellaLix.Module.RestAPI
                         mProvision.id = mUserProfile.id.ToString();
                         mProvision.uri = string.IsNullOrEmpty(response.callUri) ? startCallUri(mUserProfile.id.ToString(), mProvision.deviceType) : response.callUri;
                         log.Info("mUserProfile.cellPhone: " + LogUtil.Base64Log(string.Format("{0}", mUserProfile?.cellPhone)));
-                        string acountnumber = Regex.Replace(mUserProfile.cellPhone, @"\+[0-9]{1,}-", "");
+                        string acountnumber = Regex.Replace(mUserProfile.cellPhone ?? string.Empty, @"\+[0-9]{1,}-", "");
                         if (loginRequest == null)
                         {
                             PrepareLoginRequest();
@@ -3803,6 +3805,8 @@ namespace VellaLix.Module.RestAPI
             if (!int.TryParse(verifyCode, out code))
             {
                 log.Error("restVerifyCodeLogin para error: verification code is not a number");
+                HttpConnector.postRunAction(() => { mCallbacks.onRestLoginResult(null, RestAPIResults.E_403_2034_VertifyCodeError); });
+                return;
             }
 
             phoneRequest.verificationCode = code;
@@ -4132,7 +4136,10 @@ namespace VellaLix.Module.RestAPI
                     var buff = Encoding.UTF8.GetString(response.Data);
                     log.Info(string.Format("GetMultiConfig buff:{0}", buff));
                     data = JsonUtil.toObject<MultiConfig>(buff);
-                    data.userId = indentity;
+                    if (null != data)
+                    {
+                        data.userId = indentity;
+                    }
                 }
                 mCallbacks.onRestMultiConfig(data, result);
             });
