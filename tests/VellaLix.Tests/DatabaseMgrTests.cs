@@ -150,6 +150,32 @@ namespace VellaLix.Tests
         }
 
         [Fact]
+        public void OneUserLookupUpgradesTheOldUsersTableKeepingEveryUser()
+        {
+            var one = new TaskCompletionSource<DBLoginUserInfo>();
+            mObserver.Setup(o => o.onDBGetLoginUserResult(It.IsAny<DBLoginUserInfo>())).Callback<DBLoginUserInfo>(u => one.TrySetResult(u));
+            mDb.getLoginUserListSync();
+            using (var conn = new Jet.OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Path.Combine(mFolder, "desk.mdb")))
+            {
+                conn.Open();
+                foreach (string sql in new[] {
+                    "drop table users",
+                    "create table users ([userID] TEXT(50) NOT NULL PRIMARY KEY, [storePassword] BIT, [password] TEXT(255), [autoLogin] BIT, [date] TEXT(255))",
+                    "insert into users ([userID], [storePassword], [password], [autoLogin], [date]) values ('u1', 1, 'pw', 0, '1')",
+                    "insert into users ([userID], [storePassword], [password], [autoLogin], [date]) values ('u2', 0, '', 1, '2')" })
+                {
+                    new Jet.OleDbCommand(sql, conn).ExecuteNonQuery();
+                }
+            }
+
+            mDb.getLoginUser("u1");
+            Assert.Equal("pw", WaitFor(one).password);
+            List<DBLoginUserInfo> users = mDb.getLoginUserListSync();
+            Assert.Equal(new[] { "u1", "u2" }, users.Select(u => u.userID).OrderBy(id => id));
+            Assert.True(users.Single(u => u.userID == "u2").autoLogin);
+        }
+
+        [Fact]
         public void SchedulesOfAWeekAreReported()
         {
             var reported = new TaskCompletionSource<List<DBScheduleInfo>>();

@@ -636,7 +636,12 @@ namespace VellaLix.Module.DataCenter
                 }
 
                 //新增字段内容，更新DB；
-                if (needUpdateDB)
+                if (needUpdateDB && userID != null)
+                {
+                    // 按用户查询只读到该用户，改由全表查询升级，以写回全部用户
+                    QueryLoginUserInfos("select * from " + usersTableName);
+                }
+                else if (needUpdateDB)
                 {
                     delTableByTableName(usersTableName);
                     createUsersTable();
