@@ -314,6 +314,11 @@ namespace VellaLix.Tests
             Assert.Equal("{\"retryLogin\":true}", mDb.getCommonStringInfo("AccountStatus_u1"));
             Assert.Equal("8", mDb.getCommonStringInfo("contactVersion"));
 
+            DatabaseMgr store = (DatabaseMgr)mDb;
+            store.updateNotificationFloor(5);
+            store.updateNotificationFloor(0);
+            Assert.Equal(0, store.getNotificationFloor());
+
             mDb.updatePairDeviceAddr("first.test:5000");
             mDb.updatePairDeviceAddr("pair.test:5000");
             Assert.Equal("pair.test:5000", mDb.getPairDeviceAddr());

@@ -508,7 +508,7 @@ namespace VellaLix.Module.DataCenter
             {
                 String sql = "";
 
-                if (floor == 0)
+                if (!IsEntryExisting(utilityTableName, "utilityKey", "floor"))
                 {
                     sql = "insert into utility (utilityKey, utilityValue) values ('floor', '" + floor.ToString() + "')";
                 }
