@@ -228,6 +228,10 @@ namespace VellaLix.Tests
             DBAppSettingsInfo settings = mDb.getAppSettingsInfo("u1");
             Assert.Equal("Me2", settings.displayName);
             Assert.Equal("mic", settings.audioInID);
+            mDb.updateAppSettingsInfo(new DBAppSettingsInfo { userId = "u1", displayName = null, audioInID = "mic2" });
+            Assert.Equal("mic2", mDb.getAppSettingsInfo("u1").audioInID);
+            mDb.updateAppSettingsInfo(new DBAppSettingsInfo { userId = "u2", displayName = "Two", audioInID = "mic", audioOutID = null, videoInID = null });
+            Assert.Equal("Two", mDb.getAppSettingsInfo("u2").displayName);
 
             mDb.updateContactsVersion(new EnterpriseContactVersion { userID = "u1", enterpriseId = "e1", vs = 3 });
             mDb.updateContactsVersion(new EnterpriseContactVersion { userID = "u1", enterpriseId = "e1", vs = 4 });

@@ -232,7 +232,7 @@ namespace VellaLix.Module.DataCenter
             OleDbCommand myCmd = null;
             try
             {
-                var sink = appSettingInfo.displayName;
+                var sink = appSettingInfo.displayName ?? String.Empty;
                 string tableName = appSettingsTableName;
                 string mySql = "";
                 String userID = appSettingInfo.userId;
@@ -271,9 +271,9 @@ namespace VellaLix.Module.DataCenter
                 {
                     myCmd.Parameters.AddWithValue("@key", userID);
                     myCmd.Parameters.AddWithValue("@displayName", sink);
-                    myCmd.Parameters.AddWithValue("@audioInID", appSettingInfo.audioInID);
-                    myCmd.Parameters.AddWithValue("@audioOutID", appSettingInfo.audioOutID);
-                    myCmd.Parameters.AddWithValue("@videoInID", appSettingInfo.videoInID);
+                    myCmd.Parameters.AddWithValue("@audioInID", appSettingInfo.audioInID ?? String.Empty);
+                    myCmd.Parameters.AddWithValue("@audioOutID", appSettingInfo.audioOutID ?? String.Empty);
+                    myCmd.Parameters.AddWithValue("@videoInID", appSettingInfo.videoInID ?? String.Empty);
                 }
                 myConn.Open();
                 int rownum = myCmd.ExecuteNonQuery();
