@@ -238,6 +238,8 @@ namespace VellaLix.Tests
             EnterpriseContactVersion version = mDb.getContactsVersion("u1");
             Assert.Equal("e1", version.enterpriseId);
             Assert.Equal(4, version.vs);
+            mDb.updateContactsVersion(new EnterpriseContactVersion { userID = "u2", enterpriseId = null, vs = 5 });
+            Assert.Equal(5, mDb.getContactsVersion("u2").vs);
             mDb.clearAllEntConVer();
             Assert.Equal(0, mDb.getContactsVersion("u1").vs);
 

@@ -104,7 +104,7 @@ namespace VellaLix.Module.DataCenter
                 else
                 {
                     myCmd.Parameters.AddWithValue("@key", userID);
-                    myCmd.Parameters.AddWithValue("@enterpriseId", info.enterpriseId);
+                    myCmd.Parameters.AddWithValue("@enterpriseId", info.enterpriseId ?? String.Empty);
                     myCmd.Parameters.AddWithValue("@vs", info.vs);
                 }
                 myConn.Open();
