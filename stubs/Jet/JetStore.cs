@@ -58,11 +58,15 @@ namespace Jet
 
         static readonly Regex sDeleteAll = new Regex(@"^\s*delete\s+\*\s+from\b", RegexOptions.IgnoreCase);
 
+        /// <summary>Words Jet reserves (its security statements use them) that are also column names here.</summary>
+        static readonly HashSet<string> sReservedWords = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "user", "password" };
+
         /// <summary>
         /// Rewrites an Access statement for SQLite: `delete * from` loses its `*`, and the n-th
         /// `@name` marker becomes `@pn` (n from 0), so that it takes the n-th parameter whatever its
         /// name, as OLE DB does. Markers inside quoted text or [brackets] are left alone. The marker
-        /// names found are returned in order.
+        /// names found are returned in order. A reserved word of sReservedWords outside quotes and
+        /// brackets is a syntax error, as with Jet.
         /// </summary>
         public static string Translate(string sql, List<string> markers)
         {
@@ -93,6 +97,20 @@ namespace Jet
                     }
                     result.Append("@p").Append(markers.Count);
                     markers.Add(sql.Substring(start, i - start));
+                }
+                else if (char.IsLetter(c) || c == '_')
+                {
+                    int start = i;
+                    while (i < sql.Length && (char.IsLetterOrDigit(sql[i]) || sql[i] == '_'))
+                    {
+                        i++;
+                    }
+                    string word = sql.Substring(start, i - start);
+                    if (sReservedWords.Contains(word))
+                    {
+                        throw new InvalidOperationException("Syntax error: the reserved word " + word + " is used without [brackets].");
+                    }
+                    result.Append(word);
                 }
                 else
                 {

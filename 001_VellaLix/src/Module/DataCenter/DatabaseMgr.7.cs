@@ -731,7 +731,7 @@ namespace VellaLix.Module.DataCenter
                 if (!IsTableExisting(tableName) || !CheckField(tableName, "user") || !CheckField(tableName, "password")
                     || !CheckField(tableName, "startTime") || !CheckField(tableName, "loginResponseInfo"))
                     CreateUserLoginAutoTable_priv();
-                string selectSql = string.Format("select * from {0} where user=@user and password=@password", tableName);
+                string selectSql = string.Format("select * from {0} where [user]=@user and [password]=@password", tableName);
                 myConnection = new OleDbConnection(connectionString);
                 OleDbDataAdapter myCmd = new OleDbDataAdapter(selectSql, myConnection);
                 myCmd.SelectCommand.Parameters.AddWithValue("@user", username ?? string.Empty);
@@ -792,12 +792,12 @@ namespace VellaLix.Module.DataCenter
                 {
                     if (startTime > oldInfo.startTime && (startTime - oldInfo.startTime).TotalSeconds > new TimeSpan(15, 0, 0, 0).TotalSeconds)//超过15天还是需要重新登录
                     {
-                        cmdStr = "update " + tableName + " set loginResponseInfo=@loginResponseInfo,startTime=@startTime  where user=@user and password=@password";
+                        cmdStr = "update " + tableName + " set loginResponseInfo=@loginResponseInfo,startTime=@startTime  where [user]=@user and [password]=@password";
                         cmdParams.AddRange(new OleDbParameter[] { infoParam, timeParam, userParam, pwdParam });
                     }
                     else
                     {
-                        cmdStr = "update " + tableName + " set loginResponseInfo=@loginResponseInfo  where user=@user and password=@password";
+                        cmdStr = "update " + tableName + " set loginResponseInfo=@loginResponseInfo  where [user]=@user and [password]=@password";
                         cmdParams.AddRange(new OleDbParameter[] { infoParam, userParam, pwdParam });
                     }
                 }
