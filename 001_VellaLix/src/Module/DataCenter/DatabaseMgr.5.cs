@@ -699,8 +699,8 @@ namespace VellaLix.Module.DataCenter
 		}
 
 		/// <summary>
-		/// Same creation steps as the customer-config table, but the column uses `adLongVarWChar`
-		/// for longer text. A default row is seeded right after the table is appended.
+		/// Same creation steps as the customer-config table; the key column is text, as Access takes
+		/// no memo column as a key. A default row is seeded right after the table is appended.
 		/// </summary>
 		private void createAutoRecallTable ()
 		{
@@ -724,7 +724,7 @@ namespace VellaLix.Module.DataCenter
 					tAutoRecall.Name = autoReCallTableName;
 					ADOX.Column autoRecallColumns = new ADOX.Column ();
 					autoRecallColumns.Name = "autoRecall";
-					autoRecallColumns.Type = ADOX.DataTypeEnum.adLongVarWChar;
+					autoRecallColumns.Type = ADOX.DataTypeEnum.adVarWChar;
 					tAutoRecall.Columns.Append (autoRecallColumns, autoRecallColumns.Type, 0);
 
 					//定义主键

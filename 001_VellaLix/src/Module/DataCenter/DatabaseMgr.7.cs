@@ -160,7 +160,7 @@ namespace VellaLix.Module.DataCenter
                     //创建字段及其类型
                     ADOX.Column col1 = new ADOX.Column();
                     col1.Name = "Domain";
-                    col1.Type = ADOX.DataTypeEnum.adLongVarWChar;
+                    col1.Type = ADOX.DataTypeEnum.adVarWChar;
                     table1.Columns.Append(col1, col1.Type, 0);
 
                     //创建字段及其类型

@@ -523,8 +523,8 @@ namespace VellaLix.Module.DataCenter
             }
         }
         /// <summary>
-        /// Creates the server address table with one memo-type "address" column as its key, then
-        /// stores a default address record.
+        /// Creates the server address table with one text "address" column as its key (Access takes
+        /// no memo column as a key), then stores a default address record.
         /// </summary>
         private void createServerAddressTable()
         {
@@ -553,7 +553,7 @@ namespace VellaLix.Module.DataCenter
                     table_temp.Name = serverAddressTableName;
                     ADOX.Column c1 = new ADOX.Column();
                     c1.Name = "address";
-                    c1.Type = ADOX.DataTypeEnum.adLongVarWChar;
+                    c1.Type = ADOX.DataTypeEnum.adVarWChar;
                     table_temp.Columns.Append(c1, c1.Type, 0);
                     table_temp.Keys.Append("FirstTablePrimaryKey", ADOX.KeyTypeEnum.adKeyPrimary, c1, null, null);
 
