@@ -542,7 +542,8 @@ namespace VellaLix.Module.DataCenter
                     object test = om.ExecuteScalar();
                     if (test != null)
                     {
-
+                        // The membership row is already there; there is nothing to write.
+                        continue;
                     }
                     else
                     {
