@@ -672,6 +672,7 @@ namespace VellaLix.Module.DataCenter
                 {
                     log.Error("fail to del table: " + tableName);
                 }
+                myConn.Close();
                 return i >= 0;
             }
             catch (Exception e)

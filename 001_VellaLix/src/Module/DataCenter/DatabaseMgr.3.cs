@@ -32,6 +32,7 @@ namespace VellaLix.Module.DataCenter
             DBNemoRoomConfig config,
             bool clearCallRecord = true)
         {
+            OleDbConnection conn = null;
             try
             {
                 string tableName = nemoRoomConfigTableName;
@@ -128,7 +129,7 @@ namespace VellaLix.Module.DataCenter
                 }
                 // The connection is opened only after every parameter is bound, just before
                 // execution.
-                OleDbConnection conn = new OleDbConnection(connectionString);
+                conn = new OleDbConnection(connectionString);
                 OleDbCommand cmd = new OleDbCommand(strCmd, conn);
 
                 // OleDb binds parameters by position, not by their @ names, so the order of the
@@ -236,6 +237,10 @@ namespace VellaLix.Module.DataCenter
                 // Every failure ends here, including a failed Open. The method returns nothing, so
                 // callers cannot tell a lost write from a saved one.
                 log.Error("update user exception: " + ex);
+                if (conn != null)
+                {
+                    conn.Close();
+                }
             }
         }
 

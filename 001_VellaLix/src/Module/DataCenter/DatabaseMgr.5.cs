@@ -736,8 +736,11 @@ namespace VellaLix.Module.DataCenter
 						null);
 
 					//将表对象添加到表集合
-					catalog.Tables.Append (tAutoRecall);
-					cnn.Close ();
+					try {
+						catalog.Tables.Append (tAutoRecall);
+					} finally {
+						cnn.Close ();
+					}
 
 					// The table exists by now, so the nested `updateAutoRecallInfo_Priv` skips
 					// creation and inserts the default JSON.
