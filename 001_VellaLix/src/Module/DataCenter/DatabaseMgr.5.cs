@@ -195,8 +195,8 @@ namespace VellaLix.Module.DataCenter
 		{
 			string yearWeek = string.Empty;
 			try {
-				DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)); // 当地时区
-				DateTime act_time = startTime.AddMilliseconds(time);
+				DateTime startTime = new System.DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+				DateTime act_time = startTime.AddMilliseconds(time).ToLocalTime(); // 当地时区
 
 				System.Globalization.GregorianCalendar calendar = new System.Globalization.GregorianCalendar();
 				// With `FirstDay` and Sunday, week 1 runs from the first day of the year up to the
