@@ -678,7 +678,7 @@ namespace VellaLix.Module.DataCenter
                 {
                     if (string.IsNullOrWhiteSpace(key))
                     { continue; }
-                    keySet += string.Format("'{0}'", key) + ",";
+                    keySet += string.Format("[{0}]", key) + ",";
                 }
                 if (string.IsNullOrWhiteSpace(keySet)) return false;
                 keySet = keySet.TrimEnd(",".ToCharArray());
