@@ -71,9 +71,11 @@ namespace VellaLix.Module.DataCenter
         private string mSQLiteConnString;
 
         /// <summary>
-        /// init decrements this counter before doing any work. Starting from 3, only the first
-        /// three init calls on an instance run. From the fourth call on, init does nothing, and
-        /// that includes the rebuilds requested through ReInit and ReInitContactDB.
+        /// init decrements this counter before doing any work. Starting from 3, only three init
+        /// calls run; from the fourth on, init does nothing. This bounds the rebuilds that a failing
+        /// seed write sets off from inside init (RestoreDB, ReInit, init again). ReCreateDB and
+        /// ReCreateContactDB, which delete files for their caller, start the count again so that
+        /// their rebuild runs.
         /// </summary>
         int ReTryCount = 3;
 
@@ -208,7 +210,7 @@ namespace VellaLix.Module.DataCenter
         /// </summary>
         public void ReCreateDB()
         {
-            mHandler.sendAction(() => { ReInit(); });
+            mHandler.sendAction(() => { ReTryCount = 3; ReInit(); });
             
         }
         
@@ -228,6 +230,7 @@ namespace VellaLix.Module.DataCenter
         /// </summary>
         public void ReCreateContactDB()
         {
+            ReTryCount = 3;
             ReInitContactDB();
         }
         /// <summary>
