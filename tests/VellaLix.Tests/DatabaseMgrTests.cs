@@ -150,6 +150,32 @@ namespace VellaLix.Tests
         }
 
         [Fact]
+        public void OneUserLookupUpgradesTheOldUsersTableKeepingEveryUser()
+        {
+            var one = new TaskCompletionSource<DBLoginUserInfo>();
+            mObserver.Setup(o => o.onDBGetLoginUserResult(It.IsAny<DBLoginUserInfo>())).Callback<DBLoginUserInfo>(u => one.TrySetResult(u));
+            mDb.getLoginUserListSync();
+            using (var conn = new Jet.OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Path.Combine(mFolder, "desk.mdb")))
+            {
+                conn.Open();
+                foreach (string sql in new[] {
+                    "drop table users",
+                    "create table users ([userID] TEXT(50) NOT NULL PRIMARY KEY, [storePassword] BIT, [password] TEXT(255), [autoLogin] BIT, [date] TEXT(255))",
+                    "insert into users ([userID], [storePassword], [password], [autoLogin], [date]) values ('u1', 1, 'pw', 0, '1')",
+                    "insert into users ([userID], [storePassword], [password], [autoLogin], [date]) values ('u2', 0, '', 1, '2')" })
+                {
+                    new Jet.OleDbCommand(sql, conn).ExecuteNonQuery();
+                }
+            }
+
+            mDb.getLoginUser("u1");
+            Assert.Equal("pw", WaitFor(one).password);
+            List<DBLoginUserInfo> users = mDb.getLoginUserListSync();
+            Assert.Equal(new[] { "u1", "u2" }, users.Select(u => u.userID).OrderBy(id => id));
+            Assert.True(users.Single(u => u.userID == "u2").autoLogin);
+        }
+
+        [Fact]
         public void SchedulesOfAWeekAreReported()
         {
             var reported = new TaskCompletionSource<List<DBScheduleInfo>>();
@@ -202,12 +228,18 @@ namespace VellaLix.Tests
             DBAppSettingsInfo settings = mDb.getAppSettingsInfo("u1");
             Assert.Equal("Me2", settings.displayName);
             Assert.Equal("mic", settings.audioInID);
+            mDb.updateAppSettingsInfo(new DBAppSettingsInfo { userId = "u1", displayName = null, audioInID = "mic2" });
+            Assert.Equal("mic2", mDb.getAppSettingsInfo("u1").audioInID);
+            mDb.updateAppSettingsInfo(new DBAppSettingsInfo { userId = "u2", displayName = "Two", audioInID = "mic", audioOutID = null, videoInID = null });
+            Assert.Equal("Two", mDb.getAppSettingsInfo("u2").displayName);
 
             mDb.updateContactsVersion(new EnterpriseContactVersion { userID = "u1", enterpriseId = "e1", vs = 3 });
             mDb.updateContactsVersion(new EnterpriseContactVersion { userID = "u1", enterpriseId = "e1", vs = 4 });
             EnterpriseContactVersion version = mDb.getContactsVersion("u1");
             Assert.Equal("e1", version.enterpriseId);
             Assert.Equal(4, version.vs);
+            mDb.updateContactsVersion(new EnterpriseContactVersion { userID = "u2", enterpriseId = null, vs = 5 });
+            Assert.Equal(5, mDb.getContactsVersion("u2").vs);
             mDb.clearAllEntConVer();
             Assert.Equal(0, mDb.getContactsVersion("u1").vs);
 
@@ -287,6 +319,11 @@ namespace VellaLix.Tests
             mDb.updateCommonStringInfo("contactVersion", "8");
             Assert.Equal("{\"retryLogin\":true}", mDb.getCommonStringInfo("AccountStatus_u1"));
             Assert.Equal("8", mDb.getCommonStringInfo("contactVersion"));
+
+            DatabaseMgr store = (DatabaseMgr)mDb;
+            store.updateNotificationFloor(5);
+            store.updateNotificationFloor(0);
+            Assert.Equal(0, store.getNotificationFloor());
 
             mDb.updatePairDeviceAddr("first.test:5000");
             mDb.updatePairDeviceAddr("pair.test:5000");

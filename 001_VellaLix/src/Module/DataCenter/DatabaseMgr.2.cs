@@ -104,7 +104,7 @@ namespace VellaLix.Module.DataCenter
                 else
                 {
                     myCmd.Parameters.AddWithValue("@key", userID);
-                    myCmd.Parameters.AddWithValue("@enterpriseId", info.enterpriseId);
+                    myCmd.Parameters.AddWithValue("@enterpriseId", info.enterpriseId ?? String.Empty);
                     myCmd.Parameters.AddWithValue("@vs", info.vs);
                 }
                 myConn.Open();
@@ -232,7 +232,7 @@ namespace VellaLix.Module.DataCenter
             OleDbCommand myCmd = null;
             try
             {
-                var sink = appSettingInfo.displayName;
+                var sink = appSettingInfo.displayName ?? String.Empty;
                 string tableName = appSettingsTableName;
                 string mySql = "";
                 String userID = appSettingInfo.userId;
@@ -271,9 +271,9 @@ namespace VellaLix.Module.DataCenter
                 {
                     myCmd.Parameters.AddWithValue("@key", userID);
                     myCmd.Parameters.AddWithValue("@displayName", sink);
-                    myCmd.Parameters.AddWithValue("@audioInID", appSettingInfo.audioInID);
-                    myCmd.Parameters.AddWithValue("@audioOutID", appSettingInfo.audioOutID);
-                    myCmd.Parameters.AddWithValue("@videoInID", appSettingInfo.videoInID);
+                    myCmd.Parameters.AddWithValue("@audioInID", appSettingInfo.audioInID ?? String.Empty);
+                    myCmd.Parameters.AddWithValue("@audioOutID", appSettingInfo.audioOutID ?? String.Empty);
+                    myCmd.Parameters.AddWithValue("@videoInID", appSettingInfo.videoInID ?? String.Empty);
                 }
                 myConn.Open();
                 int rownum = myCmd.ExecuteNonQuery();
@@ -672,6 +672,7 @@ namespace VellaLix.Module.DataCenter
                 {
                     log.Error("fail to del table: " + tableName);
                 }
+                myConn.Close();
                 return i >= 0;
             }
             catch (Exception e)

@@ -195,8 +195,8 @@ namespace VellaLix.Module.DataCenter
 		{
 			string yearWeek = string.Empty;
 			try {
-				DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)); // 当地时区
-				DateTime act_time = startTime.AddMilliseconds(time);
+				DateTime startTime = new System.DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+				DateTime act_time = startTime.AddMilliseconds(time).ToLocalTime(); // 当地时区
 
 				System.Globalization.GregorianCalendar calendar = new System.Globalization.GregorianCalendar();
 				// With `FirstDay` and Sunday, week 1 runs from the first day of the year up to the
@@ -699,8 +699,8 @@ namespace VellaLix.Module.DataCenter
 		}
 
 		/// <summary>
-		/// Same creation steps as the customer-config table, but the column uses `adLongVarWChar`
-		/// for longer text. A default row is seeded right after the table is appended.
+		/// Same creation steps as the customer-config table; the key column is text, as Access takes
+		/// no memo column as a key. A default row is seeded right after the table is appended.
 		/// </summary>
 		private void createAutoRecallTable ()
 		{
@@ -724,7 +724,7 @@ namespace VellaLix.Module.DataCenter
 					tAutoRecall.Name = autoReCallTableName;
 					ADOX.Column autoRecallColumns = new ADOX.Column ();
 					autoRecallColumns.Name = "autoRecall";
-					autoRecallColumns.Type = ADOX.DataTypeEnum.adLongVarWChar;
+					autoRecallColumns.Type = ADOX.DataTypeEnum.adVarWChar;
 					tAutoRecall.Columns.Append (autoRecallColumns, autoRecallColumns.Type, 0);
 
 					//定义主键
@@ -736,8 +736,11 @@ namespace VellaLix.Module.DataCenter
 						null);
 
 					//将表对象添加到表集合
-					catalog.Tables.Append (tAutoRecall);
-					cnn.Close ();
+					try {
+						catalog.Tables.Append (tAutoRecall);
+					} finally {
+						cnn.Close ();
+					}
 
 					// The table exists by now, so the nested `updateAutoRecallInfo_Priv` skips
 					// creation and inserts the default JSON.

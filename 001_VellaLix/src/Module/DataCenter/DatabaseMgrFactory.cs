@@ -71,9 +71,11 @@ namespace VellaLix.Module.DataCenter
         private string mSQLiteConnString;
 
         /// <summary>
-        /// init decrements this counter before doing any work. Starting from 3, only the first
-        /// three init calls on an instance run. From the fourth call on, init does nothing, and
-        /// that includes the rebuilds requested through ReInit and ReInitContactDB.
+        /// init decrements this counter before doing any work. Starting from 3, only three init
+        /// calls run; from the fourth on, init does nothing. This bounds the rebuilds that a failing
+        /// seed write sets off from inside init (RestoreDB, ReInit, init again). ReCreateDB and
+        /// ReCreateContactDB, which delete files for their caller, start the count again so that
+        /// their rebuild runs.
         /// </summary>
         int ReTryCount = 3;
 
@@ -208,7 +210,7 @@ namespace VellaLix.Module.DataCenter
         /// </summary>
         public void ReCreateDB()
         {
-            mHandler.sendAction(() => { ReInit(); });
+            mHandler.sendAction(() => { ReTryCount = 3; ReInit(); });
             
         }
         
@@ -228,6 +230,7 @@ namespace VellaLix.Module.DataCenter
         /// </summary>
         public void ReCreateContactDB()
         {
+            ReTryCount = 3;
             ReInitContactDB();
         }
         /// <summary>
@@ -523,8 +526,8 @@ namespace VellaLix.Module.DataCenter
             }
         }
         /// <summary>
-        /// Creates the server address table with one memo-type "address" column as its key, then
-        /// stores a default address record.
+        /// Creates the server address table with one text "address" column as its key (Access takes
+        /// no memo column as a key), then stores a default address record.
         /// </summary>
         private void createServerAddressTable()
         {
@@ -553,7 +556,7 @@ namespace VellaLix.Module.DataCenter
                     table_temp.Name = serverAddressTableName;
                     ADOX.Column c1 = new ADOX.Column();
                     c1.Name = "address";
-                    c1.Type = ADOX.DataTypeEnum.adLongVarWChar;
+                    c1.Type = ADOX.DataTypeEnum.adVarWChar;
                     table_temp.Columns.Append(c1, c1.Type, 0);
                     table_temp.Keys.Append("FirstTablePrimaryKey", ADOX.KeyTypeEnum.adKeyPrimary, c1, null, null);
 
