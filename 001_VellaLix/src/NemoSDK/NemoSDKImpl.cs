@@ -316,7 +316,8 @@ namespace NemoSDK
             }
             try
             {
-                return Encoding.UTF8.GetString(Convert.FromBase64String(name));
+                // senders may drop the Base64 padding, as the service's layout decoding allows
+                return Encoding.UTF8.GetString(Convert.FromBase64String(name.PadRight(name.Length + (4 - name.Length % 4) % 4, '=')));
             }
             catch (FormatException)
             {
