@@ -5,7 +5,6 @@ using WinXYSDK;
 using System.Security.Cryptography;
 using VellaLix.Module.RestAPI;
 using VellaLix.Service.Types;
-using VellaLix.ClientEngine.UI.Models;
 using System.Windows;
 using System.Windows.Threading;
 using VellaLix.Service.RestAPI.Contact;
@@ -14,7 +13,6 @@ using System.Device.Location;
 using VellaLix.Utils;
 using Newtonsoft.Json.Linq;
 using VellaLix.Utils.http;
-using SnlDataReportSDK;
 
 namespace VellaLix.Service
 {

@@ -1,5 +1,4 @@
 using VellaLix.Service.Types;
-using VellaLix.Module.Notify;
 
 namespace VellaLix.Service
 {

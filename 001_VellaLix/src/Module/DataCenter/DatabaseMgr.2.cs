@@ -8,10 +8,8 @@ using ADODB;
 using DataSet = System.Data.DataSet;
 using DataTypeEnum = ADOX.DataTypeEnum;
 using VellaLix.Service.Types;
-using conference.sip.proxy;
 using System.IO;
 using System.Diagnostics;
-using VellaLix.Module.ThreadsTrace;
 
 namespace VellaLix.Module.DataCenter
 {

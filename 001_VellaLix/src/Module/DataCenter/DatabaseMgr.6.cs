@@ -8,7 +8,6 @@ using System.Data;
 using VellaLix.Service.RestAPI.Contact;
 using VellaLix.Service.Types;
 using log4net;
-using VellaLix.Foundation.PlatformService;
 
 namespace VellaLix.Module.DataCenter
 {

@@ -19,8 +19,6 @@ using log4net;
 
 using VellaLix.Service.Types;
 using VellaLix.Utils.Common;
-using VellaLix.Config;
-using VellaLix.IPNcService;
 
 namespace VellaLix.Module.DataCenter
 {

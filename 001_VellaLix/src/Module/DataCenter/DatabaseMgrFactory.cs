@@ -22,7 +22,6 @@ using ADODB;
 using ADOX;
 using System.Data.SQLite;
 using VellaLix.Utils;
-using VellaLix.Model;
 
 namespace VellaLix.Module.DataCenter
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using VellaLix.Service.RestAPI.Contact;
-using VellaLix.Service.RestAPI.Notification.SMSMessage;
 using VellaLix.Service.Types;
 
 namespace VellaLix.Module.DataCenter

@@ -13,7 +13,6 @@ using System.Management;
 using System.Text;
 using System.Text.RegularExpressions;
 using VellaLix.Utils.Common;
-using ElraLin;
 using WinXYSDK;
 
 namespace VellaLix.Module.RestAPI

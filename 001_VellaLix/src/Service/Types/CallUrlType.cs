@@ -1,5 +1,4 @@
 using log4net;
-using VellaLix.Utils.String;
 
 namespace VellaLix.Service.Types
 {

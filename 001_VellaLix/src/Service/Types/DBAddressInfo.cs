@@ -1,6 +1,5 @@
 using log4net;
 using VellaLix.Utils.Common;
-using VellaLix.Module.Language;
 using VellaLix.Module.RestAPI;
 using System;
 using System.Runtime.Serialization;

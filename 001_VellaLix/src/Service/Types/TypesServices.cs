@@ -1,4 +1,3 @@
-using VellaLix.Extensions;
 using VellaLix.Module.RestAPI;
 using WinXYSDK;
 
