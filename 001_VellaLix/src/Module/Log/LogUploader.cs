@@ -42,7 +42,7 @@ namespace VellaLix.Module.Log
         public string mDeviceType = "PCClient";
         #endregion
 
-        private String unloadCrashfilePostFix = "_upload.dmp";
+        private String uploadedCrashfilePostFix = "_upload.dmp";
 
         public LogUploader(RestAPI.RestAPI restAPI, ILogUploaderCallbacks callbacks, String appDataPath, WinDeviceType winClientType)
         {
@@ -136,14 +136,14 @@ namespace VellaLix.Module.Log
         /*
          * 返回还未上传的crash dump文件
          */
-        private List<string> getUnloadCrashfiles()
+        private List<string> getUnuploadedCrashfiles()
         {
             String[] files = Directory.GetFiles(STR_LOG_FOLDER, "*.dmp", SearchOption.AllDirectories);
 
             List<string> UnUploadfiles = new List<string>();
             foreach (string file in files)
             {
-                if (!file.EndsWith(unloadCrashfilePostFix) && (STR_CLIENT_TYPE != "Bruce" || file.IndexOf("GalvelioRoom") > 0))
+                if (!file.EndsWith(uploadedCrashfilePostFix) && (STR_CLIENT_TYPE != "Bruce" || file.IndexOf("GalvelioRoom") > 0))
                 {
                     UnUploadfiles.Add(file);
                 }
@@ -166,7 +166,7 @@ namespace VellaLix.Module.Log
                     return;
                 }
 
-                var crashFiles = getUnloadCrashfiles();
+                var crashFiles = getUnuploadedCrashfiles();
 
                 if (crashFiles == null)
                 {
@@ -287,7 +287,7 @@ namespace VellaLix.Module.Log
                             }
 
                             // 删除可能已经生成的dmp文件，避免后续不断的报错
-                            List<string> oldUploadDmpfiles = getUnloadCrashfiles();
+                            List<string> oldUploadDmpfiles = getUnuploadedCrashfiles();
                             if (oldUploadDmpfiles != null)
                             {
                                 foreach (var file in oldUploadDmpfiles)
@@ -415,7 +415,7 @@ namespace VellaLix.Module.Log
                     retCode = 0;
                     resultCode = 200;
 
-                    var crashFiles = getUnloadCrashfiles();
+                    var crashFiles = getUnuploadedCrashfiles();
                     if (crashFiles != null)
                     {
                         foreach (var file in crashFiles)
@@ -424,7 +424,7 @@ namespace VellaLix.Module.Log
                             var dest = file.Remove(source.LastIndexOf("."));
                             if (dest != null)
                             {
-                                dest = dest + unloadCrashfilePostFix;
+                                dest = dest + uploadedCrashfilePostFix;
                                 try
                                 {
                                     File.Move(source, dest);
