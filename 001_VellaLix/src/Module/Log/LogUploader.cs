@@ -467,15 +467,15 @@ namespace VellaLix.Module.Log
                     String[] files = Directory.GetFiles(source);
                     if (files.Length > 0)
                     {
-                        foreach (string temp in files)
+                        foreach (string file in files)
                         { //循环所属源目录的文件列表，然后实现复制             
                             try
                             {
-                                File.Copy(temp, target + "\\" + temp.Substring(temp.LastIndexOf("\\") + 1), true);//复制文件到目标目录中,并可以覆盖同名文件
+                                File.Copy(file, target + "\\" + file.Substring(file.LastIndexOf("\\") + 1), true);//复制文件到目标目录中,并可以覆盖同名文件
                             }
                             catch (Exception e)
                             {
-                                log.Error("copy " + temp + " exception: !!" + e);
+                                log.Error("copy " + file + " exception: !!" + e);
                             }
                         }
                     }
@@ -589,15 +589,15 @@ namespace VellaLix.Module.Log
         private HttpResponse startSendCommands(string comments, byte[] dataBuffer)
         {
             String feedbackurl = mRestAPI.getLogUploadServerUri().ToString();
-            String comments2 = STR_CLIENT_TYPE + "_feedback_" + VersionUtil.getSoftwareVersion() + "_" + comments;
+            String taggedComments = STR_CLIENT_TYPE + "_feedback_" + VersionUtil.getSoftwareVersion() + "_" + comments;
 
             if (STR_CLIENT_TYPE == "Bruce")
             {
-                feedbackurl = feedbackurl + "&comments=" + System.Web.HttpUtility.UrlEncode(comments2) + "&dataType=audio data&deviceType=" + mDeviceType + "&deviceId=" + mRestAPI.getProvision().deviceId + "&number=" + mRestAPI.getProvision().id + "&SN=" + mRestAPI.GetNemoRoomSN() + "&userDisplayName=" + System.Web.HttpUtility.UrlEncode(mRestAPI.getProvision().displayName) + "&deviceDisplayName=" + System.Web.HttpUtility.UrlEncode(mRestAPI.getProvision().displayName);
+                feedbackurl = feedbackurl + "&comments=" + System.Web.HttpUtility.UrlEncode(taggedComments) + "&dataType=audio data&deviceType=" + mDeviceType + "&deviceId=" + mRestAPI.getProvision().deviceId + "&number=" + mRestAPI.getProvision().id + "&SN=" + mRestAPI.GetNemoRoomSN() + "&userDisplayName=" + System.Web.HttpUtility.UrlEncode(mRestAPI.getProvision().displayName) + "&deviceDisplayName=" + System.Web.HttpUtility.UrlEncode(mRestAPI.getProvision().displayName);
             }
             else
             {
-                feedbackurl = feedbackurl + "&comments=" + System.Web.HttpUtility.UrlEncode(comments2) + "&dataType=audio data&deviceType=" + mDeviceType + "&userId=" + mRestAPI.getProvision().id + "&number=" + mRestAPI.getProvision().id + "&account=" + System.Web.HttpUtility.UrlEncode(mRestAPI.getLoginRequest().account) + "&userDisplayName=" + System.Web.HttpUtility.UrlEncode(mRestAPI.getProvision().displayName) + "&deviceDisplayName=" + System.Web.HttpUtility.UrlEncode(mRestAPI.getProvision().displayName);
+                feedbackurl = feedbackurl + "&comments=" + System.Web.HttpUtility.UrlEncode(taggedComments) + "&dataType=audio data&deviceType=" + mDeviceType + "&userId=" + mRestAPI.getProvision().id + "&number=" + mRestAPI.getProvision().id + "&account=" + System.Web.HttpUtility.UrlEncode(mRestAPI.getLoginRequest().account) + "&userDisplayName=" + System.Web.HttpUtility.UrlEncode(mRestAPI.getProvision().displayName) + "&deviceDisplayName=" + System.Web.HttpUtility.UrlEncode(mRestAPI.getProvision().displayName);
             }
 
             log.Info("<--audio diagnosis upload--> urlWithData:" + feedbackurl);
