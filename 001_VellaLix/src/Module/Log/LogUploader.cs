@@ -364,7 +364,7 @@ namespace VellaLix.Module.Log
 
         private StandardLog GetStandardLog()
         {
-            var standardLog = new StandardLog()
+            return new StandardLog()
             {
                 sn = mRestAPI.GetNemoRoomSN(),
                 userId = mRestAPI.loginData?.userProfile?.id.ToString(),
@@ -380,8 +380,6 @@ namespace VellaLix.Module.Log
                 emailAddr = mRestAPI.loginData?.userProfile?.email,
                 crashTime = DateTimeUtil.CurrentTimeStamp()
             };
-
-            return standardLog;
         }
 
         private void handleLogUploadResult(HttpResponse httpResponse)
