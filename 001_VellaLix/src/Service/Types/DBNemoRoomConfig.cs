@@ -210,7 +210,7 @@ namespace VellaLix.Service.Types
 
         public DBNemoRoomConfig Clone()
         {
-            return JsonUtil.toObject(JsonUtil.toJson(this), typeof(DBNemoRoomConfig)) as DBNemoRoomConfig;
+            return JsonUtil.toObject<DBNemoRoomConfig>(JsonUtil.toJson(this));
         }
 
         public void PrintLog()
