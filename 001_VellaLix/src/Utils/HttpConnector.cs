@@ -49,7 +49,7 @@ namespace VellaLix.Utils.Common
         /// <summary>Sends later requests through host:port; an empty host or a bad port clears the proxy.</summary>
         public static void SetProxy(string host, int port)
         {
-            if (string.IsNullOrEmpty(host) || port <= 0 || port > 65535)
+            if (string.IsNullOrEmpty(host) || port <= 0 || port > IPEndPoint.MaxPort)
             {
                 log.Info("SetProxy: proxy cleared");
                 mProxy = null;
