@@ -1,4 +1,3 @@
-// SdkLog.log signature: public static void log(int level, string msg)
 using log4net;
 
 namespace VellaLix.Utils.Common
