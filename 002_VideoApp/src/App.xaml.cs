@@ -164,8 +164,7 @@ namespace VideoApp
                 mMonitorThread.Start();
                 // The relative path is resolved against the current working directory, not the
                 // executable's folder.
-                System.IO.FileInfo finfo = new System.IO.FileInfo("./log4net.config");
-                log4net.Config.XmlConfigurator.Configure(finfo); // 初始化log4net
+                log4net.Config.XmlConfigurator.Configure(new System.IO.FileInfo("./log4net.config")); // 初始化log4net
                 if (!startSocketServer()) // 启动socket服务
                     return;
                 mVideoMeeting = VideoMeeting.getInstance();

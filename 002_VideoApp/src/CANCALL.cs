@@ -13,8 +13,7 @@ namespace VideoApp
         public override void ExecuteCommand(VideoSession session, StringRequestInfo requestInfo)
         {
             VideoMeeting.getInstance().setVideoSession(session);
-            string param = string.Format("cancall|{0}", VideoMeeting.getInstance().CanCall);
-            session.Send(param);
+            session.Send(string.Format("cancall|{0}", VideoMeeting.getInstance().CanCall));
         }
     }
 }

@@ -31,8 +31,7 @@ namespace VideoApp
             }
             // Extra info is saved on the session before the id and name checks, so it stays set
             // even when those checks reject the request.
-            string extendInfo = requestInfo.Parameters[5]; //会议附加信息
-            session.ExtendInfo = extendInfo;
+            session.ExtendInfo = requestInfo.Parameters[5]; //会议附加信息
             string meetID = requestInfo.Parameters[0];
             string userName = requestInfo.Parameters[2];            
             if (string.IsNullOrEmpty(meetID))

@@ -16,8 +16,7 @@ namespace VideoApp
             // The session is registered before the count is read, just as CANCALL does, so the
             // meeting holds this connection when the reply is sent.
             VideoMeeting.getInstance().setVideoSession(session);
-            string param = string.Format("videocount|{0}|ligh", VideoMeeting.getInstance().VideoCount);
-            session.Send(param);
+            session.Send(string.Format("videocount|{0}|ligh", VideoMeeting.getInstance().VideoCount));
         }
     }
 }
