@@ -35,11 +35,11 @@ namespace VideoApp.Common.Logs
             {
                 // The path is LogPath plus yyyy-MM-dd plus "_VieoApp.txt". LogPath already ends in
                 // a backslash, so no separator is added.
-                string error = string.Format("{0}{1}_VieoApp.txt", BasicPath.LogPath, DateTime.Now.ToString("yyyy-MM-dd"));
-                var fileStrem = new StreamWriter(error, true);
-                fileStrem.WriteLine(string.Format("{0} >>> {1}", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), value));
-                fileStrem.Flush();
-                fileStrem.Close();
+                string logFile = string.Format("{0}{1}_VieoApp.txt", BasicPath.LogPath, DateTime.Now.ToString("yyyy-MM-dd"));
+                var writer = new StreamWriter(logFile, true);
+                writer.WriteLine(string.Format("{0} >>> {1}", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), value));
+                writer.Flush();
+                writer.Close();
             }
             catch (Exception ex)
             {
@@ -54,18 +54,18 @@ namespace VideoApp.Common.Logs
         /// 记录错误日志文本
         /// </summary>
         /// <param name="value">日志信息</param>
-        public static void WriteFormat(string value, params object[] arrStr)
+        public static void WriteFormat(string value, params object[] args)
         {
             try
             {
-                string error = string.Format("{0}{1}_VieoApp.txt", BasicPath.LogPath, DateTime.Now.ToString("yyyy-MM-dd"));
-                var fileStrem = new StreamWriter(error, true);
+                string logFile = string.Format("{0}{1}_VieoApp.txt", BasicPath.LogPath, DateTime.Now.ToString("yyyy-MM-dd"));
+                var writer = new StreamWriter(logFile, true);
                 // value is a composite format string, and {0}, {1} and so on are filled from
-                // arrStr in order.
-                value = string.Format(value, arrStr);
-                fileStrem.WriteLine(string.Format("{0} >>> {1}", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), value));
-                fileStrem.Flush();
-                fileStrem.Close();
+                // args in order.
+                value = string.Format(value, args);
+                writer.WriteLine(string.Format("{0} >>> {1}", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), value));
+                writer.Flush();
+                writer.Close();
             }
             catch (Exception ex)
             {
