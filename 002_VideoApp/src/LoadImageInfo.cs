@@ -11,20 +11,20 @@ namespace VideoApp
 {
     public class LoadImageInfo
     {
-        public static void LoadIMG(string strIMG, Image imgbrush)
+        public static void LoadIMG(string imagePath, Image image)
         {
             // Any load failure is swallowed, so the control keeps its previous Source and the
             // caller is not told.
             try
             {
-                var img = new BitmapImage();
-                img.BeginInit();
-                // Plain string concatenation, so strIMG must be relative with no leading slash,
+                var bitmap = new BitmapImage();
+                bitmap.BeginInit();
+                // Plain string concatenation, so imagePath must be relative with no leading slash,
                 // e.g. "Images/Logo.ico".
-                img.UriSource = new Uri(AppDomain.CurrentDomain.BaseDirectory + strIMG, UriKind.RelativeOrAbsolute);
-                img.EndInit();
-                imgbrush.Stretch = Stretch.Fill;
-                imgbrush.Source = img;
+                bitmap.UriSource = new Uri(AppDomain.CurrentDomain.BaseDirectory + imagePath, UriKind.RelativeOrAbsolute);
+                bitmap.EndInit();
+                image.Stretch = Stretch.Fill;
+                image.Source = bitmap;
             }
             catch (Exception)
             {
