@@ -14,9 +14,9 @@ namespace VideoApp
         {
             // The serializer is built from the run-time type of obj, so a null obj throws
             // NullReferenceException.
-            DataContractJsonSerializer json = new DataContractJsonSerializer(obj.GetType());
+            DataContractJsonSerializer serializer = new DataContractJsonSerializer(obj.GetType());
             MemoryStream stream = new MemoryStream();
-            json.WriteObject(stream, obj);
+            serializer.WriteObject(stream, obj);
             byte[] dataBytes = new byte[stream.Length];
             // WriteObject leaves the stream positioned at its end, so it must be rewound before
             // the bytes are copied out.
