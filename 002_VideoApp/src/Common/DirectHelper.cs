@@ -44,10 +44,10 @@ namespace VideoApp.Common
             {
                 // Path.Combine returns DirectName alone when it is rooted. For example, BasePath
                 // "C:\a" and DirectName "D:\b" give "D:\b".
-                string dircetPath = Path.Combine(BasePath, DirectName);
-                if (!Directory.Exists(dircetPath))
+                string directPath = Path.Combine(BasePath, DirectName);
+                if (!Directory.Exists(directPath))
                 {
-                    Directory.CreateDirectory(dircetPath);
+                    Directory.CreateDirectory(directPath);
                 }
             }
             catch (Exception ex)
