@@ -17,9 +17,9 @@ namespace VideoApp
     /// </summary>
     class DevListItem
     {
-        public DevListItem(SDKMediaDevInfo di)
+        public DevListItem(SDKMediaDevInfo info)
         {
-            devinfo = di;
+            devinfo = info;
         }
         public override string ToString()
         {
@@ -37,7 +37,7 @@ namespace VideoApp
         /// that type.
         /// </summary>
         private string mCameraDevId = null;
-        private string mSpeackDevId = null;
+        private string mSpeakerDevId = null;
         private string mMicroDevId = null;
 
         public void setSDK(INemoSDK sdk)
@@ -92,11 +92,11 @@ namespace VideoApp
             }
         }
 
-        private void Fill_ComboBox(ComboBox combo, SDKMediaDevType t)
+        private void Fill_ComboBox(ComboBox combo, SDKMediaDevType type)
         {
             try
             {
-                SDKMediaDevInfo[] devInfos = mSDK.GetDevList(t);
+                SDKMediaDevInfo[] devInfos = mSDK.GetDevList(type);
                 // Clearing first stops a refill from duplicating entries. The resulting selection
                 // change has no added items and is ignored by Combo_SelectionChanged.
                 combo.Items.Clear();
@@ -139,7 +139,7 @@ namespace VideoApp
                 }
                 else if (combo.Equals(SpeakerList))
                 {
-                    mSpeackDevId = item.devinfo.devId;
+                    mSpeakerDevId = item.devinfo.devId;
                 }
                 else if (combo.Equals(MicrophoneList))
                 {
@@ -154,8 +154,8 @@ namespace VideoApp
             // SDKCameraUp is passed for every device type, including the speaker and microphone.
             if (mCameraDevId != null)
                 mSDK.ChooseDev(SDKMediaDevType.SDKAV_SOURCE_VIDEO, SDKCameraOrdinal.SDKCameraUp, mCameraDevId);
-            if (mSpeackDevId != null)
-                mSDK.ChooseDev(SDKMediaDevType.SDKAV_SOURCE_AUDIO_OUT, SDKCameraOrdinal.SDKCameraUp, mSpeackDevId);
+            if (mSpeakerDevId != null)
+                mSDK.ChooseDev(SDKMediaDevType.SDKAV_SOURCE_AUDIO_OUT, SDKCameraOrdinal.SDKCameraUp, mSpeakerDevId);
             if (mMicroDevId != null)
                 mSDK.ChooseDev(SDKMediaDevType.SDKAV_SOURCE_AUDIO_IN, SDKCameraOrdinal.SDKCameraUp, mMicroDevId);
             // The window closes whether or not any device id was set.
