@@ -14,20 +14,20 @@ namespace VideoApp
         /// <param name="PrimaryFlag"></param>
         public static Screen getScreen(bool PrimaryFlag)
         {
-            Screen[] sc;
-            sc = Screen.AllScreens;
+            Screen[] screens;
+            screens = Screen.AllScreens;
             // The fallback matters when PrimaryFlag is false on a single-monitor system: no screen
-            // matches, so sc[0], the primary, is returned.
-            Screen oSc = sc[0];
-            foreach (Screen s in sc)
+            // matches, so screens[0], the primary, is returned.
+            Screen chosen = screens[0];
+            foreach (Screen s in screens)
             {
                 if (s.Primary == PrimaryFlag)
                 {
-                    oSc = s;
+                    chosen = s;
                     break;
                 }
             }
-            return oSc;
+            return chosen;
         }
 
 
@@ -37,27 +37,27 @@ namespace VideoApp
         /// <returns>The get screen.</returns>
         public static Screen getScreen()
         {
-            Screen[] sc;
-            sc = Screen.AllScreens;
+            Screen[] screens;
+            screens = Screen.AllScreens;
             // With two or more screens the first non-primary one in enumeration order wins. On a
             // three-monitor setup the third is never chosen, which gives the same result as
             // getScreen(false).
-            if (sc.Length == 1)
+            if (screens.Length == 1)
             {
-                return sc[0];
+                return screens[0];
             }
             else
             {
-                Screen oSc = sc[0];
-                foreach (Screen s in sc)
+                Screen chosen = screens[0];
+                foreach (Screen s in screens)
                 {
                     if (!s.Primary)
                     {
-                        oSc = s;
+                        chosen = s;
                         break;
                     }
                 }
-                return oSc;
+                return chosen;
             }
         }
     }
