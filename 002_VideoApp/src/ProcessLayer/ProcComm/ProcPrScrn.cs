@@ -86,7 +86,7 @@ namespace VideoApp.ProcessLayer.ProcComm
                 // bScan：按键的扫描码
                 // dwFlags：函数操作标志
                 // dwExtraInfo：与按键相关的辅加码
-                User32API.keybd_event((byte)key, KeyDownByte, 0, IntPtr.Zero);
+                User32API.keybd_event((byte)key, 0, KeyDownByte, IntPtr.Zero);
             }
             catch (Exception ex)
             {
@@ -103,7 +103,7 @@ namespace VideoApp.ProcessLayer.ProcComm
             try
             {
                 // Only dwFlags differs from KeyDown: KeyUpByte marks the event as a release.
-                User32API.keybd_event((byte)key, KeyDownByte, KeyUpByte, IntPtr.Zero);
+                User32API.keybd_event((byte)key, 0, KeyUpByte, IntPtr.Zero);
             }
             catch (Exception ex)
             {
