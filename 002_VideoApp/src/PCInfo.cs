@@ -13,7 +13,7 @@ namespace VideoApp
             // returned; with none, the loopback default remains.
             foreach (IPAddress address in IpList)
             {
-                if (address.AddressFamily.ToString() == "InterNetwork")
+                if (address.AddressFamily == AddressFamily.InterNetwork)
                 {
                     ip = address.ToString();
                 }
