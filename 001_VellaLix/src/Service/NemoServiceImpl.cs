@@ -144,9 +144,9 @@ namespace VellaLix.Service
 
             for (int i = 0; i < renderPool.Length; i++)
             {
-                var tmp = new UILayoutResourceManaged();
-                tmp.viewId = renderPool[i];
-                uiResources[i] = tmp;
+                var uiResource = new UILayoutResourceManaged();
+                uiResource.viewId = renderPool[i];
+                uiResources[i] = uiResource;
             }
 
             mXYSDK.setLayoutConfig(layoutMode, uiResources);
@@ -2845,15 +2845,15 @@ namespace VellaLix.Service
         #region Children Surveillance Callback
         public void onSurveillanceLayoutInfoChanged(string layoutStr)
         {
-            VellaLix.Service.Types.SurResp svAc = (VellaLix.Service.Types.SurResp)VellaLix.Utils.Common.JsonUtil.toObject(layoutStr, typeof(VellaLix.Service.Types.SurResp));
+            VellaLix.Service.Types.SurResp layoutResp = (VellaLix.Service.Types.SurResp)VellaLix.Utils.Common.JsonUtil.toObject(layoutStr, typeof(VellaLix.Service.Types.SurResp));
 
-            if (svAc == null)
+            if (layoutResp == null)
                 return;
 
             System.Collections.Generic.List<WinXYSDK.VideoStreamInfoManaged> videoStreams = new System.Collections.Generic.List<WinXYSDK.VideoStreamInfoManaged>();
-            for (int i = 0; i < svAc.layoutList.Count; i++)
+            for (int i = 0; i < layoutResp.layoutList.Count; i++)
             {
-                VellaLix.Service.Types.SurRespItemModel itemModel = svAc.layoutList[i];
+                VellaLix.Service.Types.SurRespItemModel itemModel = layoutResp.layoutList[i];
                 if (itemModel.status == VellaLix.Service.Types.SurveillanceStatus.SURVEILLANCE_STATUS_STREAM_RECEIVED)
                 {
                     VideoStreamInfoManaged item = new VideoStreamInfoManaged();
