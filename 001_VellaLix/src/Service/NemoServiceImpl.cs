@@ -131,7 +131,7 @@ namespace VellaLix.Service
             bool hwEncoding = mNativeMedia.IsIntelMediaSDKAvailable() && useHwCodec;
             mLogger.Info(string.Format("hwEncoding: {0}, useHwCodec: {1}", hwEncoding, useHwCodec));
             IconDataManaged iconData = null;
-            bool startRet = mNativeMedia.Startup(this, true, mRestAPI.getProvision().maxRecvVideo, hwEncoding, iconData, (WinXYSDK.SoftSysTypeManaged)param.sysType, forceBaseRender);
+            mNativeMedia.Startup(this, true, mRestAPI.getProvision().maxRecvVideo, hwEncoding, iconData, (WinXYSDK.SoftSysTypeManaged)param.sysType, forceBaseRender);
 
             if (iconData != null && iconData.data != IntPtr.Zero)
             {
@@ -154,8 +154,7 @@ namespace VellaLix.Service
             //Telepresence
             if (VellaLix.Service.Types.WinDeviceType.BRUCE == winClientType)
             {
-                IntPtr exStreamRandHandler = mNativeMedia.GetExStreamRender();
-                mXYSDK.setExStreamUIResource(exStreamRandHandler);
+                mXYSDK.setExStreamUIResource(mNativeMedia.GetExStreamRender());
             }
 
             // for VA
@@ -550,8 +549,7 @@ namespace VellaLix.Service
                 return;
             }
 
-            string str = "{\"deviceParingId\":\"" + uri + "\"}";
-            mXYSDK.setConfig(str);
+            mXYSDK.setConfig("{\"deviceParingId\":\"" + uri + "\"}");
         }
 
         public void SetJsonConfig(string json)
@@ -1060,8 +1058,7 @@ namespace VellaLix.Service
 
         public void updateConfig()
         {
-            string strJson = mRestAPI.getProvisionConfigJson();
-            mXYSDK.setConfig(strJson);
+            mXYSDK.setConfig(mRestAPI.getProvisionConfigJson());
         }
         #endregion
 
@@ -1081,8 +1078,7 @@ namespace VellaLix.Service
             mCallIndex = mXYSDK.generateCallIndex();
             info.call_index = mCallIndex;
             info.local_type = mWinDeviceType == VellaLix.Service.Types.WinDeviceType.BRUCE ? "BRUCE" : "DESK";
-            string infoJson = VellaLix.Utils.Common.JsonUtil.toJson(info);
-            mXYSDK.startCall(infoJson);
+            mXYSDK.startCall(VellaLix.Utils.Common.JsonUtil.toJson(info));
             return mCallIndex;
         }
 
@@ -1535,8 +1531,7 @@ namespace VellaLix.Service
 
         public void enableDSCP4IP(bool enabled)
         {
-            string data = "{\"enableDSCPtosMode\":\"" + enabled.ToString() + "\"}";
-            mXYSDK.setConfig(data);
+            mXYSDK.setConfig("{\"enableDSCPtosMode\":\"" + enabled.ToString() + "\"}");
         }
 
         public void restGetLatestVersion(string platform)
@@ -2182,8 +2177,7 @@ namespace VellaLix.Service
         #region video preview
         public byte[] TakePictureBySourceId(string datasourceId)
         {
-            byte[] pic = mXYSDK.takePictureBySourceId(datasourceId);
-            return pic;
+            return mXYSDK.takePictureBySourceId(datasourceId);
         }
 
         public void SetVideoBkColor(byte r, byte g, byte b)
@@ -2257,8 +2251,7 @@ namespace VellaLix.Service
                     System.Net.IPAddress[] ips = System.Net.Dns.GetHostAddresses(info.mServerAddress);
                     if (ips != null && ips.Length > 0)
                     {
-                        string strJson = "{\"cloudIPAddress\":\"" + ips[0].ToString() + "\"}";
-                        mXYSDK.setConfig(strJson);
+                        mXYSDK.setConfig("{\"cloudIPAddress\":\"" + ips[0].ToString() + "\"}");
                     }
                 }
                 catch (Exception ex)
@@ -2383,8 +2376,7 @@ namespace VellaLix.Service
             {
                 if (info.reason == "SIG:497")
                 {
-                    Uri url = mExternalWSUrl != null ? mExternalWSUrl : mRestAPI.getPushServerUri(mSigVersion);
-                    mAccessMgr.connect(url);
+                    mAccessMgr.connect(mExternalWSUrl != null ? mExternalWSUrl : mRestAPI.getPushServerUri(mSigVersion));
                 }
             }
 
