@@ -1667,11 +1667,11 @@ namespace VellaLix.Module.RestAPI
             HttpGet request = new HttpGet(url);
             HttpConnector.postExecute(request, handleCallUrlInfo);
         }
-        public void getShareConferenceInfo(string mConferenceNumber)
+        public void getShareConferenceInfo(string conferenceNumber)
         {
-            log.Info("<--getShareConferenceInfo--> ConferenceNumber :" + mConferenceNumber);
+            log.Info("<--getShareConferenceInfo--> ConferenceNumber :" + conferenceNumber);
 
-            Uri url = mUris.getShareConference(mConferenceNumber);
+            Uri url = mUris.getShareConference(conferenceNumber);
             HttpGet request = new HttpGet(url);
             HttpConnector.postExecute(request, handleShareConferenceInfo);
         }

@@ -339,20 +339,20 @@ namespace VellaLix.Module.RestAPI
 
         public Uri getCommonConfig()
         {
-            string path = string.Format("securityKey={0}", mSecureKey) + mUrlDeviceType;
-            return httpUri(mServer, mPathPrefix + "getServerConfig", path, null);
+            string query = string.Format("securityKey={0}", mSecureKey) + mUrlDeviceType;
+            return httpUri(mServer, mPathPrefix + "getServerConfig", query, null);
         }
 
         public Uri getUserConfig()
         {
-            string path = string.Format("userId={0}&securityKey={1}", userid, mSecureKey) + mUrlDeviceType;
-            return httpUri(mServer, "/api/rest/clientConfg/v3/getUserServerConfig", path, null);
+            string query = string.Format("userId={0}&securityKey={1}", userid, mSecureKey) + mUrlDeviceType;
+            return httpUri(mServer, "/api/rest/clientConfg/v3/getUserServerConfig", query, null);
         }
 
         public Uri getNemoRoomConfig()
         {
-            string path = string.Format("deviceId={0}&securityKey={1}", deviceId, mSecureKey) + mUrlDeviceType;
-            return httpUri(mServer, "/api/rest/clientConfg/v3/getDeviceServerConfig", path, null);
+            string query = string.Format("deviceId={0}&securityKey={1}", deviceId, mSecureKey) + mUrlDeviceType;
+            return httpUri(mServer, "/api/rest/clientConfg/v3/getDeviceServerConfig", query, null);
         }
 
         public Uri getAnonymousLoginUrl()
@@ -1091,11 +1091,11 @@ namespace VellaLix.Module.RestAPI
             return httpUri(mServer, url, "", null);
         }
 
-        public Uri getShareConference(String mConferenceNumber)
+        public Uri getShareConference(String conferenceNumber)
         {
             string path = mPathPrefix + "page/client/shareConference/info";
-            string url = string.Format("securityKey={0}&conferenceNumber={1}", mSecureKey, mConferenceNumber);
-            return httpUri(mServer, path, url, null);
+            string query = string.Format("securityKey={0}&conferenceNumber={1}", mSecureKey, conferenceNumber);
+            return httpUri(mServer, path, query, null);
         }
         public Uri getHandsUpUrl(string meetingId)
         {
@@ -1346,8 +1346,8 @@ namespace VellaLix.Module.RestAPI
         public Uri getConnectTestReportUrl()
         {
             string path = mPathPrefix + "networktopology?securityKey={0}";
-            string query = string.Format(path, mSecureKey);
-            return httpUri(mServer, query, "", null);
+            string url = string.Format(path, mSecureKey);
+            return httpUri(mServer, url, "", null);
         }
 
 
@@ -1363,19 +1363,19 @@ namespace VellaLix.Module.RestAPI
         }
         public Uri getBruceResetUrl()
         {
-            string query = string.Format(mPathPrefix + "devices/{0}/reset?securityKey={1}", deviceId, mSecureKey);
-            return httpUri(mServer, query, "", null);
+            string url = string.Format(mPathPrefix + "devices/{0}/reset?securityKey={1}", deviceId, mSecureKey);
+            return httpUri(mServer, url, "", null);
         }
         public Uri getRouteOptionUrl()
         {
-            string path = string.Format("securityKey={0}", mSecureKey);
-            return httpUri(mServer, mPathPrefix + "userDeviceSitePathConfig", path, null);
+            string query = string.Format("securityKey={0}", mSecureKey);
+            return httpUri(mServer, mPathPrefix + "userDeviceSitePathConfig", query, null);
         }
 
         public Uri getNetToolServerUrl()
         {
-            string path = string.Format("securityKey={0}", mSecureKey);
-            return httpUri(mServer, mPathPrefix + "netToolServer", path, null);
+            string query = string.Format("securityKey={0}", mSecureKey);
+            return httpUri(mServer, mPathPrefix + "netToolServer", query, null);
         }
 
         public Uri getThirdPlatform()
@@ -1393,16 +1393,16 @@ namespace VellaLix.Module.RestAPI
         public Uri GetContactZipUrl(string version, string entId,string zipEntryNum="")
         {
             String path = mPathPrefix_contact + "contact/client/contact?securityKey={0}";
-            string v4path = String.Format(path, mSecureKey);
+            string url = String.Format(path, mSecureKey);
             if (!string.IsNullOrEmpty(version))
             {
-                v4path = new StringBuilder(v4path).Append(string.Format("&version={0}", version)).ToString();
+                url = new StringBuilder(url).Append(string.Format("&version={0}", version)).ToString();
             }
             if (!string.IsNullOrEmpty(entId))
             {
-                v4path = new StringBuilder(v4path).Append(string.Format("&enterpriseId={0}", entId)).ToString();
+                url = new StringBuilder(url).Append(string.Format("&enterpriseId={0}", entId)).ToString();
             }
-            return httpUri(mServer, v4path, "", null);
+            return httpUri(mServer, url, "", null);
         }
 
         public Uri GetQueryContactOnlineUrl(string uris)
@@ -1721,8 +1721,8 @@ namespace VellaLix.Module.RestAPI
         public Uri getOnlyScheduledCallUrl(String meetingNumber)
         {
             String path = "/api/rest/v1/charge" + string.Format("/conference/config/{0}",meetingNumber);
-            String url = string.Format("securityKey={0}", mSecureKey);
-            return httpUri(mServer, path,url, null);
+            String query = string.Format("securityKey={0}", mSecureKey);
+            return httpUri(mServer, path,query, null);
         }
 
     }
