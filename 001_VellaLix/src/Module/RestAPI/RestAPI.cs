@@ -610,7 +610,7 @@ namespace VellaLix.Module.RestAPI
         private void handleTokenLoginResponse(HttpResponse httpResponse)
         {
             RestAPIResults result = GetRestResponseStatusCode(httpResponse);
-            TokenLoginResponse tresponse = null;
+            TokenLoginResponse tokenResponse = null;
             LoginResponse response = null;
             if (result == RestAPIResults.NoError)
             {
@@ -618,11 +618,11 @@ namespace VellaLix.Module.RestAPI
                 try
                 {
                     log.Info("---login--- handleTokenLoginResponse:" + LogUtil.Base64Log(respData));
-                    tresponse = (TokenLoginResponse)JsonUtil.toObject(respData, typeof(TokenLoginResponse));
+                    tokenResponse = (TokenLoginResponse)JsonUtil.toObject(respData, typeof(TokenLoginResponse));
 
-                    if (tresponse != null)
+                    if (tokenResponse != null)
                     {
-                        response = tresponse?.data;
+                        response = tokenResponse?.data;
                         response.indentity = mUris.isRalvozoLogin ? "" : loginRequest.account;
                         handleLoginSuccessResponse(response, result);
                     }
@@ -1445,20 +1445,20 @@ namespace VellaLix.Module.RestAPI
                 isFirstTest = true;
                 testTarget.accessoriesParse = new AccessoriesParse();
 
-                int portTmp = 0;
-                if (int.TryParse(testTarget.accessories?.bypassproxy_port, out portTmp) && portTmp > 0)
+                int parsed = 0;
+                if (int.TryParse(testTarget.accessories?.bypassproxy_port, out parsed) && parsed > 0)
                 {
-                    testTarget.accessoriesParse.bypassproxy = (testUrl.Port == portTmp);
+                    testTarget.accessoriesParse.bypassproxy = (testUrl.Port == parsed);
                 }
 
-                if (int.TryParse(testTarget.accessories?.retry_count, out portTmp) && portTmp >= 0)
+                if (int.TryParse(testTarget.accessories?.retry_count, out parsed) && parsed >= 0)
                 {
-                    testTarget.accessoriesParse.retry_count = portTmp;
+                    testTarget.accessoriesParse.retry_count = parsed;
                 }
 
-                if (int.TryParse(testTarget.accessories?.retry_duration, out portTmp) && portTmp >= 0)
+                if (int.TryParse(testTarget.accessories?.retry_duration, out parsed) && parsed >= 0)
                 {
-                    testTarget.accessoriesParse.retry_duration = portTmp;
+                    testTarget.accessoriesParse.retry_duration = parsed;
                 }
             }
             HttpGet request = new HttpGet(testUrl);
@@ -2025,9 +2025,9 @@ namespace VellaLix.Module.RestAPI
             }
             else if(RestAPIResults.NoError != result && null != httpResponse)
             {
-                string data1 = Encoding.UTF8.GetString(httpResponse.Data);
-                log.Info("get developerMessage data is: " + data1);
-                var response = (RestAPIExecptionResponse)JsonUtil.toObject(data1, typeof(RestAPIExecptionResponse));
+                string errorData = Encoding.UTF8.GetString(httpResponse.Data);
+                log.Info("get developerMessage data is: " + errorData);
+                var response = (RestAPIExecptionResponse)JsonUtil.toObject(errorData, typeof(RestAPIExecptionResponse));
                 data.owner = response?.developerMessage;
                 data.APIExecption = response;
             }
@@ -2051,8 +2051,8 @@ namespace VellaLix.Module.RestAPI
                     log.Info("handlSetDisplayNameResponse res: " + result);
                 if (RestAPIResults.NoError != result)
                 {
-                    string date = Encoding.UTF8.GetString(httpResponse.Data);
-                    log.Info("SetDisplayName error:handlSetDisplayNameResponse data is: " + date);
+                    string data = Encoding.UTF8.GetString(httpResponse.Data);
+                    log.Info("SetDisplayName error:handlSetDisplayNameResponse data is: " + data);
                 }
             }  );
         }
@@ -3055,14 +3055,14 @@ namespace VellaLix.Module.RestAPI
         public void CheckAutoScanLogin(ScanLoginTickets ticket)
         {
             tickets = ticket;
-            var user = new CheckTokenRequest()
+            var checkTokenRequest = new CheckTokenRequest()
             {
                 accessToken = ticket.accessToken,
                 account = ticket.account,
                 userDeviceId = ticket.userDeviceId,
                 userId = ticket.userId
             };
-            string body = JsonUtil.toJson(user);
+            string body = JsonUtil.toJson(checkTokenRequest);
             Uri uri = mUris.getQRAutoLogincheck();
             HttpRequest request = new HttpPost(uri);
             request.setData(body);
@@ -3133,14 +3133,14 @@ namespace VellaLix.Module.RestAPI
                 {
                     if (tickets != null)
                     {
-                        var user = new RefreshTokenRequest
+                        var refreshTokenRequest = new RefreshTokenRequest
                         {
                             refreshToken = tickets.refreshToken,
                             account = tickets.account,
                             userDeviceId = tickets.userDeviceId,
                             userId = tickets.userId
                         };
-                        string body = JsonUtil.toJson(user);
+                        string body = JsonUtil.toJson(refreshTokenRequest);
                         Uri uri = mUris.getQRAutoRefreshToken();
                         HttpRequest request = new HttpPost(uri);
                         request.setData(body);
