@@ -1280,8 +1280,7 @@ namespace VellaLix.Module.RestAPI
                 log.Info("handleUICustomizationResponse: " + LogUtil.Base64Log(data));
                 if (data.Length > 0)
                 {
-                    UICustomizationConfigs config = new UICustomizationConfigs();
-                    config = (UICustomizationConfigs)JsonUtil.toObject(data, typeof(UICustomizationConfigs));
+                    UICustomizationConfigs config = (UICustomizationConfigs)JsonUtil.toObject(data, typeof(UICustomizationConfigs));
                     if (config != null)
                         mCallbacks.onRestUICustomConfigResponsse(config);
                 }
@@ -1502,9 +1501,8 @@ namespace VellaLix.Module.RestAPI
             connectTestResponse.sequence = cbData.sequence;
             connectTestResponse.type = mUris.deviceType();
             connectTestResponse.test = new ConnectTestResultReport.testResult[1];
-            ConnectTestResultReport.testResult test_result = new ConnectTestResultReport.testResult();            
 
-            connectTestResponse.test[0] = test_result;
+            connectTestResponse.test[0] = new ConnectTestResultReport.testResult();
             connectTestResponse.test[0].addr = cbData.testTarget.addr;
             connectTestResponse.test[0].result = "FAILURE";
             connectTestResponse.test[0].reason = string.Empty;
@@ -2526,8 +2524,7 @@ namespace VellaLix.Module.RestAPI
             {
                 string data = Encoding.UTF8.GetString(httpResponse.Data);
                 log.Info("handleSCreenSaverResponse buf: " + LogUtil.Base64Log(data));
-                ScreenSaverResponse resp = new ScreenSaverResponse();
-                resp = (ScreenSaverResponse)JsonUtil.toObject(data, typeof(ScreenSaverResponse));
+                ScreenSaverResponse resp = (ScreenSaverResponse)JsonUtil.toObject(data, typeof(ScreenSaverResponse));
 
                 log.Info("screenSaver response: " + resp.ToString());
             }

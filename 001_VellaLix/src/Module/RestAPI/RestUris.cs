@@ -524,8 +524,7 @@ namespace VellaLix.Module.RestAPI
             if (mServerCofig == null)
                 return null;
             query = string.Format("securityKey={0}", mSecureKey);
-            String baseUri = mServerCofig.logServer;
-            return httpUri(baseUri, mPathPrefix + "debugLogUpload", query);
+            return httpUri(mServerCofig.logServer, mPathPrefix + "debugLogUpload", query);
         }
 
         public Uri GetStandardLogUri()
@@ -533,8 +532,7 @@ namespace VellaLix.Module.RestAPI
             if (mServerCofig == null)
                 return null;
             string query = string.Format("securityKey={0}", mSecureKey);
-            String baseUri = mServerCofig.logServer;
-            return httpUri(baseUri, this.mApiRestV1Prefix + "log/standardLog", query, null);
+            return httpUri(mServerCofig.logServer, this.mApiRestV1Prefix + "log/standardLog", query, null);
         }
 
         public Uri getAlbumOfNemo()
@@ -569,8 +567,7 @@ namespace VellaLix.Module.RestAPI
             query = string.Format("securityKey={0}", mSecureKey);
             if (mServerCofig != null)
             {
-                string logServerUploadUrl = mServerCofig.logServer + mPathPrefix + "crashLogUpload?" + query;
-                return ResourceHelper.CreateUri(logServerUploadUrl);
+                return ResourceHelper.CreateUri(mServerCofig.logServer + mPathPrefix + "crashLogUpload?" + query);
             }
             else
                 return httpUri(mServer, mPathPrefix + "crashLogUpload", query, null);
@@ -584,8 +581,7 @@ namespace VellaLix.Module.RestAPI
 
             if (mServerCofig != null)
             {
-                string logServerUploadUrl = mServerCofig.vodUpload + mPathPrefix + "upload?" + query;
-                return ResourceHelper.CreateUri(logServerUploadUrl);
+                return ResourceHelper.CreateUri(mServerCofig.vodUpload + mPathPrefix + "upload?" + query);
             }
             else
                 return httpUri(mServer, mPathPrefix + "upload", query, null);
@@ -599,8 +595,7 @@ namespace VellaLix.Module.RestAPI
 
             if (mServerCofig != null)
             {
-                string logServerUploadUrl = mServerCofig.aiUpload + "/ai/v2/upload?" + query;
-                return ResourceHelper.CreateUri(logServerUploadUrl);
+                return ResourceHelper.CreateUri(mServerCofig.aiUpload + "/ai/v2/upload?" + query);
             }
             else
                 return httpUri(mServer, "/ai/v2/upload", query, null);
@@ -1323,8 +1318,7 @@ namespace VellaLix.Module.RestAPI
         {
             if (mServerCofig != null && mServerCofig.hardwareLiveUrl != null && mServerCofig.hardwareLiveUrl.Length > 0)
             {
-                var url = string.Format(mServerCofig.hardwareLiveUrl + "?securityKey={0}", mSecureKey);
-                return url;
+                return string.Format(mServerCofig.hardwareLiveUrl + "?securityKey={0}", mSecureKey);
             }
             else
             {
