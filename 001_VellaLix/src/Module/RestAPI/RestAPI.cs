@@ -935,7 +935,7 @@ namespace VellaLix.Module.RestAPI
                 // Compute now as unix timestamp in milliseconds
                 TimeSpan span = DateTime.UtcNow - DateTime.Parse("1970-1-1");
                 long millSec = (long)span.TotalMilliseconds;
-                url = mUris.getScheduledEvents((long)millSec, days);
+                url = mUris.getScheduledEvents(millSec, days);
             }
             else
             {
@@ -2349,7 +2349,7 @@ namespace VellaLix.Module.RestAPI
             }
             diffTime = Math.Abs(currentTimeMillis - data.time);
             log.Debug("handleCheckWssTimeResponse time : " + diffTime);
-            if (((long)72 * 60 * 60 * 1000) <= diffTime)
+            if ((72 * 60 * 60 * 1000) <= diffTime)
                 mCallbacks.onRestLocalTimeError(result);
         }
 
