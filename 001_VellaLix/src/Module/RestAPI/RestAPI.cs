@@ -2349,7 +2349,7 @@ namespace VellaLix.Module.RestAPI
             }
             diffTime = Math.Abs(currentTimeMillis - data.time);
             log.Debug("handleCheckWssTimeResponse time : " + diffTime);
-            if ((72 * 60 * 60 * 1000) <= diffTime)
+            if ((72 * 60 * 60 * HttpConnector.MILLISECONDS_PER_SECOND) <= diffTime)
                 mCallbacks.onRestLocalTimeError(result);
         }
 

@@ -140,11 +140,11 @@ namespace VellaLix.Module.RestAPI
         {
             if (mDeviceType == WinDeviceType.BRUCE)
             {
-                return 7;
+                return (int)DeviceType.XY_NEMO_ROOM;
             }
             else
             {
-                return 5;
+                return (int)DeviceType.PC_CLIENT_ONLINE;
             }
         }
 
@@ -804,7 +804,7 @@ namespace VellaLix.Module.RestAPI
         {
             if (mDeviceType == WinDeviceType.BRUCE)
             {
-                string query = string.Format("securityKey={0}&deviceType={1}", mSecureKey, "7");
+                string query = string.Format("securityKey={0}&deviceType={1}", mSecureKey, (int)DeviceType.XY_NEMO_ROOM);
                 return httpUri(mServer, mPathPrefix + "cloudmeeting/validation", query, null);
             }
             else
@@ -1097,7 +1097,7 @@ namespace VellaLix.Module.RestAPI
             if (mDeviceType == WinDeviceType.BRUCE)
             {
                 string path = "/api/rest/v2/page/handup?meetingId={0}&di={1}@BRUCE&securityKey={2}&deviceType={3}";
-                string url = string.Format(path, meetingId, userid, mSecureKey, "7");
+                string url = string.Format(path, meetingId, userid, mSecureKey, (int)DeviceType.XY_NEMO_ROOM);
 
                 return httpUri(mServer, url, "", null);
             }
@@ -1115,7 +1115,7 @@ namespace VellaLix.Module.RestAPI
             if (mDeviceType == WinDeviceType.BRUCE)
             {
                 string path = "/api/rest/v2/page/handdown?meetingId={0}&di={1}@BRUCE&securityKey={2}&deviceType={3}";
-                string url = string.Format(path, meetingId, userid, mSecureKey, "7");
+                string url = string.Format(path, meetingId, userid, mSecureKey, (int)DeviceType.XY_NEMO_ROOM);
 
                 return httpUri(mServer, url, "", null);
             }
@@ -1133,7 +1133,7 @@ namespace VellaLix.Module.RestAPI
             if (mDeviceType == WinDeviceType.BRUCE)
             {
                 string path = "/api/rest/v2/page/mute?meetingId={0}&di={1}@BRUCE&securityKey={2}&deviceType={3}";
-                string url = string.Format(path, meetingId, userid, mSecureKey, "7");
+                string url = string.Format(path, meetingId, userid, mSecureKey, (int)DeviceType.XY_NEMO_ROOM);
 
                 return httpUri(mServer, url, "", null);
             }
@@ -1151,7 +1151,7 @@ namespace VellaLix.Module.RestAPI
             if (mDeviceType == WinDeviceType.BRUCE)
             {
                 string path = "/api/rest/v3/en/recording/authorization?confNumber={0}&securityKey={1}&deviceType={2}";
-                string url = string.Format(path, conferenceNo, mSecureKey, "7");
+                string url = string.Format(path, conferenceNo, mSecureKey, (int)DeviceType.XY_NEMO_ROOM);
 
                 return httpUri(mServer, url, "", null);
             }
@@ -1169,7 +1169,7 @@ namespace VellaLix.Module.RestAPI
             if (mDeviceType == WinDeviceType.BRUCE)
             {
                 string path = "/api/rest/v3/en/charge/storage?recordingUrl={0}&securityKey={1}&deviceType={2}";
-                string url = string.Format(path, recordingUrl, mSecureKey, "7");
+                string url = string.Format(path, recordingUrl, mSecureKey, (int)DeviceType.XY_NEMO_ROOM);
 
                 return httpUri(mServer, url, "", null);
             }
