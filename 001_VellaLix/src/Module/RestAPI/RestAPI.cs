@@ -610,7 +610,7 @@ namespace VellaLix.Module.RestAPI
         private void handleTokenLoginResponse(HttpResponse httpResponse)
         {
             RestAPIResults result = GetRestResponseStatusCode(httpResponse);
-            TokenLoginResponse tresponse = null;
+            TokenLoginResponse tokenResponse = null;
             LoginResponse response = null;
             if (result == RestAPIResults.NoError)
             {
@@ -618,11 +618,11 @@ namespace VellaLix.Module.RestAPI
                 try
                 {
                     log.Info("---login--- handleTokenLoginResponse:" + LogUtil.Base64Log(respData));
-                    tresponse = (TokenLoginResponse)JsonUtil.toObject(respData, typeof(TokenLoginResponse));
+                    tokenResponse = (TokenLoginResponse)JsonUtil.toObject(respData, typeof(TokenLoginResponse));
 
-                    if (tresponse != null)
+                    if (tokenResponse != null)
                     {
-                        response = tresponse?.data;
+                        response = tokenResponse?.data;
                         response.indentity = mUris.isRalvozoLogin ? "" : loginRequest.account;
                         handleLoginSuccessResponse(response, result);
                     }
@@ -935,7 +935,7 @@ namespace VellaLix.Module.RestAPI
                 // Compute now as unix timestamp in milliseconds
                 TimeSpan span = DateTime.UtcNow - DateTime.Parse("1970-1-1");
                 long millSec = (long)span.TotalMilliseconds;
-                url = mUris.getScheduledEvents((long)millSec, days);
+                url = mUris.getScheduledEvents(millSec, days);
             }
             else
             {
@@ -1280,8 +1280,7 @@ namespace VellaLix.Module.RestAPI
                 log.Info("handleUICustomizationResponse: " + LogUtil.Base64Log(data));
                 if (data.Length > 0)
                 {
-                    UICustomizationConfigs config = new UICustomizationConfigs();
-                    config = (UICustomizationConfigs)JsonUtil.toObject(data, typeof(UICustomizationConfigs));
+                    UICustomizationConfigs config = (UICustomizationConfigs)JsonUtil.toObject(data, typeof(UICustomizationConfigs));
                     if (config != null)
                         mCallbacks.onRestUICustomConfigResponsse(config);
                 }
@@ -1445,20 +1444,20 @@ namespace VellaLix.Module.RestAPI
                 isFirstTest = true;
                 testTarget.accessoriesParse = new AccessoriesParse();
 
-                int portTmp = 0;
-                if (int.TryParse(testTarget.accessories?.bypassproxy_port, out portTmp) && portTmp > 0)
+                int parsed = 0;
+                if (int.TryParse(testTarget.accessories?.bypassproxy_port, out parsed) && parsed > 0)
                 {
-                    testTarget.accessoriesParse.bypassproxy = (testUrl.Port == portTmp);
+                    testTarget.accessoriesParse.bypassproxy = (testUrl.Port == parsed);
                 }
 
-                if (int.TryParse(testTarget.accessories?.retry_count, out portTmp) && portTmp >= 0)
+                if (int.TryParse(testTarget.accessories?.retry_count, out parsed) && parsed >= 0)
                 {
-                    testTarget.accessoriesParse.retry_count = portTmp;
+                    testTarget.accessoriesParse.retry_count = parsed;
                 }
 
-                if (int.TryParse(testTarget.accessories?.retry_duration, out portTmp) && portTmp >= 0)
+                if (int.TryParse(testTarget.accessories?.retry_duration, out parsed) && parsed >= 0)
                 {
-                    testTarget.accessoriesParse.retry_duration = portTmp;
+                    testTarget.accessoriesParse.retry_duration = parsed;
                 }
             }
             HttpGet request = new HttpGet(testUrl);
@@ -1502,9 +1501,8 @@ namespace VellaLix.Module.RestAPI
             connectTestResponse.sequence = cbData.sequence;
             connectTestResponse.type = mUris.deviceType();
             connectTestResponse.test = new ConnectTestResultReport.testResult[1];
-            ConnectTestResultReport.testResult test_result = new ConnectTestResultReport.testResult();            
 
-            connectTestResponse.test[0] = test_result;
+            connectTestResponse.test[0] = new ConnectTestResultReport.testResult();
             connectTestResponse.test[0].addr = cbData.testTarget.addr;
             connectTestResponse.test[0].result = "FAILURE";
             connectTestResponse.test[0].reason = string.Empty;
@@ -1667,11 +1665,11 @@ namespace VellaLix.Module.RestAPI
             HttpGet request = new HttpGet(url);
             HttpConnector.postExecute(request, handleCallUrlInfo);
         }
-        public void getShareConferenceInfo(string mConferenceNumber)
+        public void getShareConferenceInfo(string conferenceNumber)
         {
-            log.Info("<--getShareConferenceInfo--> ConferenceNumber :" + mConferenceNumber);
+            log.Info("<--getShareConferenceInfo--> ConferenceNumber :" + conferenceNumber);
 
-            Uri url = mUris.getShareConference(mConferenceNumber);
+            Uri url = mUris.getShareConference(conferenceNumber);
             HttpGet request = new HttpGet(url);
             HttpConnector.postExecute(request, handleShareConferenceInfo);
         }
@@ -2025,9 +2023,9 @@ namespace VellaLix.Module.RestAPI
             }
             else if(RestAPIResults.NoError != result && null != httpResponse)
             {
-                string data1 = Encoding.UTF8.GetString(httpResponse.Data);
-                log.Info("get developerMessage data is: " + data1);
-                var response = (RestAPIExecptionResponse)JsonUtil.toObject(data1, typeof(RestAPIExecptionResponse));
+                string errorData = Encoding.UTF8.GetString(httpResponse.Data);
+                log.Info("get developerMessage data is: " + errorData);
+                var response = (RestAPIExecptionResponse)JsonUtil.toObject(errorData, typeof(RestAPIExecptionResponse));
                 data.owner = response?.developerMessage;
                 data.APIExecption = response;
             }
@@ -2051,8 +2049,8 @@ namespace VellaLix.Module.RestAPI
                     log.Info("handlSetDisplayNameResponse res: " + result);
                 if (RestAPIResults.NoError != result)
                 {
-                    string date = Encoding.UTF8.GetString(httpResponse.Data);
-                    log.Info("SetDisplayName error:handlSetDisplayNameResponse data is: " + date);
+                    string data = Encoding.UTF8.GetString(httpResponse.Data);
+                    log.Info("SetDisplayName error:handlSetDisplayNameResponse data is: " + data);
                 }
             }  );
         }
@@ -2351,7 +2349,7 @@ namespace VellaLix.Module.RestAPI
             }
             diffTime = Math.Abs(currentTimeMillis - data.time);
             log.Debug("handleCheckWssTimeResponse time : " + diffTime);
-            if (((long)72 * 60 * 60 * 1000) <= diffTime)
+            if ((72 * 60 * 60 * HttpConnector.MILLISECONDS_PER_SECOND) <= diffTime)
                 mCallbacks.onRestLocalTimeError(result);
         }
 
@@ -2526,8 +2524,7 @@ namespace VellaLix.Module.RestAPI
             {
                 string data = Encoding.UTF8.GetString(httpResponse.Data);
                 log.Info("handleSCreenSaverResponse buf: " + LogUtil.Base64Log(data));
-                ScreenSaverResponse resp = new ScreenSaverResponse();
-                resp = (ScreenSaverResponse)JsonUtil.toObject(data, typeof(ScreenSaverResponse));
+                ScreenSaverResponse resp = (ScreenSaverResponse)JsonUtil.toObject(data, typeof(ScreenSaverResponse));
 
                 log.Info("screenSaver response: " + resp.ToString());
             }
@@ -3055,14 +3052,14 @@ namespace VellaLix.Module.RestAPI
         public void CheckAutoScanLogin(ScanLoginTickets ticket)
         {
             tickets = ticket;
-            var user = new CheckTokenRequest()
+            var checkTokenRequest = new CheckTokenRequest()
             {
                 accessToken = ticket.accessToken,
                 account = ticket.account,
                 userDeviceId = ticket.userDeviceId,
                 userId = ticket.userId
             };
-            string body = JsonUtil.toJson(user);
+            string body = JsonUtil.toJson(checkTokenRequest);
             Uri uri = mUris.getQRAutoLogincheck();
             HttpRequest request = new HttpPost(uri);
             request.setData(body);
@@ -3133,14 +3130,14 @@ namespace VellaLix.Module.RestAPI
                 {
                     if (tickets != null)
                     {
-                        var user = new RefreshTokenRequest
+                        var refreshTokenRequest = new RefreshTokenRequest
                         {
                             refreshToken = tickets.refreshToken,
                             account = tickets.account,
                             userDeviceId = tickets.userDeviceId,
                             userId = tickets.userId
                         };
-                        string body = JsonUtil.toJson(user);
+                        string body = JsonUtil.toJson(refreshTokenRequest);
                         Uri uri = mUris.getQRAutoRefreshToken();
                         HttpRequest request = new HttpPost(uri);
                         request.setData(body);

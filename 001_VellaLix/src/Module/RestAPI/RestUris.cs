@@ -140,11 +140,11 @@ namespace VellaLix.Module.RestAPI
         {
             if (mDeviceType == WinDeviceType.BRUCE)
             {
-                return 7;
+                return (int)DeviceType.XY_NEMO_ROOM;
             }
             else
             {
-                return 5;
+                return (int)DeviceType.PC_CLIENT_ONLINE;
             }
         }
 
@@ -339,20 +339,20 @@ namespace VellaLix.Module.RestAPI
 
         public Uri getCommonConfig()
         {
-            string path = string.Format("securityKey={0}", mSecureKey) + mUrlDeviceType;
-            return httpUri(mServer, mPathPrefix + "getServerConfig", path, null);
+            string query = string.Format("securityKey={0}", mSecureKey) + mUrlDeviceType;
+            return httpUri(mServer, mPathPrefix + "getServerConfig", query, null);
         }
 
         public Uri getUserConfig()
         {
-            string path = string.Format("userId={0}&securityKey={1}", userid, mSecureKey) + mUrlDeviceType;
-            return httpUri(mServer, "/api/rest/clientConfg/v3/getUserServerConfig", path, null);
+            string query = string.Format("userId={0}&securityKey={1}", userid, mSecureKey) + mUrlDeviceType;
+            return httpUri(mServer, "/api/rest/clientConfg/v3/getUserServerConfig", query, null);
         }
 
         public Uri getNemoRoomConfig()
         {
-            string path = string.Format("deviceId={0}&securityKey={1}", deviceId, mSecureKey) + mUrlDeviceType;
-            return httpUri(mServer, "/api/rest/clientConfg/v3/getDeviceServerConfig", path, null);
+            string query = string.Format("deviceId={0}&securityKey={1}", deviceId, mSecureKey) + mUrlDeviceType;
+            return httpUri(mServer, "/api/rest/clientConfg/v3/getDeviceServerConfig", query, null);
         }
 
         public Uri getAnonymousLoginUrl()
@@ -524,8 +524,7 @@ namespace VellaLix.Module.RestAPI
             if (mServerCofig == null)
                 return null;
             query = string.Format("securityKey={0}", mSecureKey);
-            String baseUri = mServerCofig.logServer;
-            return httpUri(baseUri, mPathPrefix + "debugLogUpload", query);
+            return httpUri(mServerCofig.logServer, mPathPrefix + "debugLogUpload", query);
         }
 
         public Uri GetStandardLogUri()
@@ -533,8 +532,7 @@ namespace VellaLix.Module.RestAPI
             if (mServerCofig == null)
                 return null;
             string query = string.Format("securityKey={0}", mSecureKey);
-            String baseUri = mServerCofig.logServer;
-            return httpUri(baseUri, this.mApiRestV1Prefix + "log/standardLog", query, null);
+            return httpUri(mServerCofig.logServer, this.mApiRestV1Prefix + "log/standardLog", query, null);
         }
 
         public Uri getAlbumOfNemo()
@@ -569,8 +567,7 @@ namespace VellaLix.Module.RestAPI
             query = string.Format("securityKey={0}", mSecureKey);
             if (mServerCofig != null)
             {
-                string logServerUploadUrl = mServerCofig.logServer + mPathPrefix + "crashLogUpload?" + query;
-                return ResourceHelper.CreateUri(logServerUploadUrl);
+                return ResourceHelper.CreateUri(mServerCofig.logServer + mPathPrefix + "crashLogUpload?" + query);
             }
             else
                 return httpUri(mServer, mPathPrefix + "crashLogUpload", query, null);
@@ -584,8 +581,7 @@ namespace VellaLix.Module.RestAPI
 
             if (mServerCofig != null)
             {
-                string logServerUploadUrl = mServerCofig.vodUpload + mPathPrefix + "upload?" + query;
-                return ResourceHelper.CreateUri(logServerUploadUrl);
+                return ResourceHelper.CreateUri(mServerCofig.vodUpload + mPathPrefix + "upload?" + query);
             }
             else
                 return httpUri(mServer, mPathPrefix + "upload", query, null);
@@ -599,8 +595,7 @@ namespace VellaLix.Module.RestAPI
 
             if (mServerCofig != null)
             {
-                string logServerUploadUrl = mServerCofig.aiUpload + "/ai/v2/upload?" + query;
-                return ResourceHelper.CreateUri(logServerUploadUrl);
+                return ResourceHelper.CreateUri(mServerCofig.aiUpload + "/ai/v2/upload?" + query);
             }
             else
                 return httpUri(mServer, "/ai/v2/upload", query, null);
@@ -809,7 +804,7 @@ namespace VellaLix.Module.RestAPI
         {
             if (mDeviceType == WinDeviceType.BRUCE)
             {
-                string query = string.Format("securityKey={0}&deviceType={1}", mSecureKey, "7");
+                string query = string.Format("securityKey={0}&deviceType={1}", mSecureKey, (int)DeviceType.XY_NEMO_ROOM);
                 return httpUri(mServer, mPathPrefix + "cloudmeeting/validation", query, null);
             }
             else
@@ -1091,18 +1086,18 @@ namespace VellaLix.Module.RestAPI
             return httpUri(mServer, url, "", null);
         }
 
-        public Uri getShareConference(String mConferenceNumber)
+        public Uri getShareConference(String conferenceNumber)
         {
             string path = mPathPrefix + "page/client/shareConference/info";
-            string url = string.Format("securityKey={0}&conferenceNumber={1}", mSecureKey, mConferenceNumber);
-            return httpUri(mServer, path, url, null);
+            string query = string.Format("securityKey={0}&conferenceNumber={1}", mSecureKey, conferenceNumber);
+            return httpUri(mServer, path, query, null);
         }
         public Uri getHandsUpUrl(string meetingId)
         {
             if (mDeviceType == WinDeviceType.BRUCE)
             {
                 string path = "/api/rest/v2/page/handup?meetingId={0}&di={1}@BRUCE&securityKey={2}&deviceType={3}";
-                string url = string.Format(path, meetingId, userid, mSecureKey, "7");
+                string url = string.Format(path, meetingId, userid, mSecureKey, (int)DeviceType.XY_NEMO_ROOM);
 
                 return httpUri(mServer, url, "", null);
             }
@@ -1120,7 +1115,7 @@ namespace VellaLix.Module.RestAPI
             if (mDeviceType == WinDeviceType.BRUCE)
             {
                 string path = "/api/rest/v2/page/handdown?meetingId={0}&di={1}@BRUCE&securityKey={2}&deviceType={3}";
-                string url = string.Format(path, meetingId, userid, mSecureKey, "7");
+                string url = string.Format(path, meetingId, userid, mSecureKey, (int)DeviceType.XY_NEMO_ROOM);
 
                 return httpUri(mServer, url, "", null);
             }
@@ -1138,7 +1133,7 @@ namespace VellaLix.Module.RestAPI
             if (mDeviceType == WinDeviceType.BRUCE)
             {
                 string path = "/api/rest/v2/page/mute?meetingId={0}&di={1}@BRUCE&securityKey={2}&deviceType={3}";
-                string url = string.Format(path, meetingId, userid, mSecureKey, "7");
+                string url = string.Format(path, meetingId, userid, mSecureKey, (int)DeviceType.XY_NEMO_ROOM);
 
                 return httpUri(mServer, url, "", null);
             }
@@ -1156,7 +1151,7 @@ namespace VellaLix.Module.RestAPI
             if (mDeviceType == WinDeviceType.BRUCE)
             {
                 string path = "/api/rest/v3/en/recording/authorization?confNumber={0}&securityKey={1}&deviceType={2}";
-                string url = string.Format(path, conferenceNo, mSecureKey, "7");
+                string url = string.Format(path, conferenceNo, mSecureKey, (int)DeviceType.XY_NEMO_ROOM);
 
                 return httpUri(mServer, url, "", null);
             }
@@ -1174,7 +1169,7 @@ namespace VellaLix.Module.RestAPI
             if (mDeviceType == WinDeviceType.BRUCE)
             {
                 string path = "/api/rest/v3/en/charge/storage?recordingUrl={0}&securityKey={1}&deviceType={2}";
-                string url = string.Format(path, recordingUrl, mSecureKey, "7");
+                string url = string.Format(path, recordingUrl, mSecureKey, (int)DeviceType.XY_NEMO_ROOM);
 
                 return httpUri(mServer, url, "", null);
             }
@@ -1323,8 +1318,7 @@ namespace VellaLix.Module.RestAPI
         {
             if (mServerCofig != null && mServerCofig.hardwareLiveUrl != null && mServerCofig.hardwareLiveUrl.Length > 0)
             {
-                var url = string.Format(mServerCofig.hardwareLiveUrl + "?securityKey={0}", mSecureKey);
-                return url;
+                return string.Format(mServerCofig.hardwareLiveUrl + "?securityKey={0}", mSecureKey);
             }
             else
             {
@@ -1346,8 +1340,8 @@ namespace VellaLix.Module.RestAPI
         public Uri getConnectTestReportUrl()
         {
             string path = mPathPrefix + "networktopology?securityKey={0}";
-            string query = string.Format(path, mSecureKey);
-            return httpUri(mServer, query, "", null);
+            string url = string.Format(path, mSecureKey);
+            return httpUri(mServer, url, "", null);
         }
 
 
@@ -1363,19 +1357,19 @@ namespace VellaLix.Module.RestAPI
         }
         public Uri getBruceResetUrl()
         {
-            string query = string.Format(mPathPrefix + "devices/{0}/reset?securityKey={1}", deviceId, mSecureKey);
-            return httpUri(mServer, query, "", null);
+            string url = string.Format(mPathPrefix + "devices/{0}/reset?securityKey={1}", deviceId, mSecureKey);
+            return httpUri(mServer, url, "", null);
         }
         public Uri getRouteOptionUrl()
         {
-            string path = string.Format("securityKey={0}", mSecureKey);
-            return httpUri(mServer, mPathPrefix + "userDeviceSitePathConfig", path, null);
+            string query = string.Format("securityKey={0}", mSecureKey);
+            return httpUri(mServer, mPathPrefix + "userDeviceSitePathConfig", query, null);
         }
 
         public Uri getNetToolServerUrl()
         {
-            string path = string.Format("securityKey={0}", mSecureKey);
-            return httpUri(mServer, mPathPrefix + "netToolServer", path, null);
+            string query = string.Format("securityKey={0}", mSecureKey);
+            return httpUri(mServer, mPathPrefix + "netToolServer", query, null);
         }
 
         public Uri getThirdPlatform()
@@ -1393,16 +1387,16 @@ namespace VellaLix.Module.RestAPI
         public Uri GetContactZipUrl(string version, string entId,string zipEntryNum="")
         {
             String path = mPathPrefix_contact + "contact/client/contact?securityKey={0}";
-            string v4path = String.Format(path, mSecureKey);
+            string url = String.Format(path, mSecureKey);
             if (!string.IsNullOrEmpty(version))
             {
-                v4path = new StringBuilder(v4path).Append(string.Format("&version={0}", version)).ToString();
+                url = new StringBuilder(url).Append(string.Format("&version={0}", version)).ToString();
             }
             if (!string.IsNullOrEmpty(entId))
             {
-                v4path = new StringBuilder(v4path).Append(string.Format("&enterpriseId={0}", entId)).ToString();
+                url = new StringBuilder(url).Append(string.Format("&enterpriseId={0}", entId)).ToString();
             }
-            return httpUri(mServer, v4path, "", null);
+            return httpUri(mServer, url, "", null);
         }
 
         public Uri GetQueryContactOnlineUrl(string uris)
@@ -1721,8 +1715,8 @@ namespace VellaLix.Module.RestAPI
         public Uri getOnlyScheduledCallUrl(String meetingNumber)
         {
             String path = "/api/rest/v1/charge" + string.Format("/conference/config/{0}",meetingNumber);
-            String url = string.Format("securityKey={0}", mSecureKey);
-            return httpUri(mServer, path,url, null);
+            String query = string.Format("securityKey={0}", mSecureKey);
+            return httpUri(mServer, path,query, null);
         }
 
     }
