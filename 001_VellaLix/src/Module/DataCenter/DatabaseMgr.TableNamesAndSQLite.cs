@@ -3,8 +3,8 @@
  * storage lives here: the server route read, the assistant pair address (desk.mdb), and in the
  * SQLite database.db the common key/value strings and the writes and lookups of contacts v2.
  * The desk.mdb and common string jobs and the contacts v2 writes run on mHandler like their
- * neighbours; the contacts v2 lookups, like the readers in DatabaseMgr.6, run on the caller's
- * thread with their own connection.
+ * neighbours; the contacts v2 lookups, like the readers in DatabaseMgr.ContactLists.cs, run on
+ * the caller's thread with their own connection.
  */
 using System;
 using System.Collections.Generic;
