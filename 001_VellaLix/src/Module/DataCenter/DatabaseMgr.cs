@@ -338,26 +338,26 @@ namespace VellaLix.Module.DataCenter
         private string getProxyInfo_Priv(bool isRestoreOp = false)
         {
             string proxyStr = string.Empty;
-            OleDbConnection _OleDbConnection = null;
-            OleDbCommand _OleDbCommand = null;
+            OleDbConnection connection = null;
+            OleDbCommand command = null;
 
             try
             {
                 string strSQL = "select * from " + proxyTableName;
-                _OleDbConnection = new OleDbConnection(connectionString);
-                _OleDbCommand = new OleDbCommand(strSQL, _OleDbConnection);
+                connection = new OleDbConnection(connectionString);
+                command = new OleDbCommand(strSQL, connection);
 
-                _OleDbConnection.Open();
+                connection.Open();
                 // ExecuteScalar gives null when the table has no rows, so in that case the caller
                 // receives null rather than the empty string.
-                proxyStr = (string)_OleDbCommand.ExecuteScalar();
-                _OleDbConnection.Close();
+                proxyStr = (string)command.ExecuteScalar();
+                connection.Close();
             }
             catch (Exception e)
             {
-                if (_OleDbConnection != null)
+                if (connection != null)
                 {
-                    _OleDbConnection.Close();
+                    connection.Close();
                 }
                 log.Error("error: " + e);
                 if (!isRestoreOp)
@@ -386,8 +386,8 @@ namespace VellaLix.Module.DataCenter
 
         private void updateProxyInfo_Priv(string proxyStr, bool isDefault, bool isRestoreOp = false)
         {
-            OleDbConnection _OleDbConnection = null;
-            OleDbCommand _OleDbCommand = null;
+            OleDbConnection connection = null;
+            OleDbCommand command = null;
             try
             {
                 string strSQL = "";
@@ -401,12 +401,12 @@ namespace VellaLix.Module.DataCenter
                 {
                     strSQL = "update " + proxyTableName + " set [proxy]=@proxy";
                 }
-                _OleDbConnection = new OleDbConnection(connectionString);
-                _OleDbCommand = new OleDbCommand(strSQL, _OleDbConnection);
+                connection = new OleDbConnection(connectionString);
+                command = new OleDbCommand(strSQL, connection);
                 // A null proxy string is stored as the empty string.
-                _OleDbCommand.Parameters.AddWithValue("@proxy", proxyStr ?? string.Empty);
-                _OleDbConnection.Open();
-                int ret = _OleDbCommand.ExecuteNonQuery();
+                command.Parameters.AddWithValue("@proxy", proxyStr ?? string.Empty);
+                connection.Open();
+                int ret = command.ExecuteNonQuery();
 
                 // Zero affected rows, as an update on an empty table gives, is only logged. Only
                 // exceptions lead to the restore path.
@@ -414,13 +414,13 @@ namespace VellaLix.Module.DataCenter
                 {
                     log.Error("update proxy info failure");
                 }
-                _OleDbConnection.Close();
+                connection.Close();
             }
             catch (Exception e)
             {
-                if (_OleDbConnection != null)
+                if (connection != null)
                 {
-                    _OleDbConnection.Close();
+                    connection.Close();
                 }
                 log.Error("update proxy info failure: " + e);
                 // Uses the same single restore-and-retry as getProxyInfo_Priv. If the retry fails
@@ -519,7 +519,7 @@ namespace VellaLix.Module.DataCenter
         private void updateEntGroupConInfo_Priv(string groupId, List<string> userIds)
         {
             OleDbConnection dbc = null;
-            OleDbCommand om = null;
+            OleDbCommand command = null;
 
             try
             {
@@ -535,10 +535,10 @@ namespace VellaLix.Module.DataCenter
                     string id = userId + "@" + groupId;
 
                     string strSQL = "select * from " + table + " where id=@id";
-                    om = new OleDbCommand(strSQL, dbc);
-                    om.Parameters.AddWithValue("@id", id);
-                    object test = om.ExecuteScalar();
-                    if (test != null)
+                    command = new OleDbCommand(strSQL, dbc);
+                    command.Parameters.AddWithValue("@id", id);
+                    object existing = command.ExecuteScalar();
+                    if (existing != null)
                     {
                         // The membership row is already there; there is nothing to write.
                         continue;
@@ -547,14 +547,14 @@ namespace VellaLix.Module.DataCenter
                     {
                         strSQL = "insert into " + table + " ([id],[groupId]) values (@id,@groupId)";
                     }
-                    om = new OleDbCommand(strSQL, dbc);
+                    command = new OleDbCommand(strSQL, dbc);
 
-                    om.Parameters.AddWithValue("@id", id);
+                    command.Parameters.AddWithValue("@id", id);
                     // Because binding is positional, this second value fills the groupId
                     // placeholder of the insert regardless of the name given here.
-                    om.Parameters.AddWithValue("@gourpId", groupId);
+                    command.Parameters.AddWithValue("@gourpId", groupId);
 
-                    int iNum = om.ExecuteNonQuery();
+                    int iNum = command.ExecuteNonQuery();
 
                     if (iNum <= 0)
                     {
@@ -586,7 +586,7 @@ namespace VellaLix.Module.DataCenter
         private void deleteEntGroupConInfo_Priv(string groupId, List<string> userIds)
         {
             OleDbConnection dbc = null;
-            OleDbCommand om = null;
+            OleDbCommand command = null;
 
             try
             {
@@ -600,10 +600,10 @@ namespace VellaLix.Module.DataCenter
                     string id = userId + "@" + groupId;
 
                     string strSQL = "delete from " + table + " where id=@id";
-                    om = new OleDbCommand(strSQL, dbc);
-                    om.Parameters.AddWithValue("@id", id);
+                    command = new OleDbCommand(strSQL, dbc);
+                    command.Parameters.AddWithValue("@id", id);
 
-                    int iNum = om.ExecuteNonQuery();
+                    int iNum = command.ExecuteNonQuery();
 
                     if (iNum <= 0)
                     {
@@ -633,7 +633,7 @@ namespace VellaLix.Module.DataCenter
         private void clearAllEntGroupConInfo_Priv()
         {
             OleDbConnection dbc = null;
-            OleDbCommand om = null;
+            OleDbCommand command = null;
 
             try
             {
@@ -641,10 +641,10 @@ namespace VellaLix.Module.DataCenter
                 string strSQL = "delete * from " + table;
 
                 dbc = new OleDbConnection(connectionString);
-                om = new OleDbCommand(strSQL, dbc);
+                command = new OleDbCommand(strSQL, dbc);
                 dbc.Open();
 
-                int iNum = om.ExecuteNonQuery();
+                int iNum = command.ExecuteNonQuery();
 
                 if (iNum <= 0)
                 {
@@ -832,10 +832,10 @@ namespace VellaLix.Module.DataCenter
                     foreach (DBEnterpriseContactInfo info in contactList)
                     {
                         string strSQL = "select * from " + table + " where id=@id";
-                        OleDbCommand om = new OleDbCommand(strSQL, dbc);
-                        om.Parameters.AddWithValue("@id", info.id ?? string.Empty);
-                        object test = om.ExecuteScalar();
-                        if (test != null)
+                        OleDbCommand command = new OleDbCommand(strSQL, dbc);
+                        command.Parameters.AddWithValue("@id", info.id ?? string.Empty);
+                        object existing = command.ExecuteScalar();
+                        if (existing != null)
                         {
                             strSQL = "update " + table + " set [id]=@id" +
                                                           ",[userId]=@userId" +
@@ -849,24 +849,24 @@ namespace VellaLix.Module.DataCenter
                         {
                             strSQL = "insert into " + table + " ([id],[userId], [name], [number], [url], [deviceType]) values (@id,@userId,@name,@number,@url,@deviceType)";
                         }
-                        om = new OleDbCommand(strSQL, dbc);
+                        command = new OleDbCommand(strSQL, dbc);
 
                         // OLE DB fills placeholders in the order the parameters are added, so this
                         // sequence follows both statements: id, userId, name, number, url,
                         // deviceType, and then @whereId last, only for the update's where clause.
                         // Null fields are stored as empty strings.
-                        om.Parameters.AddWithValue("@id", info.id ?? string.Empty);
-                        om.Parameters.AddWithValue("@userId", info.uId ?? string.Empty);
-                        om.Parameters.AddWithValue("@name", info.name ?? string.Empty);
-                        om.Parameters.AddWithValue("@number", info.number ?? string.Empty);
-                        om.Parameters.AddWithValue("@url", info.url ?? string.Empty);
-                        om.Parameters.AddWithValue("@deviceType", info.deviceType ?? string.Empty);
-                        if (test != null)
+                        command.Parameters.AddWithValue("@id", info.id ?? string.Empty);
+                        command.Parameters.AddWithValue("@userId", info.uId ?? string.Empty);
+                        command.Parameters.AddWithValue("@name", info.name ?? string.Empty);
+                        command.Parameters.AddWithValue("@number", info.number ?? string.Empty);
+                        command.Parameters.AddWithValue("@url", info.url ?? string.Empty);
+                        command.Parameters.AddWithValue("@deviceType", info.deviceType ?? string.Empty);
+                        if (existing != null)
                         {
-                            om.Parameters.AddWithValue("@whereId", info.id ?? string.Empty);
+                            command.Parameters.AddWithValue("@whereId", info.id ?? string.Empty);
                         }
 
-                        int iNum = om.ExecuteNonQuery();
+                        int iNum = command.ExecuteNonQuery();
 
                         if (iNum <= 0)
                         {
@@ -915,12 +915,12 @@ namespace VellaLix.Module.DataCenter
                 foreach (String id in Ids)
                 {
                     string strSQL = "delete from " + table + " where id=@id";
-                    using (OleDbCommand om = new OleDbCommand(strSQL, dbc))
+                    using (OleDbCommand command = new OleDbCommand(strSQL, dbc))
                     {
                         // A null id becomes the empty string and so deletes only a contact stored
                         // with an empty id.
-                        om.Parameters.AddWithValue("@id", id ?? string.Empty);
-                        int iNum = om.ExecuteNonQuery();
+                        command.Parameters.AddWithValue("@id", id ?? string.Empty);
+                        int iNum = command.ExecuteNonQuery();
 
                         if (iNum <= 0)
                         {
@@ -960,19 +960,19 @@ namespace VellaLix.Module.DataCenter
         /// </summary>
         private void clearAllEntConInfo_priv()
         {
-            OleDbConnection _OleDbConnection = null;
+            OleDbConnection connection = null;
 
             try
             {
                 string table = contactsDataTableName;
                 string strSQL = "delete * from " + table;
 
-                _OleDbConnection = new OleDbConnection(connectionString);
-                using (OleDbCommand _OleDbCommand = new OleDbCommand(strSQL, _OleDbConnection))
+                connection = new OleDbConnection(connectionString);
+                using (OleDbCommand command = new OleDbCommand(strSQL, connection))
                 {
-                    _OleDbConnection.Open();
+                    connection.Open();
 
-                    int iNum = _OleDbCommand.ExecuteNonQuery();
+                    int iNum = command.ExecuteNonQuery();
 
                     if (iNum <= 0)
                     {
@@ -985,9 +985,9 @@ namespace VellaLix.Module.DataCenter
                 log.Error("clear user enterpriseDataV1 exception: " + e);
             }
 
-            if (_OleDbConnection != null)
+            if (connection != null)
             {
-                _OleDbConnection.Close();
+                connection.Close();
             }
         }
 
@@ -1003,26 +1003,26 @@ namespace VellaLix.Module.DataCenter
         /// </summary>
         private void clearAllEntConVer_priv()
         {
-            OleDbConnection _OleDbConnection = null;
+            OleDbConnection connection = null;
 
             try
             {
                 string table = contactsVersionTableName;
                 string strSQL = "delete * from " + table;
 
-                _OleDbConnection = new OleDbConnection(connectionString);
-                using (OleDbCommand _OleDbCommand = new OleDbCommand(strSQL, _OleDbConnection))
+                connection = new OleDbConnection(connectionString);
+                using (OleDbCommand command = new OleDbCommand(strSQL, connection))
                 {
-                    _OleDbConnection.Open();
+                    connection.Open();
 
-                    int iNum = _OleDbCommand.ExecuteNonQuery();
+                    int iNum = command.ExecuteNonQuery();
 
                     if (iNum <= 0)
                     {
                         log.Error("clear user enterpriseVersionV1 failure");
                     }
 
-                    _OleDbConnection.Close();
+                    connection.Close();
                 }
             }
             catch (Exception e)
@@ -1030,9 +1030,9 @@ namespace VellaLix.Module.DataCenter
                 log.Error("clear user enterpriseVersionV1 exception: " + e);
             }
 
-            if (_OleDbConnection != null)
+            if (connection != null)
             {
-                _OleDbConnection.Close();
+                connection.Close();
             }
         }
     }
