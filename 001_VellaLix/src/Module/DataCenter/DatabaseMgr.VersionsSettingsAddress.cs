@@ -230,7 +230,7 @@ namespace VellaLix.Module.DataCenter
             OleDbCommand myCmd = null;
             try
             {
-                var sink = appSettingInfo.displayName ?? String.Empty;
+                var displayName = appSettingInfo.displayName ?? String.Empty;
                 string tableName = appSettingsTableName;
                 string mySql = "";
                 String userID = appSettingInfo.userId;
@@ -259,7 +259,7 @@ namespace VellaLix.Module.DataCenter
                 myCmd = new OleDbCommand(mySql, myConn);
                 if (isExisting)
                 {
-                    myCmd.Parameters.AddWithValue("@displayName", sink);
+                    myCmd.Parameters.AddWithValue("@displayName", displayName);
                     myCmd.Parameters.AddWithValue("@audioInID", appSettingInfo.audioInID ?? String.Empty);
                     myCmd.Parameters.AddWithValue("@audioOutID", appSettingInfo.audioOutID ?? String.Empty);
                     myCmd.Parameters.AddWithValue("@videoInID", appSettingInfo.videoInID ?? String.Empty);
@@ -268,7 +268,7 @@ namespace VellaLix.Module.DataCenter
                 else
                 {
                     myCmd.Parameters.AddWithValue("@key", userID);
-                    myCmd.Parameters.AddWithValue("@displayName", sink);
+                    myCmd.Parameters.AddWithValue("@displayName", displayName);
                     myCmd.Parameters.AddWithValue("@audioInID", appSettingInfo.audioInID ?? String.Empty);
                     myCmd.Parameters.AddWithValue("@audioOutID", appSettingInfo.audioOutID ?? String.Empty);
                     myCmd.Parameters.AddWithValue("@videoInID", appSettingInfo.videoInID ?? String.Empty);
@@ -503,10 +503,10 @@ namespace VellaLix.Module.DataCenter
             {
                 conn = new OleDbConnection(connectionString);
                 conn.Open();
-                object[] objArr = new object[] { null, null, sTblName, sFldName };
-                DataTable denash = conn.GetOleDbSchemaTable(OleDbSchemaGuid.Columns, objArr);
+                object[] restrictions = new object[] { null, null, sTblName, sFldName };
+                DataTable schemaTable = conn.GetOleDbSchemaTable(OleDbSchemaGuid.Columns, restrictions);
                 conn.Close();
-                return denash.Rows.Count == 0 ? false : true;
+                return schemaTable.Rows.Count == 0 ? false : true;
 
             }
             catch (Exception ex)
