@@ -37,7 +37,7 @@ namespace VellaLix.Module.DataCenter
             {
                 string tableName = nemoRoomConfigTableName;
                 string strCmd = "";
-                string data_tmp = config.mSerialNumber;
+                string serialNumber = config.mSerialNumber;
                 // The existence check runs before this method's own connection is opened, so the
                 // choice of statement rests on the table state at that moment.
                 bool isExist = IsEntryExisting(tableName, "SN", config.mSerialNumber);
@@ -137,7 +137,7 @@ namespace VellaLix.Module.DataCenter
                 // @key is added here for the INSERT and again at the end for the UPDATE.
                 if (!isExist)
                 {
-                    cmd.Parameters.AddWithValue("@key", data_tmp);
+                    cmd.Parameters.AddWithValue("@key", serialNumber);
                 }
                 cmd.Parameters.AddWithValue("@swversion", config.mSwVersion);
                 cmd.Parameters.AddWithValue("@hwversion", config.mHwVersion);
@@ -219,7 +219,7 @@ namespace VellaLix.Module.DataCenter
                 // statement.
                 if (isExist)
                 {
-                    cmd.Parameters.AddWithValue("@key", data_tmp);
+                    cmd.Parameters.AddWithValue("@key", serialNumber);
                 }
                 
                 conn.Open();
@@ -228,7 +228,7 @@ namespace VellaLix.Module.DataCenter
                 int ret = cmd.ExecuteNonQuery();
                 if (ret <= 0)
                 {
-                    log.Error("add/update user(" + data_tmp + ") failure");
+                    log.Error("add/update user(" + serialNumber + ") failure");
                 }
                 conn.Close();
             }
@@ -726,8 +726,8 @@ namespace VellaLix.Module.DataCenter
                 string tableName = cameraPresetTableName;
                 string strCmd = "";
                 // Example: location "front" with index 3 gives the key "front-3".
-                string data_tmp = location + "-" + index.ToString();
-                bool isExist = IsEntryExisting(tableName, "locationAndIndex", data_tmp);
+                string key = location + "-" + index.ToString();
+                bool isExist = IsEntryExisting(tableName, "locationAndIndex", key);
                 if (isExist)
                 {
                     // The brackets keep column names such as index from being read as SQL
@@ -756,7 +756,7 @@ namespace VellaLix.Module.DataCenter
                     // INSERT and last for the WHERE clause of the UPDATE.
                     if (!isExist)
                     {
-                        cmd.Parameters.AddWithValue("@key", data_tmp);
+                        cmd.Parameters.AddWithValue("@key", key);
                     }
                     cmd.Parameters.AddWithValue("@location", location);
                     cmd.Parameters.AddWithValue("@index", index);
@@ -766,14 +766,14 @@ namespace VellaLix.Module.DataCenter
                     cmd.Parameters.AddWithValue("@imagePath", config.mCurPosImageCapturePath);
                     if (isExist)
                     {
-                        cmd.Parameters.AddWithValue("@key", data_tmp);
+                        cmd.Parameters.AddWithValue("@key", key);
                     }
 
                     conn.Open();
                     int ret = cmd.ExecuteNonQuery();
                     if (ret <= 0)
                     {
-                        log.Error("add/update CameraPreset (" + data_tmp + ") failure");
+                        log.Error("add/update CameraPreset (" + key + ") failure");
                     }
                     conn.Close();
                 }
