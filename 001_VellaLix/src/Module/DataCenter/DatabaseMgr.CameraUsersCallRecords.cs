@@ -427,7 +427,7 @@ namespace VellaLix.Module.DataCenter
 
         private Dictionary<string, Dictionary<int, DBCameraAutoSwitchInfo>> getCameraAutoSwitchDict_Priv(bool isRestoreOp = false)
         {
-            Dictionary<string, Dictionary<int, DBCameraAutoSwitchInfo>> CameraQualityConfigDict = null;
+            Dictionary<string, Dictionary<int, DBCameraAutoSwitchInfo>> cameraAutoSwitchDict = null;
             OleDbConnection conn = null;
             try
             {
@@ -439,22 +439,22 @@ namespace VellaLix.Module.DataCenter
                 conn.Close();
                 if (set.Tables[cameraAutoSwitchTableName].Rows.Count > 0)
                 {
-                    CameraQualityConfigDict = new Dictionary<string, Dictionary<int, DBCameraAutoSwitchInfo>>();
+                    cameraAutoSwitchDict = new Dictionary<string, Dictionary<int, DBCameraAutoSwitchInfo>>();
                     foreach (DataRow dr in set.Tables[cameraAutoSwitchTableName].Rows)
                     {
                         try
                         {
-                            string key = (string)dr["micLocation"];
+                            string micLocation = (string)dr["micLocation"];
                             int micChannel = (int)dr["micChannel"];
                             Dictionary<int, DBCameraAutoSwitchInfo> dictionary = null;
-                            if (CameraQualityConfigDict.ContainsKey(key))
+                            if (cameraAutoSwitchDict.ContainsKey(micLocation))
                             {
-                                dictionary = CameraQualityConfigDict[key];
+                                dictionary = cameraAutoSwitchDict[micLocation];
                             }
                             else
                             {
                                 dictionary = new Dictionary<int, DBCameraAutoSwitchInfo>();
-                                CameraQualityConfigDict.Add(key, dictionary);
+                                cameraAutoSwitchDict.Add(micLocation, dictionary);
                             }
 
                             DBCameraAutoSwitchInfo info = null;
@@ -493,7 +493,7 @@ namespace VellaLix.Module.DataCenter
             {
                 conn.Close();
             }
-            return CameraQualityConfigDict;
+            return cameraAutoSwitchDict;
         }
 
         //sdk floor
