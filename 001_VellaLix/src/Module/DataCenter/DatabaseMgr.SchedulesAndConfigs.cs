@@ -196,15 +196,15 @@ namespace VellaLix.Module.DataCenter
 			string yearWeek = string.Empty;
 			try {
 				DateTime startTime = new System.DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-				DateTime act_time = startTime.AddMilliseconds(time).ToLocalTime(); // 当地时区
+				DateTime localTime = startTime.AddMilliseconds(time).ToLocalTime(); // 当地时区
 
 				System.Globalization.GregorianCalendar calendar = new System.Globalization.GregorianCalendar();
 				// With `FirstDay` and Sunday, week 1 runs from the first day of the year up to the
 				// first Sunday. If the year starts on a Thursday, Thursday to Saturday are week 1
 				// and that Sunday starts week 2.
-				int weekIndex = calendar.GetWeekOfYear(act_time,System.Globalization.CalendarWeekRule.FirstDay,DayOfWeek.Sunday);
+				int weekIndex = calendar.GetWeekOfYear(localTime,System.Globalization.CalendarWeekRule.FirstDay,DayOfWeek.Sunday);
 
-				yearWeek = act_time.Year.ToString() + weekIndex.ToString();
+				yearWeek = localTime.Year.ToString() + weekIndex.ToString();
 			} catch (Exception e) {
 				log.Warn("exception: e: " + e + ",time: " + time);
 			}
@@ -334,7 +334,7 @@ namespace VellaLix.Module.DataCenter
 				string table = scheduleInfoTableName;
 				string sql = "";
 
-				string keyName = scheduleInfo.id;
+				string key = scheduleInfo.id;
 				// Update versus insert depends on this lookup. Because the lookup returns false on
 				// error, a failed lookup leads to an insert attempt.
 				bool isUpdate = IsEntryExisting (table, "ID", scheduleInfo.id);
@@ -348,7 +348,7 @@ namespace VellaLix.Module.DataCenter
 				OleDbCommand command = new OleDbCommand (sql, conn);
 				// OLE DB binds parameters by position, so the key goes where its placeholder stands.
 				if (!isUpdate) {
-					command.Parameters.AddWithValue ("@key", keyName);
+					command.Parameters.AddWithValue ("@key", key);
 				}
 				// Long values are written as text, matching the `long.Parse` reads in
 				// `getScheduleInfoList_priv`.
@@ -378,13 +378,13 @@ namespace VellaLix.Module.DataCenter
 				// In the update statement the key placeholder comes last, so its value is added
 				// after all the column values.
 				if (isUpdate) {
-					command.Parameters.AddWithValue ("@key", keyName);
+					command.Parameters.AddWithValue ("@key", key);
 				}
 
 				conn.Open ();
 				int result = command.ExecuteNonQuery ();
 				if (result <= 0) {
-					log.Error("add/update ScheduleInfo(" + keyName + ") failure");
+					log.Error("add/update ScheduleInfo(" + key + ") failure");
 				}
 				conn.Close ();
 
@@ -771,9 +771,9 @@ namespace VellaLix.Module.DataCenter
 		    cat.ActiveConnection = cnn;
 		    Table tbl = new Table ();
 
-		   foreach (ADOX.Table ta in cat.Tables)
+		   foreach (ADOX.Table table in cat.Tables)
 		   {
-		     if (ta.Name == tablename)
+		     if (table.Name == tablename)
 		     {
 		        cnn.Close();
 		        return true;
