@@ -41,16 +41,16 @@ namespace VellaLix.Module.DataCenter
                         conn.Open();
                         SQLiteHelper sq = new SQLiteHelper(command);
                         DataTable dt = sq.ExecuteReader(sql);
-                        foreach (DataRow rows in dt.Rows)
+                        foreach (DataRow row in dt.Rows)
                         {
-                            if (rows.Table.Columns.Contains("id"))
+                            if (row.Table.Columns.Contains("id"))
                             {
-                                mRootId = (string)rows["id"];
+                                mRootId = (string)row["id"];
                                 list.Add(
                                     new ContactItemVo()
                                     {
                                         Type = ContactItemVo.ContactItemType.ITEM_TYPE_ROOT_DEP,
-                                        Name = (string)rows["name"]
+                                        Name = (string)row["name"]
                                     }
                                 );
                             }
@@ -184,16 +184,16 @@ namespace VellaLix.Module.DataCenter
                                 conn.Open();
                                 SQLiteHelper sq = new SQLiteHelper(command);
                                 DataTable dt = sq.ExecuteReader(sql);
-                                foreach (DataRow rows in dt.Rows)
+                                foreach (DataRow row in dt.Rows)
                                 {
-                                    if (rows.Table.Columns.Contains("id"))
+                                    if (row.Table.Columns.Contains("id"))
                                     {
-                                        rootDepId = (string)rows["id"];
+                                        rootDepId = (string)row["id"];
                                         list.Add(
                                             new ContactItemVo()
                                             {
                                                 Type = ContactItemVo.ContactItemType.ITEM_TYPE_ROOT_DEP,
-                                                Name = (string)rows["name"]
+                                                Name = (string)row["name"]
                                             }
                                         );
                                     }
@@ -220,11 +220,11 @@ namespace VellaLix.Module.DataCenter
                                 conn.Open();
                                 SQLiteHelper sq = new SQLiteHelper(command);
                                 DataTable dt = sq.ExecuteReader(sql);
-                                foreach (DataRow rows in dt.Rows)
+                                foreach (DataRow row in dt.Rows)
                                 {
-                                    if (rows.Table.Columns.Contains("id"))
+                                    if (row.Table.Columns.Contains("id"))
                                     {
-                                        rootDepId = (string)rows["id"];
+                                        rootDepId = (string)row["id"];
                                     }
                                 }
                                 conn.Close();
@@ -254,14 +254,14 @@ namespace VellaLix.Module.DataCenter
                             conn.Open();
                             SQLiteHelper sq = new SQLiteHelper(command);
                             DataTable dt = sq.ExecuteReader(sql);
-                            foreach (DataRow rows in dt.Rows)
+                            foreach (DataRow row in dt.Rows)
                             {
                                 list.Add(
                                     new ContactItemVo()
                                     {
                                         Type = ContactItemVo.ContactItemType.ITEM_TYPE_DEP,
-                                        Name = (string)rows["name"],
-                                        Did = (string)rows["id"]
+                                        Name = (string)row["name"],
+                                        Did = (string)row["id"]
                                     }
                                 );
                             }
@@ -282,8 +282,8 @@ namespace VellaLix.Module.DataCenter
                 log.Info("---DB--- contactzip 0kb , did:0  rootId:null");
                 return list;
             }
-            int qId2 = dId == 0 ? int.Parse(rootDepId) : dId;
-            sql = string.Format("SELECT name FROM {0} WHERE id = '{1}'", contactDepartmentTableName, qId2);
+            int depId = dId == 0 ? int.Parse(rootDepId) : dId;
+            sql = string.Format("SELECT name FROM {0} WHERE id = '{1}'", contactDepartmentTableName, depId);
             string depName = string.Empty;
             try
             {
@@ -298,9 +298,9 @@ namespace VellaLix.Module.DataCenter
                         DataTable dt = sq.ExecuteReader(sql);
                         if ((dt != null) && (dt.Rows.Count > 0))
                         {
-                            foreach (DataRow rows in dt.Rows)
+                            foreach (DataRow row in dt.Rows)
                             {
-                                depName += (string)rows["name"];
+                                depName += (string)row["name"];
                                 depName += "  ";
                             }
                             depName = depName.TrimEnd();
@@ -314,7 +314,7 @@ namespace VellaLix.Module.DataCenter
                 log.Error(string.Format("---DB--- ERROR  GetContactMainListData sql : {0}  msg : {1} stacktrace : {2}", sql, ex.Message, ex.StackTrace));
             }
             sql = string.Format("SELECT * FROM {0} WHERE departmentId='{1}' ORDER BY  [order] ASC LIMIT {2},{3}",
-                contactMemberTableName, qId2, (pageIndex) * rowNum, rowNum);
+                contactMemberTableName, depId, (pageIndex) * rowNum, rowNum);
 
             
             try
@@ -327,23 +327,23 @@ namespace VellaLix.Module.DataCenter
                         conn.Open();
                         SQLiteHelper sq = new SQLiteHelper(command);
                         DataTable dt = sq.ExecuteReader(sql);
-                        foreach (DataRow rows in dt.Rows)
+                        foreach (DataRow row in dt.Rows)
                         {
                             list.Add(
                                 new ContactItemVo()
                                 {
                                     Type = ContactItemVo.ContactItemType.ITEM_TYPE_USER,
-                                    Name = (string)rows["name"],
-                                    Phone = (string)rows["phone"],
-                                    ClientType = (string)rows["clientType"],
-                                    CallUri = (string)rows["CallUri"],
-                                    Avatar = (string)rows["avatar"],
-                                    ConfNumber = (string)rows["ConfNumber"],
-                                    Email = (string)rows["email"],
+                                    Name = (string)row["name"],
+                                    Phone = (string)row["phone"],
+                                    ClientType = (string)row["clientType"],
+                                    CallUri = (string)row["CallUri"],
+                                    Avatar = (string)row["avatar"],
+                                    ConfNumber = (string)row["ConfNumber"],
+                                    Email = (string)row["email"],
                                     DeptName = depName,
-                                    Number = (string)rows["number"],
-                                    Position = (string)rows["position"],
-                                    Uid = (string)rows["id"],
+                                    Number = (string)row["number"],
+                                    Position = (string)row["position"],
+                                    Uid = (string)row["id"],
                                 }
                             );
                         }
@@ -371,23 +371,23 @@ namespace VellaLix.Module.DataCenter
                         conn.Open();
                         SQLiteHelper sq = new SQLiteHelper(command);
                         DataTable dt = sq.ExecuteReader(sql);
-                        foreach (DataRow rows in dt.Rows)
+                        foreach (DataRow row in dt.Rows)
                         {
                             sourceList.Add(
                                 new ContactItemVo()
                                 {
                                     Type = ContactItemVo.ContactItemType.ITEM_TYPE_USER,
-                                    Name = (string)rows["name"],
-                                    Phone = (string)rows["phone"],
-                                    ClientType = (string)rows["clientType"],
-                                    CallUri = (string)rows["CallUri"],
-                                    Avatar = (string)rows["avatar"],
-                                    ConfNumber = (string)rows["ConfNumber"],
-                                    Email = (string)rows["email"],
+                                    Name = (string)row["name"],
+                                    Phone = (string)row["phone"],
+                                    ClientType = (string)row["clientType"],
+                                    CallUri = (string)row["CallUri"],
+                                    Avatar = (string)row["avatar"],
+                                    ConfNumber = (string)row["ConfNumber"],
+                                    Email = (string)row["email"],
                                     DeptName = mDepName,
-                                    Number = (string)rows["number"],
-                                    Position = (string)rows["position"],
-                                    Uid = (string)rows["id"],
+                                    Number = (string)row["number"],
+                                    Position = (string)row["position"],
+                                    Uid = (string)row["id"],
                                 }
                             );
                         }
@@ -433,14 +433,14 @@ namespace VellaLix.Module.DataCenter
                 return true;
             }
             excuteSqlCommonAction(sql, (DataTable dt) => {
-                foreach (DataRow rows in dt.Rows)
+                foreach (DataRow row in dt.Rows)
                 {
                     sourceList.Add(
                         new ContactItemVo()
                         {
                             Type = ContactItemVo.ContactItemType.ITEM_TYPE_DEP,
-                            Name = (string)rows["name"],
-                            Did = (string)rows["id"]
+                            Name = (string)row["name"],
+                            Did = (string)row["id"]
                         }
                     );
                 }
@@ -470,23 +470,23 @@ namespace VellaLix.Module.DataCenter
                 return true;
             }
             excuteSqlCommonAction(sql, (DataTable dt) => {
-                foreach (DataRow rows in dt.Rows)
+                foreach (DataRow row in dt.Rows)
                 {
                     sourceList.Add(
                         new ContactItemVo()
                         {
                             Type = ContactItemVo.ContactItemType.ITEM_TYPE_USER,
-                            Name = (string)rows["name"],
-                            Phone = (string)rows["phone"],
-                            ClientType = (string)rows["clientType"],
-                            CallUri = (string)rows["CallUri"],
-                            Avatar = (string)rows["avatar"],
-                            ConfNumber = (string)rows["ConfNumber"],
-                            Email = (string)rows["email"],
+                            Name = (string)row["name"],
+                            Phone = (string)row["phone"],
+                            ClientType = (string)row["clientType"],
+                            CallUri = (string)row["CallUri"],
+                            Avatar = (string)row["avatar"],
+                            ConfNumber = (string)row["ConfNumber"],
+                            Email = (string)row["email"],
                             DeptName = mDepName,
-                            Number = (string)rows["number"],
-                            Position = (string)rows["position"],
-                            Uid = (string)rows["id"],
+                            Number = (string)row["number"],
+                            Position = (string)row["position"],
+                            Uid = (string)row["id"],
                         }
                     );
                 }
@@ -518,23 +518,23 @@ namespace VellaLix.Module.DataCenter
 
             excuteSqlCommonAction(sql, (DataTable dt) =>
             {
-                foreach (DataRow rows in dt.Rows)
+                foreach (DataRow row in dt.Rows)
                 {
                     sourceList.Add(
                         new ContactItemVo()
                         {
                             Type = ContactItemVo.ContactItemType.ITEM_TYPE_USER,
-                            Name = (string)rows["name"],
-                            Phone = (string)rows["phone"],
-                            ClientType = (string)rows["clientType"],
-                            CallUri = (string)rows["CallUri"],
-                            Avatar = (string)rows["avatar"],
-                            ConfNumber = (string)rows["ConfNumber"],
-                            Email = (string)rows["email"],
+                            Name = (string)row["name"],
+                            Phone = (string)row["phone"],
+                            ClientType = (string)row["clientType"],
+                            CallUri = (string)row["CallUri"],
+                            Avatar = (string)row["avatar"],
+                            ConfNumber = (string)row["ConfNumber"],
+                            Email = (string)row["email"],
                             DeptName = mDepName,
-                            Number = (string)rows["number"],
-                            Position = (string)rows["position"],
-                            Uid = (string)rows["id"],
+                            Number = (string)row["number"],
+                            Position = (string)row["position"],
+                            Uid = (string)row["id"],
                         }
                     );
                 }
@@ -561,9 +561,9 @@ namespace VellaLix.Module.DataCenter
             excuteSqlCommonAction(sql, (DataTable dt) => {
                 if ((dt != null) && (dt.Rows.Count > 0))
                 {
-                    foreach (DataRow rows in dt.Rows)
+                    foreach (DataRow row in dt.Rows)
                     {
-                        deptName += (string)rows["name"];
+                        deptName += (string)row["name"];
                         deptName += "  ";
                     }
                     deptName = deptName.TrimEnd();
@@ -585,14 +585,14 @@ namespace VellaLix.Module.DataCenter
                         conn.Open();
                         SQLiteHelper sq = new SQLiteHelper(command);
                         DataTable dt = sq.ExecuteReader(sql);
-                        foreach (DataRow rows in dt.Rows)
+                        foreach (DataRow row in dt.Rows)
                         {
                             list.Add(
                                 new ContactItemVo()
                                 {
                                     Type = ContactItemVo.ContactItemType.ITEM_TYPE_SUB_GROUP,
-                                    Name = (string)rows["name"],
-                                    GroupId = (string)rows["id"]
+                                    Name = (string)row["name"],
+                                    GroupId = (string)row["id"]
                                 }
                             );
                         }
@@ -620,15 +620,15 @@ namespace VellaLix.Module.DataCenter
                         conn.Open();
                         SQLiteHelper sq = new SQLiteHelper(command);
                         DataTable dt = sq.ExecuteReader(sql);
-                        foreach (DataRow rows in dt.Rows)
+                        foreach (DataRow row in dt.Rows)
                         {
                             list.Add(
                                 new ContactItemVo()
                                 {
                                     Type = ContactItemVo.ContactItemType.ITEM_TYPE_ROOM,
-                                    ConfNumber = (string)rows["meetingNumber"],
-                                    Name = (string)rows["displayName"],
-                                    DeptName = (string)rows["deptName"]
+                                    ConfNumber = (string)row["meetingNumber"],
+                                    Name = (string)row["displayName"],
+                                    DeptName = (string)row["deptName"]
                                 }
                             );
                         }
@@ -661,13 +661,13 @@ namespace VellaLix.Module.DataCenter
                         {
                             adapter.Fill(dt);
                         }
-                        foreach (DataRow rows in dt.Rows)
+                        foreach (DataRow row in dt.Rows)
                         {
                             list.Add(
                                 new ContactItemVo()
                                 {
                                     Type = ContactItemVo.ContactItemType.ITEM_TYPE_USER,
-                                    Name = (string)rows["name"]
+                                    Name = (string)row["name"]
                                 }
                             );
                         }

@@ -485,9 +485,9 @@ namespace VellaLix.Module.DataCenter
                         command.Parameters.AddWithValue("@uid", uid ?? string.Empty);
                         SQLiteHelper sq = new SQLiteHelper(command);
                         DataTable dt = sq.ExecuteReader(sql);
-                        foreach (DataRow rows in dt.Rows)
+                        foreach (DataRow row in dt.Rows)
                         {
-                            deptNames += (string)rows["name"];
+                            deptNames += (string)row["name"];
                             deptNames += "  ";
                         }
                         deptNames = deptNames.TrimEnd();
@@ -526,23 +526,23 @@ namespace VellaLix.Module.DataCenter
                         command.Parameters.AddWithValue("@count", pageNum);
                         SQLiteHelper sq = new SQLiteHelper(command);
                         DataTable dt = sq.ExecuteReader(sql);
-                        foreach (DataRow rows in dt.Rows)
+                        foreach (DataRow row in dt.Rows)
                         {
                             list.Add(
                                 new ContactItemVo()
                                 {
                                     Type = ContactItemVo.ContactItemType.ITEM_TYPE_USER,
-                                    Name = (string)rows["name"],
-                                    Phone = (string)rows["phone"],
-                                    ClientType = (string)rows["clientType"],
-                                    CallUri = (string)rows["CallUri"],
-                                    Avatar = (string)rows["avatar"],
-                                    ConfNumber = (string)rows["ConfNumber"],
-                                    Email = (string)rows["email"],
-                                    DeptName = (string)rows["deptName"],
-                                    Number = (string)rows["number"],
-                                    Position = (string)rows["position"],
-                                    Uid = (string)rows["id"],
+                                    Name = (string)row["name"],
+                                    Phone = (string)row["phone"],
+                                    ClientType = (string)row["clientType"],
+                                    CallUri = (string)row["CallUri"],
+                                    Avatar = (string)row["avatar"],
+                                    ConfNumber = (string)row["ConfNumber"],
+                                    Email = (string)row["email"],
+                                    DeptName = (string)row["deptName"],
+                                    Number = (string)row["number"],
+                                    Position = (string)row["position"],
+                                    Uid = (string)row["id"],
                                 }
                             );
                         }
