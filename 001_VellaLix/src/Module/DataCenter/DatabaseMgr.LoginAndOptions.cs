@@ -155,25 +155,25 @@ namespace VellaLix.Module.DataCenter
                     connection.Open(connectionString, null, null, -1);
                     catlog.ActiveConnection = connection;
                     //创建表格
-                    ADOX.Table table1 = new ADOX.Table();
-                    table1.Name = enterpriseDomainTableName;
+                    ADOX.Table table = new ADOX.Table();
+                    table.Name = enterpriseDomainTableName;
                     //创建字段及其类型
-                    ADOX.Column col1 = new ADOX.Column();
-                    col1.Name = "Domain";
-                    col1.Type = ADOX.DataTypeEnum.adVarWChar;
-                    table1.Columns.Append(col1, col1.Type, 0);
+                    ADOX.Column domainColumn = new ADOX.Column();
+                    domainColumn.Name = "Domain";
+                    domainColumn.Type = ADOX.DataTypeEnum.adVarWChar;
+                    table.Columns.Append(domainColumn, domainColumn.Type, 0);
 
                     //创建字段及其类型
-                    ADOX.Column col2 = new ADOX.Column();
-                    col2.Name = "RememberDomain";
-                    col2.Type = ADOX.DataTypeEnum.adBoolean;
-                    table1.Columns.Append(col2, col2.Type, 0);
+                    ADOX.Column rememberDomainColumn = new ADOX.Column();
+                    rememberDomainColumn.Name = "RememberDomain";
+                    rememberDomainColumn.Type = ADOX.DataTypeEnum.adBoolean;
+                    table.Columns.Append(rememberDomainColumn, rememberDomainColumn.Type, 0);
 
                     //创建主键
-                    table1.Keys.Append("FirstTablePrimaryKey", ADOX.KeyTypeEnum.adKeyPrimary, col1, null, null);
+                    table.Keys.Append("FirstTablePrimaryKey", ADOX.KeyTypeEnum.adKeyPrimary, domainColumn, null, null);
 
                     //将创建好的表格加入数据库文件里
-                    catlog.Tables.Append(table1);
+                    catlog.Tables.Append(table);
                     connection.Close();
                 }
             }
@@ -256,20 +256,20 @@ namespace VellaLix.Module.DataCenter
                     CreateEnterpriseDomainDBTable_priv();
                 string selectSql = "select * from " + tableName;
                 myConnection = new OleDbConnection(connectionString);
-                OleDbDataAdapter myCmd = new OleDbDataAdapter(selectSql, myConnection);
+                OleDbDataAdapter adapter = new OleDbDataAdapter(selectSql, myConnection);
                 myConnection.Open();
                 DataSet ds = new DataSet();
-                myCmd.Fill(ds, tableName);
-                DataRowCollection drs = ds.Tables[tableName].Rows;
-                if (drs.Count == 0)
+                adapter.Fill(ds, tableName);
+                DataRowCollection rows = ds.Tables[tableName].Rows;
+                if (rows.Count == 0)
                 {
                     res = null;
                 }
                 else
                 {
                     res = new DBEnterpriseDomain();
-                    res.Domain = drs[0]["Domain"].ToString();
-                    res.RememberDomain = Convert.ToBoolean(drs[0]["RememberDomain"].ToString());
+                    res.Domain = rows[0]["Domain"].ToString();
+                    res.RememberDomain = Convert.ToBoolean(rows[0]["RememberDomain"].ToString());
                 }
             }
             catch (Exception ex)
@@ -321,19 +321,19 @@ namespace VellaLix.Module.DataCenter
                     connection.Open(connectionString, null, null, -1);
                     catlog.ActiveConnection = connection;
                     //创建表格
-                    ADOX.Table table1 = new ADOX.Table();
-                    table1.Name = enteringToneTableName;
+                    ADOX.Table table = new ADOX.Table();
+                    table.Name = enteringToneTableName;
                     //创建字段及其类型
-                    ADOX.Column col1 = new ADOX.Column();
-                    col1.Name = "enableEnteringTone";
-                    col1.Type = ADOX.DataTypeEnum.adBoolean;
-                    table1.Columns.Append(col1, col1.Type, 0);
+                    ADOX.Column toneColumn = new ADOX.Column();
+                    toneColumn.Name = "enableEnteringTone";
+                    toneColumn.Type = ADOX.DataTypeEnum.adBoolean;
+                    table.Columns.Append(toneColumn, toneColumn.Type, 0);
 
                     //创建主键
-                    table1.Keys.Append("FirstTablePrimaryKey", ADOX.KeyTypeEnum.adKeyPrimary, col1, null, null);
+                    table.Keys.Append("FirstTablePrimaryKey", ADOX.KeyTypeEnum.adKeyPrimary, toneColumn, null, null);
 
                     //将创建好的表格加入数据库文件里
-                    catlog.Tables.Append(table1);
+                    catlog.Tables.Append(table);
                     connection.Close();
                 }
             }
@@ -415,19 +415,19 @@ namespace VellaLix.Module.DataCenter
                     CreateEnteringTone_priv();
                 string selectSql = "select * from " + tableName;
                 myConnection = new OleDbConnection(connectionString);
-                OleDbDataAdapter myCmd = new OleDbDataAdapter(selectSql, myConnection);
+                OleDbDataAdapter adapter = new OleDbDataAdapter(selectSql, myConnection);
                 myConnection.Open();
                 DataSet ds = new DataSet();
-                myCmd.Fill(ds, tableName);
-                DataRowCollection drs = ds.Tables[tableName].Rows;
-                if (drs.Count == 0)
+                adapter.Fill(ds, tableName);
+                DataRowCollection rows = ds.Tables[tableName].Rows;
+                if (rows.Count == 0)
                 {
                     res = true;
                     UpdateEnteringTone_priv(res);
                 }
                 else
                 {
-                    res = Convert.ToBoolean(drs[0]["enableEnteringTone"].ToString());
+                    res = Convert.ToBoolean(rows[0]["enableEnteringTone"].ToString());
                 }
             }
             catch (Exception ex)
@@ -481,25 +481,25 @@ namespace VellaLix.Module.DataCenter
                     connection.Open(connectionString, null, null, -1);
                     catlog.ActiveConnection = connection;
                     //创建表格
-                    ADOX.Table table1 = new ADOX.Table();
-                    table1.Name = firstExperienceTableName;
+                    ADOX.Table table = new ADOX.Table();
+                    table.Name = firstExperienceTableName;
                     //创建字段及其类型
-                    ADOX.Column col1 = new ADOX.Column();
-                    col1.Name = "userID";
-                    col1.Type = ADOX.DataTypeEnum.adVarWChar;
-                    table1.Columns.Append(col1, col1.Type, 0);
+                    ADOX.Column userColumn = new ADOX.Column();
+                    userColumn.Name = "userID";
+                    userColumn.Type = ADOX.DataTypeEnum.adVarWChar;
+                    table.Columns.Append(userColumn, userColumn.Type, 0);
 
                     //创建字段及其类型
-                    ADOX.Column col2 = new ADOX.Column();
-                    col2.Name = "hasLogined";
-                    col2.Type = ADOX.DataTypeEnum.adBoolean;
-                    table1.Columns.Append(col2, col2.Type, 0);
+                    ADOX.Column hasLoginedColumn = new ADOX.Column();
+                    hasLoginedColumn.Name = "hasLogined";
+                    hasLoginedColumn.Type = ADOX.DataTypeEnum.adBoolean;
+                    table.Columns.Append(hasLoginedColumn, hasLoginedColumn.Type, 0);
 
                     //创建主键
-                    table1.Keys.Append("FirstTablePrimaryKey", ADOX.KeyTypeEnum.adKeyPrimary, col1, null, null);
+                    table.Keys.Append("FirstTablePrimaryKey", ADOX.KeyTypeEnum.adKeyPrimary, userColumn, null, null);
 
                     //将创建好的表格加入数据库文件里
-                    catlog.Tables.Append(table1);
+                    catlog.Tables.Append(table);
                     connection.Close();
                 }
             }
@@ -534,19 +534,19 @@ namespace VellaLix.Module.DataCenter
                     CreateFirstExperience_priv();
                 string selectSql = string.Format("select * from {0} where userID=@userID", tableName);
                 myConnection = new OleDbConnection(connectionString);
-                OleDbDataAdapter myCmd = new OleDbDataAdapter(selectSql, myConnection);
-                myCmd.SelectCommand.Parameters.AddWithValue("@userID", userid ?? string.Empty);
+                OleDbDataAdapter adapter = new OleDbDataAdapter(selectSql, myConnection);
+                adapter.SelectCommand.Parameters.AddWithValue("@userID", userid ?? string.Empty);
                 myConnection.Open();
                 DataSet ds = new DataSet();
-                myCmd.Fill(ds, tableName);
-                DataRowCollection drs = ds.Tables[tableName].Rows;
-                if (drs.Count == 0)
+                adapter.Fill(ds, tableName);
+                DataRowCollection rows = ds.Tables[tableName].Rows;
+                if (rows.Count == 0)
                 {
                     islogin = false;
                 }
                 else
                 {
-                    islogin = Convert.ToBoolean(drs[0]["hasLogined"].ToString());
+                    islogin = Convert.ToBoolean(rows[0]["hasLogined"].ToString());
                 }
             }
             catch (Exception ex)
@@ -643,19 +643,19 @@ namespace VellaLix.Module.DataCenter
                     connection.Open(connectionString, null, null, -1);
                     catlog.ActiveConnection = connection;
                     //创建表格
-                    ADOX.Table table1 = new ADOX.Table();
-                    table1.Name = userLoginAutoTableName;
+                    ADOX.Table table = new ADOX.Table();
+                    table.Name = userLoginAutoTableName;
 
                     //创建字段及其类型
-                    ADOX.Column col1 = AddColumnToTable(table1, "user", ADOX.DataTypeEnum.adLongVarWChar);
-                    ADOX.Column col2 = AddColumnToTable(table1, "password", ADOX.DataTypeEnum.adLongVarWChar);
-                    ADOX.Column col3 = AddColumnToTable(table1, "startTime", ADOX.DataTypeEnum.adDate);
-                    ADOX.Column col4 = AddColumnToTable(table1, "loginResponseInfo", ADOX.DataTypeEnum.adLongVarWChar);
+                    ADOX.Column userColumn = AddColumnToTable(table, "user", ADOX.DataTypeEnum.adLongVarWChar);
+                    ADOX.Column passwordColumn = AddColumnToTable(table, "password", ADOX.DataTypeEnum.adLongVarWChar);
+                    ADOX.Column col3 = AddColumnToTable(table, "startTime", ADOX.DataTypeEnum.adDate);
+                    ADOX.Column col4 = AddColumnToTable(table, "loginResponseInfo", ADOX.DataTypeEnum.adLongVarWChar);
 
                     //将创建好的表格加入数据库文件里
-                    catlog.Tables.Append(table1);
+                    catlog.Tables.Append(table);
                     connection.Close();
-                    alterTablePrimaryKey(userLoginAutoTableName, new string[] { col1.Name, col2.Name });
+                    alterTablePrimaryKey(userLoginAutoTableName, new string[] { userColumn.Name, passwordColumn.Name });
                 }
             }
             catch (Exception ex)
@@ -733,20 +733,20 @@ namespace VellaLix.Module.DataCenter
                     CreateUserLoginAutoTable_priv();
                 string selectSql = string.Format("select * from {0} where [user]=@user and [password]=@password", tableName);
                 myConnection = new OleDbConnection(connectionString);
-                OleDbDataAdapter myCmd = new OleDbDataAdapter(selectSql, myConnection);
-                myCmd.SelectCommand.Parameters.AddWithValue("@user", username ?? string.Empty);
-                myCmd.SelectCommand.Parameters.AddWithValue("@password", pwd ?? string.Empty);
+                OleDbDataAdapter adapter = new OleDbDataAdapter(selectSql, myConnection);
+                adapter.SelectCommand.Parameters.AddWithValue("@user", username ?? string.Empty);
+                adapter.SelectCommand.Parameters.AddWithValue("@password", pwd ?? string.Empty);
                 myConnection.Open();
                 DataSet ds = new DataSet();
-                myCmd.Fill(ds, tableName);
-                DataRowCollection drs = ds.Tables[tableName].Rows;
-                if (drs.Count != 0)
+                adapter.Fill(ds, tableName);
+                DataRowCollection rows = ds.Tables[tableName].Rows;
+                if (rows.Count != 0)
                 {
                     info = new UserLoginAutoInfo();
-                    info.loginResponseInfo = drs[0]["loginResponseInfo"].ToString();
-                    info.userName = drs[0]["user"].ToString();
-                    info.passeord = drs[0]["password"].ToString();
-                    info.startTime = DateTime.Parse(drs[0]["startTime"].ToString());
+                    info.loginResponseInfo = rows[0]["loginResponseInfo"].ToString();
+                    info.userName = rows[0]["user"].ToString();
+                    info.passeord = rows[0]["password"].ToString();
+                    info.startTime = DateTime.Parse(rows[0]["startTime"].ToString());
                 }
             }
             catch (Exception ex)
@@ -1006,19 +1006,19 @@ namespace VellaLix.Module.DataCenter
                     connection.Open(connectionString, null, null, -1);
                     catlog.ActiveConnection = connection;
                     //创建表格
-                    ADOX.Table table1 = new ADOX.Table();
-                    table1.Name = tabldeName;
+                    ADOX.Table table = new ADOX.Table();
+                    table.Name = tabldeName;
                     //创建字段及其类型
-                    ADOX.Column col1 = new ADOX.Column();
-                    col1.Name = "ConfigInfo";
-                    col1.Type = ADOX.DataTypeEnum.adLongVarWChar;
-                    table1.Columns.Append(col1, col1.Type, 0);
+                    ADOX.Column configColumn = new ADOX.Column();
+                    configColumn.Name = "ConfigInfo";
+                    configColumn.Type = ADOX.DataTypeEnum.adLongVarWChar;
+                    table.Columns.Append(configColumn, configColumn.Type, 0);
 
                     //创建主键
-                    table1.Keys.Append("FirstTablePrimaryKey", ADOX.KeyTypeEnum.adKeyPrimary, col1, null, null);
+                    table.Keys.Append("FirstTablePrimaryKey", ADOX.KeyTypeEnum.adKeyPrimary, configColumn, null, null);
 
                     //将创建好的表格加入数据库文件里
-                    catlog.Tables.Append(table1);
+                    catlog.Tables.Append(table);
                     connection.Close();
                 }
             }
