@@ -35,7 +35,7 @@ namespace VellaLix.Module.DataCenter
         /// "database.db". ReInitContactDB and RestoreFactory_Priv delete this file.
         /// </summary>
         private string mSQLiteDBFile;
-        private SQLiteConnection _SQLiteConn;
+        private SQLiteConnection mSQLiteConn;
         private SQLiteHelper mSh;
 
         /// <summary>
@@ -126,15 +126,15 @@ namespace VellaLix.Module.DataCenter
             
             // The password is copied into dbPassword, and then the builder is cleared. The value
             // lives on only in the field and in the connection strings built below.
-            StringBuilder b = new StringBuilder();
-            GetDBPassword(b);
-            dbPassword = b.ToString();
-            b.Clear();
+            StringBuilder passwordBuilder = new StringBuilder();
+            GetDBPassword(passwordBuilder);
+            dbPassword = passwordBuilder.ToString();
+            passwordBuilder.Clear();
 
             // Jet 4.0 provider string with the database password. Every ADOX Catalog.Create and
             // ADODB.Connection.Open in the table creators uses this same string.
             connectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + mDBFile + ";Jet OLEDB:Database password=" + dbPassword;
-            _SQLiteConn = SQLiteHelper.CreateSQLiteConn("data source=" + mSQLiteDBFile);
+            mSQLiteConn = SQLiteHelper.CreateSQLiteConn("data source=" + mSQLiteDBFile);
             mSQLiteConnString = "data source=" + mSQLiteDBFile + ";password=" + dbPassword;
 
 
@@ -396,17 +396,17 @@ namespace VellaLix.Module.DataCenter
                     // can add the new table to the file.
                     catalog.ActiveConnection = con;
 
-                    ADOX.Table table_temp = new ADOX.Table();
-                    table_temp.Name = proxyTableName;
-                    ADOX.Column c1 = new ADOX.Column();
-                    c1.Name = "proxy";
-                    c1.Type = ADOX.DataTypeEnum.adVarWChar;
-                    table_temp.Columns.Append(c1, c1.Type, 0);
+                    ADOX.Table table = new ADOX.Table();
+                    table.Name = proxyTableName;
+                    ADOX.Column keyColumn = new ADOX.Column();
+                    keyColumn.Name = "proxy";
+                    keyColumn.Type = ADOX.DataTypeEnum.adVarWChar;
+                    table.Columns.Append(keyColumn, keyColumn.Type, 0);
                     // The primary key is built on the proxy column, so the table can hold only one
                     // row for each distinct proxy string.
-                    table_temp.Keys.Append("FirstTablePrimaryKey", ADOX.KeyTypeEnum.adKeyPrimary, c1, null, null);
+                    table.Keys.Append("FirstTablePrimaryKey", ADOX.KeyTypeEnum.adKeyPrimary, keyColumn, null, null);
 
-                    catalog.Tables.Append(table_temp);
+                    catalog.Tables.Append(table);
                     con.Close();
                     // The default object is written through its ToString form. The two flags
                     // passed to updateProxyInfo_Priv are true and false.
@@ -504,15 +504,15 @@ namespace VellaLix.Module.DataCenter
                     con.Open(connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
                     catalog.ActiveConnection = con;
 
-                    ADOX.Table table_temp = new ADOX.Table();
-                    table_temp.Name = versionTableName;
-                    ADOX.Column c1 = new ADOX.Column();
-                    c1.Name = "version";
-                    c1.Type = ADOX.DataTypeEnum.adInteger;
-                    table_temp.Columns.Append(c1, c1.Type, 0);
-                    table_temp.Keys.Append("FirstTablePrimaryKey", ADOX.KeyTypeEnum.adKeyPrimary, c1, null, null);
+                    ADOX.Table table = new ADOX.Table();
+                    table.Name = versionTableName;
+                    ADOX.Column keyColumn = new ADOX.Column();
+                    keyColumn.Name = "version";
+                    keyColumn.Type = ADOX.DataTypeEnum.adInteger;
+                    table.Columns.Append(keyColumn, keyColumn.Type, 0);
+                    table.Keys.Append("FirstTablePrimaryKey", ADOX.KeyTypeEnum.adKeyPrimary, keyColumn, null, null);
 
-                    catalog.Tables.Append(table_temp);
+                    catalog.Tables.Append(table);
                     con.Close();
                     // Runs only on a fresh table. Because of the primary key, the table holds at
                     // most one row per version number.
@@ -551,15 +551,15 @@ namespace VellaLix.Module.DataCenter
                     con.Open(connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
                     catalog.ActiveConnection = con;
 
-                    ADOX.Table table_temp = new ADOX.Table();
-                    table_temp.Name = serverAddressTableName;
-                    ADOX.Column c1 = new ADOX.Column();
-                    c1.Name = "address";
-                    c1.Type = ADOX.DataTypeEnum.adVarWChar;
-                    table_temp.Columns.Append(c1, c1.Type, 0);
-                    table_temp.Keys.Append("FirstTablePrimaryKey", ADOX.KeyTypeEnum.adKeyPrimary, c1, null, null);
+                    ADOX.Table table = new ADOX.Table();
+                    table.Name = serverAddressTableName;
+                    ADOX.Column keyColumn = new ADOX.Column();
+                    keyColumn.Name = "address";
+                    keyColumn.Type = ADOX.DataTypeEnum.adVarWChar;
+                    table.Columns.Append(keyColumn, keyColumn.Type, 0);
+                    table.Keys.Append("FirstTablePrimaryKey", ADOX.KeyTypeEnum.adKeyPrimary, keyColumn, null, null);
 
-                    catalog.Tables.Append(table_temp);
+                    catalog.Tables.Append(table);
                     con.Close();
 
                     // Default record: empty server and display addresses, HTTP port 80, HTTPS port
@@ -611,114 +611,114 @@ namespace VellaLix.Module.DataCenter
                     con.Open(connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
                     catalog.ActiveConnection = con;
 
-                    ADOX.Table table_temp = new ADOX.Table();
-                    table_temp.Name = nemoRoomConfigTableName;
-                    ADOX.Column c1 = new ADOX.Column();
-                    c1.Name = "SN";
-                    c1.Type = ADOX.DataTypeEnum.adVarWChar;
+                    ADOX.Table table = new ADOX.Table();
+                    table.Name = nemoRoomConfigTableName;
+                    ADOX.Column keyColumn = new ADOX.Column();
+                    keyColumn.Name = "SN";
+                    keyColumn.Type = ADOX.DataTypeEnum.adVarWChar;
                     // The key column gets an explicit length of 150. Every other text column in
                     // this table passes 0 as its size.
-                    c1.DefinedSize = 150;
-                    table_temp.Columns.Append(c1, c1.Type, c1.DefinedSize);
-                    table_temp.Keys.Append("FirstTablePrimaryKey", ADOX.KeyTypeEnum.adKeyPrimary, c1, null, null);
+                    keyColumn.DefinedSize = 150;
+                    table.Columns.Append(keyColumn, keyColumn.Type, keyColumn.DefinedSize);
+                    table.Keys.Append("FirstTablePrimaryKey", ADOX.KeyTypeEnum.adKeyPrimary, keyColumn, null, null);
 
                     // Columns are appended in a fixed order, and their names are used exactly as
                     // written, including spellings such as "mForwarPort" and "mSoftKeyboradOpen".
-                    table_temp.Columns.Append("swversion", ADOX.DataTypeEnum.adVarWChar, 0);
-                    table_temp.Columns.Append("hwversion", ADOX.DataTypeEnum.adVarWChar, 0);
-                    table_temp.Columns.Append("devicename", ADOX.DataTypeEnum.adVarWChar, 0);
-                    table_temp.Columns.Append("devicenumber", ADOX.DataTypeEnum.adVarWChar, 0);
-                    table_temp.Columns.Append("serverAddress", ADOX.DataTypeEnum.adVarWChar, 0);
-                    table_temp.Columns.Append("videoinputDev", ADOX.DataTypeEnum.adVarWChar, 0);
-                    table_temp.Columns.Append("audioinputDev", ADOX.DataTypeEnum.adVarWChar, 0);
-                    table_temp.Columns.Append("audiooutputDev", ADOX.DataTypeEnum.adVarWChar, 0);
-                    table_temp.Columns.Append("language", ADOX.DataTypeEnum.adVarWChar, 0);
-                    table_temp.Columns.Append("autoanswer", ADOX.DataTypeEnum.adInteger, 0);                  
-                    table_temp.Columns.Append("isdhcp", ADOX.DataTypeEnum.adBoolean, 0);
-                    table_temp.Columns.Append("ipaddress", ADOX.DataTypeEnum.adVarWChar, 0);
-                    table_temp.Columns.Append("gateway", ADOX.DataTypeEnum.adVarWChar, 0);
-                    table_temp.Columns.Append("submask", ADOX.DataTypeEnum.adInteger, 0);
-                    table_temp.Columns.Append("dns1", ADOX.DataTypeEnum.adVarWChar, 0);
-                    table_temp.Columns.Append("dns2", ADOX.DataTypeEnum.adVarWChar, 0);
-                    table_temp.Columns.Append("volume", ADOX.DataTypeEnum.adInteger, 0);
-                    table_temp.Columns.Append("oobflag", ADOX.DataTypeEnum.adBoolean, 0);
-                    table_temp.Columns.Append("cameraAutoSwitchFlag", ADOX.DataTypeEnum.adInteger, 0);
-                    table_temp.Columns.Append("dotDisturbIncall", ADOX.DataTypeEnum.adBoolean, 0);
-                    table_temp.Columns.Append("feccClosed", ADOX.DataTypeEnum.adBoolean, 0);
-                    table_temp.Columns.Append("Screenoffset_left", ADOX.DataTypeEnum.adInteger, 0);
-                    table_temp.Columns.Append("Screenoffset_top", ADOX.DataTypeEnum.adInteger, 0);
-                    table_temp.Columns.Append("Screenoffset_width", ADOX.DataTypeEnum.adInteger, 0);
-                    table_temp.Columns.Append("Screenoffset_height", ADOX.DataTypeEnum.adInteger, 0);
-                    table_temp.Columns.Append("layoutmode", ADOX.DataTypeEnum.adVarWChar, 0);
-                    table_temp.Columns.Append("layoutbasemode", ADOX.DataTypeEnum.adInteger, 0);
-                    table_temp.Columns.Append("mIsProxySet", ADOX.DataTypeEnum.adBoolean, 0);
-                    table_temp.Columns.Append("mProxyDomain", ADOX.DataTypeEnum.adVarWChar, 0);
-                    table_temp.Columns.Append("mProxyPort", ADOX.DataTypeEnum.adInteger, 0);
-                    table_temp.Columns.Append("mProxyAuthMode", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("swversion", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("hwversion", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("devicename", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("devicenumber", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("serverAddress", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("videoinputDev", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("audioinputDev", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("audiooutputDev", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("language", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("autoanswer", ADOX.DataTypeEnum.adInteger, 0);                  
+                    table.Columns.Append("isdhcp", ADOX.DataTypeEnum.adBoolean, 0);
+                    table.Columns.Append("ipaddress", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("gateway", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("submask", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("dns1", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("dns2", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("volume", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("oobflag", ADOX.DataTypeEnum.adBoolean, 0);
+                    table.Columns.Append("cameraAutoSwitchFlag", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("dotDisturbIncall", ADOX.DataTypeEnum.adBoolean, 0);
+                    table.Columns.Append("feccClosed", ADOX.DataTypeEnum.adBoolean, 0);
+                    table.Columns.Append("Screenoffset_left", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("Screenoffset_top", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("Screenoffset_width", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("Screenoffset_height", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("layoutmode", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("layoutbasemode", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("mIsProxySet", ADOX.DataTypeEnum.adBoolean, 0);
+                    table.Columns.Append("mProxyDomain", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("mProxyPort", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("mProxyAuthMode", ADOX.DataTypeEnum.adVarWChar, 0);
                     //UDP转发
-                    table_temp.Columns.Append("mIsUdpForwardSet", ADOX.DataTypeEnum.adBoolean, 0);
-                    table_temp.Columns.Append("mForwardDomain", ADOX.DataTypeEnum.adVarWChar, 0);
-                    table_temp.Columns.Append("mForwarPort", ADOX.DataTypeEnum.adInteger, 0);
-                    table_temp.Columns.Append("mDVIorVGA", ADOX.DataTypeEnum.adVarWChar, 0);
-                    table_temp.Columns.Append("mMainWindowScreenIndex", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("mIsUdpForwardSet", ADOX.DataTypeEnum.adBoolean, 0);
+                    table.Columns.Append("mForwardDomain", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("mForwarPort", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("mDVIorVGA", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("mMainWindowScreenIndex", ADOX.DataTypeEnum.adInteger, 0);
                     //触控
-                    table_temp.Columns.Append("mMEHardSupportTouch", ADOX.DataTypeEnum.adBoolean, 0);
-                    table_temp.Columns.Append("mSoftKeyboradOpen", ADOX.DataTypeEnum.adBoolean, 0);
-                    table_temp.Columns.Append("mStartupOnReboot", ADOX.DataTypeEnum.adBoolean, 0);
-                    table_temp.Columns.Append("mEnabledAEDumper", ADOX.DataTypeEnum.adBoolean, 0);
+                    table.Columns.Append("mMEHardSupportTouch", ADOX.DataTypeEnum.adBoolean, 0);
+                    table.Columns.Append("mSoftKeyboradOpen", ADOX.DataTypeEnum.adBoolean, 0);
+                    table.Columns.Append("mStartupOnReboot", ADOX.DataTypeEnum.adBoolean, 0);
+                    table.Columns.Append("mEnabledAEDumper", ADOX.DataTypeEnum.adBoolean, 0);
 
                     //镜像显示
-                    table_temp.Columns.Append("mLocalViewMirror", ADOX.DataTypeEnum.adBoolean, 0);
+                    table.Columns.Append("mLocalViewMirror", ADOX.DataTypeEnum.adBoolean, 0);
 
                     //节能睡眠和屏保
-                    table_temp.Columns.Append("mSysSleepTime", ADOX.DataTypeEnum.adInteger, 0);
-                    table_temp.Columns.Append("mScreenSaversTime", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("mSysSleepTime", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("mScreenSaversTime", ADOX.DataTypeEnum.adInteger, 0);
 
                     //4K测试
-                    table_temp.Columns.Append("mOpen4KTest", ADOX.DataTypeEnum.adBoolean, 0);
+                    table.Columns.Append("mOpen4KTest", ADOX.DataTypeEnum.adBoolean, 0);
 
                     //配置视频输入输出
-                    table_temp.Columns.Append("mInput1ECEnable", ADOX.DataTypeEnum.adBoolean, 0);
-                    table_temp.Columns.Append("mInput1MusicEnable", ADOX.DataTypeEnum.adBoolean, 0);
-                    table_temp.Columns.Append("mInput2Open", ADOX.DataTypeEnum.adBoolean, 0);
-                    table_temp.Columns.Append("mInput2MusicEnable", ADOX.DataTypeEnum.adBoolean, 0);
-                    table_temp.Columns.Append("mInput2MixOutput", ADOX.DataTypeEnum.adBoolean, 0);
+                    table.Columns.Append("mInput1ECEnable", ADOX.DataTypeEnum.adBoolean, 0);
+                    table.Columns.Append("mInput1MusicEnable", ADOX.DataTypeEnum.adBoolean, 0);
+                    table.Columns.Append("mInput2Open", ADOX.DataTypeEnum.adBoolean, 0);
+                    table.Columns.Append("mInput2MusicEnable", ADOX.DataTypeEnum.adBoolean, 0);
+                    table.Columns.Append("mInput2MixOutput", ADOX.DataTypeEnum.adBoolean, 0);
                    
 
                     //一键求助
-                    table_temp.Columns.Append("mCustomerExperienceNemo", ADOX.DataTypeEnum.adVarWChar, 0);
-                    table_temp.Columns.Append("mCustomerServiceNemo", ADOX.DataTypeEnum.adVarWChar, 0);
-                    table_temp.Columns.Append("mCustomerServicePhone", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("mCustomerExperienceNemo", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("mCustomerServiceNemo", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("mCustomerServicePhone", ADOX.DataTypeEnum.adVarWChar, 0);
 
                     //会议录制通知
-                    table_temp.Columns.Append("mRecordingNotify", ADOX.DataTypeEnum.adBoolean, 0);
+                    table.Columns.Append("mRecordingNotify", ADOX.DataTypeEnum.adBoolean, 0);
                     //AP配置
-                    table_temp.Columns.Append("mAPPassword", ADOX.DataTypeEnum.adVarWChar, 0);
-                    table_temp.Columns.Append("mAPIsOpened", ADOX.DataTypeEnum.adBoolean, 0);
+                    table.Columns.Append("mAPPassword", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("mAPIsOpened", ADOX.DataTypeEnum.adBoolean, 0);
                     //SOCK5 代理
-                    table_temp.Columns.Append("mIsSocks5ProxySet", ADOX.DataTypeEnum.adBoolean, 0);
-                    table_temp.Columns.Append("mSock5ProxyDomain", ADOX.DataTypeEnum.adVarWChar, 0);
-                    table_temp.Columns.Append("mSock5ProxyPort", ADOX.DataTypeEnum.adInteger, 0);
-                    table_temp.Columns.Append("mSock5Username", ADOX.DataTypeEnum.adVarWChar, 0);
-                    table_temp.Columns.Append("mSock5Password", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("mIsSocks5ProxySet", ADOX.DataTypeEnum.adBoolean, 0);
+                    table.Columns.Append("mSock5ProxyDomain", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("mSock5ProxyPort", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("mSock5Username", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("mSock5Password", ADOX.DataTypeEnum.adVarWChar, 0);
 
 
                     //增加仅显示主席人名在会摄像机下
-                    table_temp.Columns.Append("mOnlyShowChairman", ADOX.DataTypeEnum.adBoolean, 0);
+                    table.Columns.Append("mOnlyShowChairman", ADOX.DataTypeEnum.adBoolean, 0);
                     //增加终端显示名称字体尺寸配置
-                    table_temp.Columns.Append("mDisplayNameSizeIndex", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("mDisplayNameSizeIndex", ADOX.DataTypeEnum.adInteger, 0);
                     //增加web服务端口和https端口
-                    table_temp.Columns.Append("mHttpPort", ADOX.DataTypeEnum.adInteger, 0);
-                    table_temp.Columns.Append("mHttpsPort", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("mHttpPort", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("mHttpsPort", ADOX.DataTypeEnum.adInteger, 0);
 
                     //可被呼叫配置
-                    table_temp.Columns.Append("mCanBeCalledIndex", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("mCanBeCalledIndex", ADOX.DataTypeEnum.adInteger, 0);
 
                     //外拉流时显示音频播放进度条
-                    table_temp.Columns.Append("mHdmiContentWithAudio", ADOX.DataTypeEnum.adBoolean, 0);                  
+                    table.Columns.Append("mHdmiContentWithAudio", ADOX.DataTypeEnum.adBoolean, 0);                  
 
 
-                    catalog.Tables.Append(table_temp);
+                    catalog.Tables.Append(table);
                     con.Close();
                 }
             }
@@ -755,25 +755,25 @@ namespace VellaLix.Module.DataCenter
                     con.Open(connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
                     catalog.ActiveConnection = con;
 
-                    ADOX.Table table_temp = new ADOX.Table();
-                    table_temp.Name = cameraPresetTableName;
-                    ADOX.Column c1 = new ADOX.Column();
-                    c1.Name = "locationAndIndex";
-                    c1.Type = ADOX.DataTypeEnum.adVarWChar;
-                    c1.DefinedSize = 100;
-                    table_temp.Columns.Append(c1, c1.Type, c1.DefinedSize);
-                    table_temp.Keys.Append("FirstTablePrimaryKey", ADOX.KeyTypeEnum.adKeyPrimary, c1, null, null);
+                    ADOX.Table table = new ADOX.Table();
+                    table.Name = cameraPresetTableName;
+                    ADOX.Column keyColumn = new ADOX.Column();
+                    keyColumn.Name = "locationAndIndex";
+                    keyColumn.Type = ADOX.DataTypeEnum.adVarWChar;
+                    keyColumn.DefinedSize = 100;
+                    table.Columns.Append(keyColumn, keyColumn.Type, keyColumn.DefinedSize);
+                    table.Keys.Append("FirstTablePrimaryKey", ADOX.KeyTypeEnum.adKeyPrimary, keyColumn, null, null);
 
                     // "location" and "index" are also stored as separate columns next to the
                     // combined key.
-                    table_temp.Columns.Append("location", ADOX.DataTypeEnum.adVarWChar, 0);
-                    table_temp.Columns.Append("index", ADOX.DataTypeEnum.adInteger, 0);
-                    table_temp.Columns.Append("panPos", ADOX.DataTypeEnum.adInteger, 0);
-                    table_temp.Columns.Append("tiltPos", ADOX.DataTypeEnum.adInteger, 0);
-                    table_temp.Columns.Append("zoomPos", ADOX.DataTypeEnum.adInteger, 0);
-                    table_temp.Columns.Append("imagePath", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("location", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("index", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("panPos", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("tiltPos", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("zoomPos", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("imagePath", ADOX.DataTypeEnum.adVarWChar, 0);
                     
-                    catalog.Tables.Append(table_temp);
+                    catalog.Tables.Append(table);
                     con.Close();
                 }
             }
@@ -811,26 +811,26 @@ namespace VellaLix.Module.DataCenter
                     con.Open(connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
                     catalog.ActiveConnection = con;
 
-                    ADOX.Table table_temp = new ADOX.Table();
-                    table_temp.Name = cameraSettingTableName;
-                    ADOX.Column c1 = new ADOX.Column();
-                    c1.Name = "mCameraKeyId";
-                    c1.Type = ADOX.DataTypeEnum.adVarWChar;
-                    c1.DefinedSize = 200;
-                    table_temp.Columns.Append(c1, c1.Type, c1.DefinedSize);
+                    ADOX.Table table = new ADOX.Table();
+                    table.Name = cameraSettingTableName;
+                    ADOX.Column keyColumn = new ADOX.Column();
+                    keyColumn.Name = "mCameraKeyId";
+                    keyColumn.Type = ADOX.DataTypeEnum.adVarWChar;
+                    keyColumn.DefinedSize = 200;
+                    table.Columns.Append(keyColumn, keyColumn.Type, keyColumn.DefinedSize);
                     // The key is registered under the column's own name, while the other tables
                     // use "FirstTablePrimaryKey" as the key name.
-                    table_temp.Keys.Append("mCameraKeyId", ADOX.KeyTypeEnum.adKeyPrimary, c1, null, null);
+                    table.Keys.Append("mCameraKeyId", ADOX.KeyTypeEnum.adKeyPrimary, keyColumn, null, null);
 
-                    table_temp.Columns.Append("mSaturation", ADOX.DataTypeEnum.adInteger, 0);
-                    table_temp.Columns.Append("mChroma", ADOX.DataTypeEnum.adInteger, 0);
-                    table_temp.Columns.Append("mBrightness", ADOX.DataTypeEnum.adInteger, 0);
-                    table_temp.Columns.Append("mContrast", ADOX.DataTypeEnum.adInteger, 0);
-                    table_temp.Columns.Append("mAcutance", ADOX.DataTypeEnum.adInteger, 0);
-                    table_temp.Columns.Append("mFlipVertical", ADOX.DataTypeEnum.adBoolean, 0);
-                    table_temp.Columns.Append("mBrightnessCap", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("mSaturation", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("mChroma", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("mBrightness", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("mContrast", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("mAcutance", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("mFlipVertical", ADOX.DataTypeEnum.adBoolean, 0);
+                    table.Columns.Append("mBrightnessCap", ADOX.DataTypeEnum.adInteger, 0);
                    
-                    catalog.Tables.Append(table_temp);
+                    catalog.Tables.Append(table);
                     con.Close();
                 }
             }
@@ -868,20 +868,20 @@ namespace VellaLix.Module.DataCenter
                     con.Open(connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
                     catalog.ActiveConnection = con;
 
-                    ADOX.Table table_temp = new ADOX.Table();
-                    table_temp.Name = utilityTableName;
-                    ADOX.Column c1 = new ADOX.Column();
-                    c1.Name = "utilityKey";
-                    c1.Type = ADOX.DataTypeEnum.adVarWChar;
-                    c1.DefinedSize = 50;
-                    table_temp.Columns.Append(c1, c1.Type, c1.DefinedSize);
-                    table_temp.Keys.Append("FirstTablePrimaryKey", ADOX.KeyTypeEnum.adKeyPrimary, c1, null, null);
+                    ADOX.Table table = new ADOX.Table();
+                    table.Name = utilityTableName;
+                    ADOX.Column keyColumn = new ADOX.Column();
+                    keyColumn.Name = "utilityKey";
+                    keyColumn.Type = ADOX.DataTypeEnum.adVarWChar;
+                    keyColumn.DefinedSize = 50;
+                    table.Columns.Append(keyColumn, keyColumn.Type, keyColumn.DefinedSize);
+                    table.Keys.Append("FirstTablePrimaryKey", ADOX.KeyTypeEnum.adKeyPrimary, keyColumn, null, null);
 
                     // Values are limited to 50 characters by this column definition, the same
                     // length as the key.
-                    table_temp.Columns.Append("utilityValue", ADOX.DataTypeEnum.adVarWChar, 50);  
+                    table.Columns.Append("utilityValue", ADOX.DataTypeEnum.adVarWChar, 50);  
 
-                    catalog.Tables.Append(table_temp);
+                    catalog.Tables.Append(table);
                     con.Close();
 
                     // This runs only on the run that creates the table. Later runs keep whatever
@@ -925,23 +925,23 @@ namespace VellaLix.Module.DataCenter
                     con.Open(connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
                     catalog.ActiveConnection = con;
 
-                    ADOX.Table table_temp = new ADOX.Table();
-                    table_temp.Name = usersTableName;
-                    ADOX.Column c1 = new ADOX.Column();
-                    c1.Name = "userID";
-                    c1.Type = ADOX.DataTypeEnum.adVarWChar;
-                    c1.DefinedSize = 50;
-                    table_temp.Columns.Append(c1, c1.Type, c1.DefinedSize);
-                    table_temp.Keys.Append("FirstTablePrimaryKey", ADOX.KeyTypeEnum.adKeyPrimary, c1, null, null);
+                    ADOX.Table table = new ADOX.Table();
+                    table.Name = usersTableName;
+                    ADOX.Column keyColumn = new ADOX.Column();
+                    keyColumn.Name = "userID";
+                    keyColumn.Type = ADOX.DataTypeEnum.adVarWChar;
+                    keyColumn.DefinedSize = 50;
+                    table.Columns.Append(keyColumn, keyColumn.Type, keyColumn.DefinedSize);
+                    table.Keys.Append("FirstTablePrimaryKey", ADOX.KeyTypeEnum.adKeyPrimary, keyColumn, null, null);
 
                     // "storePassword" and "autoLogin" are Boolean flags.
-                    table_temp.Columns.Append("storePassword", ADOX.DataTypeEnum.adBoolean, 0);
-                    table_temp.Columns.Append("password", ADOX.DataTypeEnum.adVarWChar, 0);
-                    table_temp.Columns.Append("autoLogin", ADOX.DataTypeEnum.adBoolean, 0);
-                    table_temp.Columns.Append("date", ADOX.DataTypeEnum.adVarWChar, 0);
-                    table_temp.Columns.Append("accountType", ADOX.DataTypeEnum.adInteger, 0);
+                    table.Columns.Append("storePassword", ADOX.DataTypeEnum.adBoolean, 0);
+                    table.Columns.Append("password", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("autoLogin", ADOX.DataTypeEnum.adBoolean, 0);
+                    table.Columns.Append("date", ADOX.DataTypeEnum.adVarWChar, 0);
+                    table.Columns.Append("accountType", ADOX.DataTypeEnum.adInteger, 0);
 
-                    catalog.Tables.Append(table_temp);
+                    catalog.Tables.Append(table);
                     con.Close();
                 }
             }
