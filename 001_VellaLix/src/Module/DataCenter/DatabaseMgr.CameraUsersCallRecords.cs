@@ -574,10 +574,7 @@ namespace VellaLix.Module.DataCenter
         // user option
         public List<DBLoginUserInfo> getLoginUserListSync()
         {
-            List<DBLoginUserInfo> userList = null;
-            userList = getLoginUserListSync_Priv();
-
-            return userList;
+            return getLoginUserListSync_Priv();
         }
         private List<DBLoginUserInfo> getLoginUserListSync_Priv()
         {

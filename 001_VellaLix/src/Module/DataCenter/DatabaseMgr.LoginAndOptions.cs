@@ -211,7 +211,7 @@ namespace VellaLix.Module.DataCenter
                 cmdInsert.Parameters.AddWithValue("@Domain", domain.Domain);
                 cmdInsert.Parameters.AddWithValue("@RememberDomain", domain.RememberDomain);
                 myConnection.Open();
-                int res1 = delCmd.ExecuteNonQuery();
+                delCmd.ExecuteNonQuery();
                 int res = cmdInsert.ExecuteNonQuery();
                 if (res > 0)
                 {
@@ -370,7 +370,7 @@ namespace VellaLix.Module.DataCenter
                 OleDbCommand cmdInsert = new OleDbCommand(insertSql, myConnection);
                 cmdInsert.Parameters.AddWithValue("@enableEnteringTone", flag);
                 myConnection.Open();
-                int res1 = delCmd.ExecuteNonQuery();
+                delCmd.ExecuteNonQuery();
                 int res = cmdInsert.ExecuteNonQuery();
                 if (res > 0)
                 {
@@ -649,8 +649,8 @@ namespace VellaLix.Module.DataCenter
                     //创建字段及其类型
                     ADOX.Column userColumn = AddColumnToTable(table, "user", ADOX.DataTypeEnum.adLongVarWChar);
                     ADOX.Column passwordColumn = AddColumnToTable(table, "password", ADOX.DataTypeEnum.adLongVarWChar);
-                    ADOX.Column col3 = AddColumnToTable(table, "startTime", ADOX.DataTypeEnum.adDate);
-                    ADOX.Column col4 = AddColumnToTable(table, "loginResponseInfo", ADOX.DataTypeEnum.adLongVarWChar);
+                    AddColumnToTable(table, "startTime", ADOX.DataTypeEnum.adDate);
+                    AddColumnToTable(table, "loginResponseInfo", ADOX.DataTypeEnum.adLongVarWChar);
 
                     //将创建好的表格加入数据库文件里
                     catlog.Tables.Append(table);

@@ -163,9 +163,8 @@ namespace VellaLix.Module.DataCenter
 		{
 			try {
 				string table = scheduleInfoTableName;
-				string keyName = id;
 
-				if (IsEntryExisting (table, "ID", keyName)) {
+				if (IsEntryExisting (table, "ID", id)) {
 					return true;
 				}
 			} catch (Exception e) {
@@ -769,7 +768,6 @@ namespace VellaLix.Module.DataCenter
 		   ADODB.Connection cnn = new ADODB.Connection ();
 		    cnn.Open (connectionString, null, null, -1);
 		    cat.ActiveConnection = cnn;
-		    Table tbl = new Table ();
 
 		   foreach (ADOX.Table table in cat.Tables)
 		   {
