@@ -247,7 +247,7 @@ namespace VellaLix.Module.DataCenter
                 if (!IsTableExisting(cameraAutoSwitchTableName))
                 {
                     ADODB.Connection conn = new ADODB.Connection();
-                    conn.Open(connectionString, null, null, -1);
+                    conn.Open(connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
                     cat.ActiveConnection = conn;
                     ADOX.Table table = new ADOX.Table();
 

@@ -152,7 +152,7 @@ namespace VellaLix.Module.DataCenter
                 {
                     //创建数据库对象和连接
                     ADODB.Connection connection = new ADODB.Connection();
-                    connection.Open(connectionString, null, null, -1);
+                    connection.Open(connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
                     catlog.ActiveConnection = connection;
                     //创建表格
                     ADOX.Table table = new ADOX.Table();
@@ -318,7 +318,7 @@ namespace VellaLix.Module.DataCenter
                 {
                     //创建数据库对象和连接
                     ADODB.Connection connection = new ADODB.Connection();
-                    connection.Open(connectionString, null, null, -1);
+                    connection.Open(connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
                     catlog.ActiveConnection = connection;
                     //创建表格
                     ADOX.Table table = new ADOX.Table();
@@ -478,7 +478,7 @@ namespace VellaLix.Module.DataCenter
                 {
                     //创建数据库对象和连接
                     ADODB.Connection connection = new ADODB.Connection();
-                    connection.Open(connectionString, null, null, -1);
+                    connection.Open(connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
                     catlog.ActiveConnection = connection;
                     //创建表格
                     ADOX.Table table = new ADOX.Table();
@@ -640,7 +640,7 @@ namespace VellaLix.Module.DataCenter
                 {
                     //创建数据库对象和连接
                     ADODB.Connection connection = new ADODB.Connection();
-                    connection.Open(connectionString, null, null, -1);
+                    connection.Open(connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
                     catlog.ActiveConnection = connection;
                     //创建表格
                     ADOX.Table table = new ADOX.Table();
@@ -1003,7 +1003,7 @@ namespace VellaLix.Module.DataCenter
                 {
                     //创建数据库对象和连接
                     ADODB.Connection connection = new ADODB.Connection();
-                    connection.Open(connectionString, null, null, -1);
+                    connection.Open(connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
                     catlog.ActiveConnection = connection;
                     //创建表格
                     ADOX.Table table = new ADOX.Table();

@@ -576,7 +576,7 @@ namespace VellaLix.Module.DataCenter
 					// ADOX needs an open ADODB connection as `catalog.ActiveConnection` before
 					// `Tables.Append`. The connection is closed once the table is added.
 					ADODB.Connection cnn = new ADODB.Connection ();
-					cnn.Open (connectionString, null, null, -1);
+					cnn.Open (connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
 					catalog.ActiveConnection = cnn;
 					Table tCustomerConfig = new Table ();
 					tCustomerConfig.Name = customerConfigTableName;
@@ -717,7 +717,7 @@ namespace VellaLix.Module.DataCenter
 				//创建表
 				if (!IsTableExisting (autoReCallTableName)) {
 					ADODB.Connection cnn = new ADODB.Connection ();
-					cnn.Open (connectionString, null, null, -1);
+					cnn.Open (connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
 					catalog.ActiveConnection = cnn;
 					Table tAutoRecall = new Table ();
 					tAutoRecall.Name = autoReCallTableName;
@@ -766,7 +766,7 @@ namespace VellaLix.Module.DataCenter
 		{
 		   Catalog cat = new Catalog ();
 		   ADODB.Connection cnn = new ADODB.Connection ();
-		    cnn.Open (connectionString, null, null, -1);
+		    cnn.Open (connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
 		    cat.ActiveConnection = cnn;
 
 		   foreach (ADOX.Table table in cat.Tables)
@@ -922,7 +922,7 @@ namespace VellaLix.Module.DataCenter
 				//创建表
 				if (!IsTableExisting (serverRouteTableName)) {
 					ADODB.Connection cnn = new ADODB.Connection ();
-					cnn.Open (connectionString, null, null, -1);
+					cnn.Open (connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
 					catalog.ActiveConnection = cnn;
 					Table tServerRoute = new Table ();
 					tServerRoute.Name = serverRouteTableName;

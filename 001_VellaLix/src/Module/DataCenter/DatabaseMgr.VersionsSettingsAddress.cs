@@ -36,7 +36,7 @@ namespace VellaLix.Module.DataCenter
                     return;
                 }
                 ADODB.Connection con = new ADODB.Connection();
-                con.Open(connectionString, null, null, -1);
+                con.Open(connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
                 cat.ActiveConnection = con;
                 Table tb = new Table();
                 tb.Name = contactsVersionTableName;
@@ -193,7 +193,7 @@ namespace VellaLix.Module.DataCenter
                     return;
                 }
                 ADODB.Connection con = new ADODB.Connection();
-                con.Open(connectionString, null, null, -1);
+                con.Open(connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
                 cat.ActiveConnection = con;
                 Table tb = new Table();
                 tb.Name = appSettingsTableName;

@@ -53,10 +53,9 @@ namespace VellaLix.Module.DataCenter
                 if (!IsTableExisting(callHistoryTableName))
                 {
                     // ADOX can append tables only through a catalog whose ActiveConnection is an
-                    // open ADODB connection. The -1 options argument is ADODB's unspecified-option
-                    // value.
+                    // open ADODB connection.
                     ADODB.Connection cn = new ADODB.Connection();
-                    cn.Open(connectionString, null, null, -1);
+                    cn.Open(connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
                     cat.ActiveConnection = cn;
                     ADOX.Table tbl = new ADOX.Table();
                     tbl.Name = callHistoryTableName;
@@ -116,7 +115,7 @@ namespace VellaLix.Module.DataCenter
                 if (!IsTableExisting(scheduleInfoTableName))
                 {
                     ADODB.Connection cn = new ADODB.Connection();
-                    cn.Open(connectionString, null, null, -1);
+                    cn.Open(connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
                     cat.ActiveConnection = cn;
                     ADOX.Table tbl = new ADOX.Table();
                     tbl.Name = scheduleInfoTableName;
@@ -249,7 +248,7 @@ namespace VellaLix.Module.DataCenter
                 {
                     ADODB.Connection cn = new ADODB.Connection();
                     ADOX.Table tbl = new ADOX.Table();
-                    cn.Open(connectionString, null, null, -1);
+                    cn.Open(connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
                     cat.ActiveConnection = cn;
                     tbl.Name = contactsGroupDataTableName;
                     ADOX.Column col = new ADOX.Column();
@@ -296,7 +295,7 @@ namespace VellaLix.Module.DataCenter
                 if (!IsTableExisting(assistantPairTableName))
                 {
                     ADODB.Connection cn = new ADODB.Connection();
-                    cn.Open(connectionString, null, null, -1);
+                    cn.Open(connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
                     cat.ActiveConnection = cn;
                     ADOX.Table tbl = new ADOX.Table();
                     ADOX.Column col = new ADOX.Column();
@@ -687,7 +686,7 @@ namespace VellaLix.Module.DataCenter
                 {
                     ADODB.Connection cn = new ADODB.Connection();
                     ADOX.Table tbl = new ADOX.Table();
-                    cn.Open(connectionString, null, null, -1);
+                    cn.Open(connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
                     cat.ActiveConnection = cn;
                     tbl.Name = contactsDataTableName;
                     ADOX.Column col = new ADOX.Column();
