@@ -445,7 +445,7 @@ namespace VellaLix.Module.DataCenter
                     );
                 }
             });
-            bool ret = sourceList.Count - inCount >= 100 ? true : false;        
+            bool ret = sourceList.Count - inCount >= mPageNum ? true : false;        
             if (ret)
             {
                 log.Debug(string.Format("getDepList  ret : {0}", ret));
@@ -491,7 +491,7 @@ namespace VellaLix.Module.DataCenter
                     );
                 }
             });
-            bool ret = sourceList.Count - inCount >= 100 ? true : false;
+            bool ret = sourceList.Count - inCount >= mPageNum ? true : false;
             if (ret)
             {
                 mSoftEndPageIndexMap[qId]++;
@@ -539,7 +539,7 @@ namespace VellaLix.Module.DataCenter
                     );
                 }
             });
-            bool ret = sourceList.Count - inCount >= 100 ? true : false;
+            bool ret = sourceList.Count - inCount >= mPageNum ? true : false;
             if (ret)
             {
                 log.Debug(string.Format("getHardEndList ret:{0}", ret));
@@ -552,7 +552,7 @@ namespace VellaLix.Module.DataCenter
                 mPrevHardEndPageIndexMap[qId] = mHardEndPageIndexMap[qId];
             }
             log.Debug(string.Format("getDegetHardEndListpList exit outCnt:{0}", sourceList.Count));
-            return (sourceList.Count - inCount >= 100 ? true : false);
+            return (sourceList.Count - inCount >= mPageNum ? true : false);
         }
         private string getDepName_priv(int qId)
         {
