@@ -586,11 +586,11 @@ namespace VellaLix.Module.DataCenter
                 DataRow row = myDataSet.Tables[serverAddressTableName].Rows[0];
 
                 DBAddressInfo dBAddressInfo = null;
-                string queryString = row["address"].ToString();
-                log.Debug(string.Format("queryString is:{0}",queryString));
-                if (!String.IsNullOrEmpty(queryString))
+                string addressJson = row["address"].ToString();
+                log.Debug(string.Format("queryString is:{0}",addressJson));
+                if (!String.IsNullOrEmpty(addressJson))
                 {
-                    dBAddressInfo = (DBAddressInfo)JsonUtil.toObject(queryString, typeof(VellaLix.Service.Types.DBAddressInfo));
+                    dBAddressInfo = (DBAddressInfo)JsonUtil.toObject(addressJson, typeof(VellaLix.Service.Types.DBAddressInfo));
                 }
                 if (dBAddressInfo == null)
                 {
