@@ -36,7 +36,7 @@ namespace VellaLix.Module.DataCenter
                     return;
                 }
                 ADODB.Connection con = new ADODB.Connection();
-                con.Open(connectionString, null, null, -1);
+                con.Open(connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
                 cat.ActiveConnection = con;
                 Table tb = new Table();
                 tb.Name = contactsVersionTableName;
@@ -193,7 +193,7 @@ namespace VellaLix.Module.DataCenter
                     return;
                 }
                 ADODB.Connection con = new ADODB.Connection();
-                con.Open(connectionString, null, null, -1);
+                con.Open(connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
                 cat.ActiveConnection = con;
                 Table tb = new Table();
                 tb.Name = appSettingsTableName;
@@ -230,7 +230,7 @@ namespace VellaLix.Module.DataCenter
             OleDbCommand myCmd = null;
             try
             {
-                var sink = appSettingInfo.displayName ?? String.Empty;
+                var displayName = appSettingInfo.displayName ?? String.Empty;
                 string tableName = appSettingsTableName;
                 string mySql = "";
                 String userID = appSettingInfo.userId;
@@ -259,7 +259,7 @@ namespace VellaLix.Module.DataCenter
                 myCmd = new OleDbCommand(mySql, myConn);
                 if (isExisting)
                 {
-                    myCmd.Parameters.AddWithValue("@displayName", sink);
+                    myCmd.Parameters.AddWithValue("@displayName", displayName);
                     myCmd.Parameters.AddWithValue("@audioInID", appSettingInfo.audioInID ?? String.Empty);
                     myCmd.Parameters.AddWithValue("@audioOutID", appSettingInfo.audioOutID ?? String.Empty);
                     myCmd.Parameters.AddWithValue("@videoInID", appSettingInfo.videoInID ?? String.Empty);
@@ -268,7 +268,7 @@ namespace VellaLix.Module.DataCenter
                 else
                 {
                     myCmd.Parameters.AddWithValue("@key", userID);
-                    myCmd.Parameters.AddWithValue("@displayName", sink);
+                    myCmd.Parameters.AddWithValue("@displayName", displayName);
                     myCmd.Parameters.AddWithValue("@audioInID", appSettingInfo.audioInID ?? String.Empty);
                     myCmd.Parameters.AddWithValue("@audioOutID", appSettingInfo.audioOutID ?? String.Empty);
                     myCmd.Parameters.AddWithValue("@videoInID", appSettingInfo.videoInID ?? String.Empty);
@@ -503,10 +503,10 @@ namespace VellaLix.Module.DataCenter
             {
                 conn = new OleDbConnection(connectionString);
                 conn.Open();
-                object[] objArr = new object[] { null, null, sTblName, sFldName };
-                DataTable denash = conn.GetOleDbSchemaTable(OleDbSchemaGuid.Columns, objArr);
+                object[] restrictions = new object[] { null, null, sTblName, sFldName };
+                DataTable schemaTable = conn.GetOleDbSchemaTable(OleDbSchemaGuid.Columns, restrictions);
                 conn.Close();
-                return denash.Rows.Count == 0 ? false : true;
+                return schemaTable.Rows.Count == 0 ? false : true;
 
             }
             catch (Exception ex)
@@ -586,11 +586,11 @@ namespace VellaLix.Module.DataCenter
                 DataRow row = myDataSet.Tables[serverAddressTableName].Rows[0];
 
                 DBAddressInfo dBAddressInfo = null;
-                string queryString = row["address"].ToString();
-                log.Debug(string.Format("queryString is:{0}",queryString));
-                if (!String.IsNullOrEmpty(queryString))
+                string addressJson = row["address"].ToString();
+                log.Debug(string.Format("queryString is:{0}",addressJson));
+                if (!String.IsNullOrEmpty(addressJson))
                 {
-                    dBAddressInfo = (DBAddressInfo)JsonUtil.toObject(queryString, typeof(VellaLix.Service.Types.DBAddressInfo));
+                    dBAddressInfo = (DBAddressInfo)JsonUtil.toObject(addressJson, typeof(VellaLix.Service.Types.DBAddressInfo));
                 }
                 if (dBAddressInfo == null)
                 {

@@ -3,8 +3,8 @@
  * storage lives here: the server route read, the assistant pair address (desk.mdb), and in the
  * SQLite database.db the common key/value strings and the writes and lookups of contacts v2.
  * The desk.mdb and common string jobs and the contacts v2 writes run on mHandler like their
- * neighbours; the contacts v2 lookups, like the readers in DatabaseMgr.6, run on the caller's
- * thread with their own connection.
+ * neighbours; the contacts v2 lookups, like the readers in DatabaseMgr.ContactLists.cs, run on
+ * the caller's thread with their own connection.
  */
 using System;
 using System.Collections.Generic;
@@ -485,9 +485,9 @@ namespace VellaLix.Module.DataCenter
                         command.Parameters.AddWithValue("@uid", uid ?? string.Empty);
                         SQLiteHelper sq = new SQLiteHelper(command);
                         DataTable dt = sq.ExecuteReader(sql);
-                        foreach (DataRow rows in dt.Rows)
+                        foreach (DataRow row in dt.Rows)
                         {
-                            deptNames += (string)rows["name"];
+                            deptNames += (string)row["name"];
                             deptNames += "  ";
                         }
                         deptNames = deptNames.TrimEnd();
@@ -526,23 +526,23 @@ namespace VellaLix.Module.DataCenter
                         command.Parameters.AddWithValue("@count", pageNum);
                         SQLiteHelper sq = new SQLiteHelper(command);
                         DataTable dt = sq.ExecuteReader(sql);
-                        foreach (DataRow rows in dt.Rows)
+                        foreach (DataRow row in dt.Rows)
                         {
                             list.Add(
                                 new ContactItemVo()
                                 {
                                     Type = ContactItemVo.ContactItemType.ITEM_TYPE_USER,
-                                    Name = (string)rows["name"],
-                                    Phone = (string)rows["phone"],
-                                    ClientType = (string)rows["clientType"],
-                                    CallUri = (string)rows["CallUri"],
-                                    Avatar = (string)rows["avatar"],
-                                    ConfNumber = (string)rows["ConfNumber"],
-                                    Email = (string)rows["email"],
-                                    DeptName = (string)rows["deptName"],
-                                    Number = (string)rows["number"],
-                                    Position = (string)rows["position"],
-                                    Uid = (string)rows["id"],
+                                    Name = (string)row["name"],
+                                    Phone = (string)row["phone"],
+                                    ClientType = (string)row["clientType"],
+                                    CallUri = (string)row["CallUri"],
+                                    Avatar = (string)row["avatar"],
+                                    ConfNumber = (string)row["ConfNumber"],
+                                    Email = (string)row["email"],
+                                    DeptName = (string)row["deptName"],
+                                    Number = (string)row["number"],
+                                    Position = (string)row["position"],
+                                    Uid = (string)row["id"],
                                 }
                             );
                         }

@@ -163,9 +163,8 @@ namespace VellaLix.Module.DataCenter
 		{
 			try {
 				string table = scheduleInfoTableName;
-				string keyName = id;
 
-				if (IsEntryExisting (table, "ID", keyName)) {
+				if (IsEntryExisting (table, "ID", id)) {
 					return true;
 				}
 			} catch (Exception e) {
@@ -196,15 +195,15 @@ namespace VellaLix.Module.DataCenter
 			string yearWeek = string.Empty;
 			try {
 				DateTime startTime = new System.DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-				DateTime act_time = startTime.AddMilliseconds(time).ToLocalTime(); // 当地时区
+				DateTime localTime = startTime.AddMilliseconds(time).ToLocalTime(); // 当地时区
 
 				System.Globalization.GregorianCalendar calendar = new System.Globalization.GregorianCalendar();
 				// With `FirstDay` and Sunday, week 1 runs from the first day of the year up to the
 				// first Sunday. If the year starts on a Thursday, Thursday to Saturday are week 1
 				// and that Sunday starts week 2.
-				int weekIndex = calendar.GetWeekOfYear(act_time,System.Globalization.CalendarWeekRule.FirstDay,DayOfWeek.Sunday);
+				int weekIndex = calendar.GetWeekOfYear(localTime,System.Globalization.CalendarWeekRule.FirstDay,DayOfWeek.Sunday);
 
-				yearWeek = act_time.Year.ToString() + weekIndex.ToString();
+				yearWeek = localTime.Year.ToString() + weekIndex.ToString();
 			} catch (Exception e) {
 				log.Warn("exception: e: " + e + ",time: " + time);
 			}
@@ -334,7 +333,7 @@ namespace VellaLix.Module.DataCenter
 				string table = scheduleInfoTableName;
 				string sql = "";
 
-				string keyName = scheduleInfo.id;
+				string key = scheduleInfo.id;
 				// Update versus insert depends on this lookup. Because the lookup returns false on
 				// error, a failed lookup leads to an insert attempt.
 				bool isUpdate = IsEntryExisting (table, "ID", scheduleInfo.id);
@@ -348,7 +347,7 @@ namespace VellaLix.Module.DataCenter
 				OleDbCommand command = new OleDbCommand (sql, conn);
 				// OLE DB binds parameters by position, so the key goes where its placeholder stands.
 				if (!isUpdate) {
-					command.Parameters.AddWithValue ("@key", keyName);
+					command.Parameters.AddWithValue ("@key", key);
 				}
 				// Long values are written as text, matching the `long.Parse` reads in
 				// `getScheduleInfoList_priv`.
@@ -378,13 +377,13 @@ namespace VellaLix.Module.DataCenter
 				// In the update statement the key placeholder comes last, so its value is added
 				// after all the column values.
 				if (isUpdate) {
-					command.Parameters.AddWithValue ("@key", keyName);
+					command.Parameters.AddWithValue ("@key", key);
 				}
 
 				conn.Open ();
 				int result = command.ExecuteNonQuery ();
 				if (result <= 0) {
-					log.Error("add/update ScheduleInfo(" + keyName + ") failure");
+					log.Error("add/update ScheduleInfo(" + key + ") failure");
 				}
 				conn.Close ();
 
@@ -577,7 +576,7 @@ namespace VellaLix.Module.DataCenter
 					// ADOX needs an open ADODB connection as `catalog.ActiveConnection` before
 					// `Tables.Append`. The connection is closed once the table is added.
 					ADODB.Connection cnn = new ADODB.Connection ();
-					cnn.Open (connectionString, null, null, -1);
+					cnn.Open (connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
 					catalog.ActiveConnection = cnn;
 					Table tCustomerConfig = new Table ();
 					tCustomerConfig.Name = customerConfigTableName;
@@ -718,7 +717,7 @@ namespace VellaLix.Module.DataCenter
 				//创建表
 				if (!IsTableExisting (autoReCallTableName)) {
 					ADODB.Connection cnn = new ADODB.Connection ();
-					cnn.Open (connectionString, null, null, -1);
+					cnn.Open (connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
 					catalog.ActiveConnection = cnn;
 					Table tAutoRecall = new Table ();
 					tAutoRecall.Name = autoReCallTableName;
@@ -767,13 +766,12 @@ namespace VellaLix.Module.DataCenter
 		{
 		   Catalog cat = new Catalog ();
 		   ADODB.Connection cnn = new ADODB.Connection ();
-		    cnn.Open (connectionString, null, null, -1);
+		    cnn.Open (connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
 		    cat.ActiveConnection = cnn;
-		    Table tbl = new Table ();
 
-		   foreach (ADOX.Table ta in cat.Tables)
+		   foreach (ADOX.Table table in cat.Tables)
 		   {
-		     if (ta.Name == tablename)
+		     if (table.Name == tablename)
 		     {
 		        cnn.Close();
 		        return true;
@@ -924,7 +922,7 @@ namespace VellaLix.Module.DataCenter
 				//创建表
 				if (!IsTableExisting (serverRouteTableName)) {
 					ADODB.Connection cnn = new ADODB.Connection ();
-					cnn.Open (connectionString, null, null, -1);
+					cnn.Open (connectionString, null, null, (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
 					catalog.ActiveConnection = cnn;
 					Table tServerRoute = new Table ();
 					tServerRoute.Name = serverRouteTableName;
