@@ -1,8 +1,8 @@
 /*
- * The shared pieces of DatabaseMgr (logger, worker thread name, table names) and the jobs whose
+ * The shared pieces of DatabaseMgr (logger, worker thread name, table names) and the operations whose
  * storage lives here: the server route read, the assistant pair address (desk.mdb), and in the
  * SQLite database.db the common key/value strings and the writes and lookups of contacts v2.
- * The desk.mdb and common string jobs and the contacts v2 writes run on mHandler like their
+ * The desk.mdb and common string operations and the contacts v2 writes run on mHandler like their
  * neighbours; the contacts v2 lookups, like the readers in DatabaseMgr.ContactLists.cs, run on
  * the caller's thread with their own connection.
  */
